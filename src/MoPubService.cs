@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty singleton type with no members.
+/// </summary>
+public class MoPubService : SingletonBase<MoPubService> 
+{
+}

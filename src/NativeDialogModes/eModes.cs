@@ -1,0 +1,10 @@
+using UnityEngine;
+using System.Diagnostics.CodeAnalysis;
+
+namespace NativeDialogModes
+{
+    /// <summary>
+    /// Implicit values: WEBVIEW_DIALOG_MODE is 0, FAST_APP_SWITCH_SHARE_DIALOG is 1.
+    /// </summary>
+    public enum eModes{ WEBVIEW_DIALOG_MODE, FAST_APP_SWITCH_SHARE_DIALOG };
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class StartUp : MonoBehaviour
+{
+
+	// Use this for initialization
+	void Start ()
+	{
+		// The key is set once, when this object starts.
+		AppsFlyer.setAppsFlyerKey ("YOUR_APPSFLYER_DEV_KEY_HERE");
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+	
+	}
+}
