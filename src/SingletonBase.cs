@@ -10,4 +10,14 @@ public abstract class SingletonBase<T> : MonoBehaviour where T : Object {
 	// Instance Data
 	//===========
 	private static T m_instance;
+
+	public static T Instance
+	{
+		get { return m_instance; }
+	}
+
+	protected virtual void Awake()
+	{
+		m_instance = this as T;
+	}
 }

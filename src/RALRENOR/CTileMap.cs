@@ -70,6 +70,16 @@ namespace RALRENOR {
                 WALL0D,
                 WALL0E,
                 WALL0F,
+                NUMBER_0 = 0x0020,
+                NUMBER_1,
+                NUMBER_2,
+                NUMBER_3,
+                NUMBER_4,
+                NUMBER_5,
+                NUMBER_6,
+                NUMBER_7,
+                NUMBER_8,
+                NUMBER_9,
                 /// <summary>
                 /// Values after this continue by one, so ATTACK is 0x8D and sits below
                 /// WORLD_MAP_PLAYER.

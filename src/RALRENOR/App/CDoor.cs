@@ -248,26 +248,11 @@ private Vector3 Tween(Vector3 from, Vector3 to, float t)
 			return dist * (7.5625f * (t -= (2.625f * F1_275)) * t + .984375f) + from;
 		}
 	
-	case Ease.EaseInOut:
-		s = t;
-		s *= 2f;
-		if (s < 1) {
-			// Cubic ease in-out: half of dist at t = 0.5, e.g. t = 0.25 gives s = 0.5 and 0.0625
-			// of dist.
-			return (dist * .5f * s * s * s + from);
-		}
-		s -= 2f;
-		return (dist* .5f * (s * s * s + 2f) + from);
+	case Ease.EaseInOut: return dist * CEase.Cubic.InOut(t) + from;
 	
-	case Ease.QuickStart:
-		s = t;
-		s--;
-		// Cubic ease out: (t-1)^3 + 1, so t = 0.5 already gives 0.875 of dist.
-		return (dist * ((s) * s * s + 1) + from);
+	case Ease.QuickStart: return dist * CEase.Cubic.Out(t) + from;
 	
-	case Ease.SlowStart:
-		s = t;
-		return (dist * (s) * s * s + from);
+	case Ease.SlowStart: return dist * CEase.Cubic.In(t) + from;
 	}
 	
 	// An unknown MoveStyle jumps straight to the target.

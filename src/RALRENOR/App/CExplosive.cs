@@ -250,7 +250,7 @@ private IEnumerator StepExplosion()
 			CZombieController zombie = _zombies[i];
 			if (zombie != null && _zombiesDist[zombie] <= radius) {
 				Debug.LogWarning("ZOMBIE GO BOOM!");
-				zombie.Die(really:true, killedBy:CZombieController.DeathBy.PROJECTILE);
+				zombie.Die(true, CZombieController.DeathBy.PROJECTILE);
 				_zombies[i] = null;
 			}
 		}
@@ -305,7 +305,7 @@ private IEnumerator StepExplosion()
 		if (_zombies[i] != null) {
 			Debug.LogWarning("ZOMBIE GO BYE-BYE!");
 			// Zombies still here are killed with really false, unlike those the front reached.
-			_zombies[i].Die(really:false, killedBy:CZombieController.DeathBy.PROJECTILE);
+			_zombies[i].Die(false, CZombieController.DeathBy.PROJECTILE);
 		}
 	}
 	

@@ -265,7 +265,7 @@ namespace RALRENOR.App
 				// Only one looping burn sound exists at a time; repeated burning states reuse it.
 				if (_loopSFX == null && m_BurnEffect)
 				{
-					_loopSFX = m_BurnEffect.Activate(transform).m_SFX;
+					_loopSFX = m_BurnEffect.Activate(transform, Vector3.zero).m_SFX;
 				}
 			}
 			else

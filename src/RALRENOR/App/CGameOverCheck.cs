@@ -448,9 +448,9 @@ private bool LastZombieDoomed(CZombieController zombie)
 	RaycastHit hitInfo;
 	for (int i = 0, imax = _bullets.Count;  i < imax;  i++) {
 		CProjectile bullet = _bullets[i];
-		// Only POWERED projectiles are tested; other path types never set off the slow-motion
-		// kill.
-		if (bullet._ammo.m_PathType == CAmmo.Path.POWERED) {
+		// Only powered (straight) projectiles are tested; other path types never set off the
+		// slow-motion kill.
+		if (bullet._ammo.m_PathType == CAmmo.PathType.Straight) {
 			Vector3 posA = bullet.transform.position;
 			Vector3 vel = bullet.GetVelocity().normalized;
 			// Three lines six units ahead, the two side ones four units off the travel direction

@@ -19,7 +19,7 @@ namespace RALRENOR.Framework
 
         private Toggle m_UIToggle;
 
-        private ePropertyTypes m_Type = ePropertyTypes.PROPERTY_TYPE_NUMBER_INT;
+        private ePropertyTypes m_Type = ePropertyTypes.INT;
 
         //---------------------------------------------------------------
         /// <summary>

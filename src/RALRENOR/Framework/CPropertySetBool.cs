@@ -12,7 +12,7 @@ namespace RALRENOR.Framework
         #region Fields
 
         //---------------------------------------------------------------
-        private ePropertyTypes m_Type = ePropertyTypes.PROPERTY_TYPE_NUMBER_INT;
+        private ePropertyTypes m_Type = ePropertyTypes.INT;
 
         //---------------------------------------------------------------
         /// <summary>

@@ -1,0 +1,10 @@
+// Stand-in for the deltaDNA SDK's DeltaDNA.Messaging.PopupEventArgs, named by src/DeltaDNA/Messaging/IPopup.cs.
+
+using System;
+
+namespace DeltaDNA.Messaging
+{
+	public class PopupEventArgs : EventArgs
+	{
+	}
+}

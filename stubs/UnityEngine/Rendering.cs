@@ -1,0 +1,423 @@
+// Stand-in for the Unity engine: cameras, screen, rendering, audio and animation as plain holders with no output.
+// Camera does real projection maths; Animator keeps its parameters.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public static class Screen
+	{
+		public static int width { get; set; } = 800;
+		public static int height { get; set; } = 480;
+		public static int sleepTimeout { get; set; }
+		public static float dpi { get { return 160f; } }
+	}
+
+	public static class SystemInfo
+	{
+		public static bool supportsRenderTextures { get { return false; } }
+		public static string deviceUniqueIdentifier { get { return "local-device"; } }
+		public static string deviceModel { get { return "stand-in"; } }
+		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
+	}
+
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+	public class Camera : Behaviour
+	{
+		public bool isOrthoGraphic;
+		public bool orthographic { get { return isOrthoGraphic; } set { isOrthoGraphic = value; } }
+		public float orthographicSize = 5f;
+		public float fieldOfView = 60f;
+		public float nearClipPlane = 0.3f;
+		public float farClipPlane = 1000f;
+		public float depth;
+		public int cullingMask = -1;
+		public Color backgroundColor;
+		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+		public RenderTexture targetTexture;
+		public Rect rect = new Rect(0f, 0f, 1f, 1f);
+		Matrix4x4? m_Projection;
+
+		public static Camera main
+		{
+			get
+			{
+				foreach (GameObject go in FindObjectsOfType<GameObject>())
+					if (go.tag == "MainCamera" && go.GetComponent<Camera>() != null && go.GetComponent<Camera>().enabled) return go.GetComponent<Camera>();
+				return null;
+			}
+		}
+		public static int allCamerasCount { get { return Array.FindAll(FindObjectsOfType<Camera>(), c => c.enabled).Length; } }
+
+		public float aspect { get { return (float)Screen.width / Screen.height; } }
+		public int pixelWidth { get { return Screen.width; } }
+		public int pixelHeight { get { return Screen.height; } }
+
+		public Matrix4x4 projectionMatrix
+		{
+			get
+			{
+				if (m_Projection.HasValue) return m_Projection.Value;
+				if (isOrthoGraphic) return Matrix4x4.Ortho(-orthographicSize * aspect, orthographicSize * aspect, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane);
+				return Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
+			}
+			set { m_Projection = value; }
+		}
+		public void ResetProjectionMatrix() { m_Projection = null; }
+
+		/// <summary>World to camera space, looking down -z as OpenGL's view matrix (Unity's convention).</summary>
+		public Matrix4x4 worldToCameraMatrix
+		{
+			get
+			{
+				Matrix4x4 flip = Matrix4x4.identity;
+				flip.m22 = -1f;
+				return flip * transform.worldToLocalMatrix;
+			}
+		}
+
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			Vector3 view = worldToCameraMatrix.MultiplyPoint(position);
+			Vector3 clip = projectionMatrix.MultiplyPoint(view);
+			return new Vector3((clip.x + 1f) * 0.5f * pixelWidth, (clip.y + 1f) * 0.5f * pixelHeight, -view.z);
+		}
+		public Vector3 WorldToViewportPoint(Vector3 position)
+		{
+			Vector3 s = WorldToScreenPoint(position);
+			return new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z);
+		}
+
+		/// <summary>The point at the screen position, at z world units in front of the camera.</summary>
+		public Vector3 ScreenToWorldPoint(Vector3 position)
+		{
+			float nx = position.x / pixelWidth * 2f - 1f, ny = position.y / pixelHeight * 2f - 1f;
+			Matrix4x4 inverse = projectionMatrix.inverse;
+			Vector3 near = inverse.MultiplyPoint(new Vector3(nx, ny, -1f));
+			Vector3 far = inverse.MultiplyPoint(new Vector3(nx, ny, 1f));
+			float t = Math.Abs(far.z - near.z) < 1e-6f ? 0f : (-position.z - near.z) / (far.z - near.z);
+			Vector3 view = near + (far - near) * t;
+			return worldToCameraMatrix.inverse.MultiplyPoint(view);
+		}
+		public Vector3 ViewportToWorldPoint(Vector3 position)
+		{
+			return ScreenToWorldPoint(new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z));
+		}
+		public Ray ScreenPointToRay(Vector3 position)
+		{
+			Vector3 near = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
+			Vector3 far = ScreenToWorldPoint(new Vector3(position.x, position.y, farClipPlane));
+			return new Ray(near, far - near);
+		}
+		public void Render() { }
+		public void SetReplacementShader(Shader shader, string replacementTag) { }
+	}
+
+	public class Shader : Object
+	{
+		public static Shader Find(string name) { return new Shader { name = name }; }
+		public static void SetGlobalMatrix(string name, Matrix4x4 mat) { }
+	}
+
+	public class Texture : Object
+	{
+		public int width;
+		public int height;
+	}
+	public class Texture2D : Texture
+	{
+		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+	}
+	public class RenderTexture : Texture
+	{
+		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+		public static RenderTexture active;
+	}
+	public class Sprite : Object { }
+
+	public class Material : Object
+	{
+		public Shader shader;
+		public Color color = Color.white;
+		public Texture mainTexture;
+		readonly Dictionary<string, object> m_Values = new Dictionary<string, object>();
+		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; }
+		public void SetColor(string name, Color value) { m_Values[name] = value; if (name == "_Color") color = value; }
+		public Color GetColor(string name) { object v; return m_Values.TryGetValue(name, out v) ? (Color)v : color; }
+		public void SetFloat(string name, float value) { m_Values[name] = value; }
+		public float GetFloat(string name) { object v; return m_Values.TryGetValue(name, out v) ? (float)v : 0f; }
+		public void SetTexture(string name, Texture value) { m_Values[name] = value; }
+		public void SetMatrix(string name, Matrix4x4 value) { m_Values[name] = value; }
+		public bool HasProperty(string name) { return true; }
+		public bool SetPass(int pass) { return true; }
+	}
+
+	public class Mesh : Object
+	{
+		public Vector3[] vertices = new Vector3[0];
+		public int[] triangles = new int[0];
+		public Vector2[] uv = new Vector2[0];
+		public Vector3[] normals = new Vector3[0];
+		public Color[] colors = new Color[0];
+		public int vertexCount { get { return vertices.Length; } }
+		public Bounds bounds
+		{
+			get
+			{
+				if (vertices.Length == 0) return new Bounds();
+				Vector3 min = vertices[0], max = vertices[0];
+				foreach (Vector3 v in vertices)
+				{
+					min = new Vector3(Math.Min(min.x, v.x), Math.Min(min.y, v.y), Math.Min(min.z, v.z));
+					max = new Vector3(Math.Max(max.x, v.x), Math.Max(max.y, v.y), Math.Max(max.z, v.z));
+				}
+				return new Bounds((min + max) * 0.5f, max - min);
+			}
+		}
+		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; normals = new Vector3[0]; }
+		public void RecalculateNormals() { }
+		public void RecalculateBounds() { }
+		public void Optimize() { }
+
+		/// <summary>Appends each instance's vertices, moved by its transform, and its triangles.</summary>
+		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes = true, bool useMatrices = true)
+		{
+			List<Vector3> verts = new List<Vector3>();
+			List<int> tris = new List<int>();
+			List<Vector2> uvs = new List<Vector2>();
+			foreach (CombineInstance ci in combine)
+			{
+				if (ci.mesh == null) continue;
+				int offset = verts.Count;
+				foreach (Vector3 v in ci.mesh.vertices) verts.Add(ci.transform.MultiplyPoint3x4(v));
+				foreach (int t in ci.mesh.triangles) tris.Add(t + offset);
+				for (int i = 0; i < ci.mesh.vertices.Length; i++) uvs.Add(i < ci.mesh.uv.Length ? ci.mesh.uv[i] : Vector2.zero);
+			}
+			vertices = verts.ToArray();
+			triangles = tris.ToArray();
+			uv = uvs.ToArray();
+		}
+	}
+	public struct CombineInstance
+	{
+		public Mesh mesh;
+		public int subMeshIndex;
+		public Matrix4x4 transform;
+	}
+
+	public class MeshFilter : Component
+	{
+		public Mesh mesh;
+		public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
+	}
+
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+		public Material material;
+		public Material[] materials = new Material[0];
+		public Material sharedMaterial { get { return material; } set { material = value; } }
+		public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
+		public bool castShadows;
+		public bool receiveShadows;
+		public int sortingOrder;
+		public string sortingLayerName = "Default";
+		public bool isVisible { get { return enabled; } }
+		public Bounds bounds
+		{
+			get
+			{
+				MeshFilter filter = GetComponent<MeshFilter>();
+				Vector3 size = filter != null && filter.mesh != null ? filter.mesh.bounds.size : Vector3.one;
+				return new Bounds(transform.position, Vector3.Scale(size, transform.lossyScale));
+			}
+		}
+	}
+	public class MeshRenderer : Renderer { }
+	public class SpriteRenderer : Renderer
+	{
+		public Sprite sprite;
+		public Color color = Color.white;
+	}
+	public class SkinnedMeshRenderer : Renderer
+	{
+		public Mesh sharedMesh;
+	}
+	public class LineRenderer : Renderer
+	{
+		public void SetVertexCount(int count) { }
+		public void SetPosition(int index, Vector3 position) { }
+		public void SetWidth(float start, float end) { }
+		public void SetColors(Color start, Color end) { }
+	}
+
+	public class Light : Behaviour
+	{
+		public Color color = Color.white;
+		public float intensity = 1f;
+		public float range = 10f;
+	}
+
+	public class ParticleSystem : Component
+	{
+		public bool isPlaying { get; private set; }
+		public bool isStopped { get { return !isPlaying; } }
+		public bool loop;
+		public float duration = 1f;
+		public float startLifetime = 1f;
+		public float startSize = 1f;
+		public float emissionRate;
+		public bool enableEmission = true;
+		public bool playOnAwake = true;
+		public int particleCount { get { return 0; } }
+		public void Play() { isPlaying = true; }
+		public void Play(bool withChildren) { isPlaying = true; }
+		public void Stop() { isPlaying = false; }
+		public void Stop(bool withChildren) { isPlaying = false; }
+		public void Clear() { }
+		public void Emit(int count) { }
+		public bool IsAlive() { return isPlaying; }
+		public bool IsAlive(bool withChildren) { return isPlaying; }
+	}
+
+	public static class GL
+	{
+		public const int QUADS = 7;
+		public static void Begin(int mode) { }
+		public static void End() { }
+		public static void Color(Color c) { }
+		public static void Vertex(Vector3 v) { }
+		public static void Vertex3(float x, float y, float z) { }
+		public static void TexCoord(Vector3 v) { }
+		public static void TexCoord2(float x, float y) { }
+		public static void PushMatrix() { }
+		public static void PopMatrix() { }
+		public static void MultMatrix(Matrix4x4 m) { }
+		public static void LoadIdentity() { }
+		public static void LoadOrtho() { }
+		public static void InvalidateState() { }
+	}
+
+	public static class Gizmos
+	{
+		public static Color color;
+		public static void DrawCube(Vector3 center, Vector3 size) { }
+		public static void DrawWireCube(Vector3 center, Vector3 size) { }
+		public static void DrawSphere(Vector3 center, float radius) { }
+		public static void DrawWireSphere(Vector3 center, float radius) { }
+		public static void DrawLine(Vector3 from, Vector3 to) { }
+		public static void DrawIcon(Vector3 center, string name) { }
+		public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
+	}
+
+	public class AudioClip : Object
+	{
+		public float length = 1f;
+	}
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1f;
+		public float pitch = 1f;
+		public bool loop;
+		public bool mute;
+		public bool playOnAwake = true;
+		public bool isPlaying { get; private set; }
+		public void Play() { isPlaying = true; }
+		public void Play(ulong delay) { isPlaying = true; }
+		public void Stop() { isPlaying = false; }
+		public void Pause() { isPlaying = false; }
+		public void PlayOneShot(AudioClip clip) { }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
+	}
+
+	public class RuntimeAnimatorController : Object { }
+	public class Avatar : Object { }
+	public enum AvatarIKGoal { LeftFoot, RightFoot, LeftHand, RightHand }
+
+	public struct AnimatorStateInfo
+	{
+		internal int m_NameHash;
+		internal float m_Time;
+		public float normalizedTime { get { return m_Time; } }
+		public float length { get { return 1f; } }
+		public int nameHash { get { return m_NameHash; } }
+		public bool IsName(string name) { return Animator.StringToHash(name) == m_NameHash; }
+	}
+
+	/// <summary>Keeps its parameters and current state; plays no animation.</summary>
+	public class Animator : Behaviour
+	{
+		readonly Dictionary<int, object> m_Params = new Dictionary<int, object>();
+		readonly HashSet<int> m_Triggers = new HashSet<int>();
+		public RuntimeAnimatorController runtimeAnimatorController;
+		public Avatar avatar;
+		public float speed = 1f;
+		public bool applyRootMotion;
+		internal int m_State;
+		internal float m_StateTime;
+
+		public static int StringToHash(string name) { return name == null ? 0 : name.GetHashCode(); }
+
+		public void SetBool(string name, bool value) { m_Params[StringToHash(name)] = value; }
+		public void SetBool(int id, bool value) { m_Params[id] = value; }
+		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
+		public bool GetBool(int id) { object v; return m_Params.TryGetValue(id, out v) && v is bool && (bool)v; }
+		public void SetFloat(string name, float value) { m_Params[StringToHash(name)] = value; }
+		public void SetFloat(int id, float value) { m_Params[id] = value; }
+		public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(name, value); }
+		public float GetFloat(string name) { object v; return m_Params.TryGetValue(StringToHash(name), out v) && v is float ? (float)v : 0f; }
+		public void SetInteger(string name, int value) { m_Params[StringToHash(name)] = value; }
+		public void SetInteger(int id, int value) { m_Params[id] = value; }
+		public int GetInteger(string name) { object v; return m_Params.TryGetValue(StringToHash(name), out v) && v is int ? (int)v : 0; }
+		public void SetTrigger(string name) { m_Triggers.Add(StringToHash(name)); }
+		public void SetTrigger(int id) { m_Triggers.Add(id); }
+		public void ResetTrigger(string name) { m_Triggers.Remove(StringToHash(name)); }
+		public bool IsTriggerSet(string name) { return m_Triggers.Contains(StringToHash(name)); }
+		public void Play(string stateName) { Play(stateName, 0, 0f); }
+		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
+		public void Play(string stateName, int layer, float normalizedTime) { m_State = StringToHash(stateName); m_StateTime = normalizedTime; }
+		public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) { m_State = stateNameHash; m_StateTime = normalizedTime; }
+		public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { m_NameHash = m_State, m_Time = m_StateTime }; }
+		public bool IsInTransition(int layerIndex) { return false; }
+		public void SetLayerWeight(int layerIndex, float weight) { }
+		public void SetIKPosition(AvatarIKGoal goal, Vector3 position) { }
+		public void SetIKPositionWeight(AvatarIKGoal goal, float value) { }
+		public void SetIKRotation(AvatarIKGoal goal, Quaternion rotation) { }
+		public void SetIKRotationWeight(AvatarIKGoal goal, float value) { }
+		public void SetLookAtPosition(Vector3 position) { }
+		public void SetLookAtWeight(float weight) { }
+		public void Rebind() { }
+		public void StopPlayback() { }
+	}
+
+	public class AnimationClip : Object
+	{
+		public float length = 1f;
+	}
+	public class AnimationState
+	{
+		public string name;
+		public float speed = 1f;
+		public float time;
+		public float normalizedTime;
+		public float length = 1f;
+		public AnimationClip clip;
+	}
+	public class Animation : Behaviour
+	{
+		public AnimationClip clip;
+		public bool playAutomatically = true;
+		public bool isPlaying { get; private set; }
+		public bool Play() { isPlaying = true; return true; }
+		public bool Play(string animation) { isPlaying = true; return true; }
+		public void Stop() { isPlaying = false; }
+		public void CrossFade(string animation) { isPlaying = true; }
+		public bool IsPlaying(string name) { return isPlaying; }
+		public AnimationState this[string name] { get { return new AnimationState { name = name, clip = clip }; } }
+	}
+}
