@@ -234,6 +234,7 @@ namespace UnityEngine
 		static readonly List<Invocation> s_Invokes = new List<Invocation>();
 		static readonly List<Object> s_DestroyQueue = new List<Object>();
 		static int s_Suspended;
+		static readonly List<GameObject> s_Pending = new List<GameObject>();
 		static float s_FixedAccumulator;
 
 
@@ -257,6 +258,16 @@ namespace UnityEngine
 		public static void RegisterScene(string name, Action build) { s_Scenes.Add(new KeyValuePair<string, Action>(name, build)); }
 		public static void RegisterResource(string path, Object asset) { s_Resources[path] = asset; }
 
+		/// <summary>An asset as Unity loads one: its fields are filled before Awake and OnEnable run.</summary>
+		public static T CreateAsset<T>(Action<T> fill) where T : ScriptableObject
+		{
+			T asset = (T)Activator.CreateInstance(typeof(T), true);
+			if (fill != null) fill(asset);
+			Messages.Call(asset, "Awake");
+			Messages.Call(asset, "OnEnable");
+			return asset;
+		}
+
 		/// <summary>Marks a built hierarchy as an asset (a prefab): no lifecycle, not in the scene.</summary>
 		public static T Asset<T>(T asset) where T : Object
 		{
@@ -277,8 +288,10 @@ namespace UnityEngine
 			public void Dispose()
 			{
 				if (--s_Suspended > 0) return;
-				foreach (GameObject go in s_Objects.ToArray())
-					if (go.transform.parent == null && !go.m_Destroyed) ActiveChanged(go);
+				GameObject[] batch = s_Pending.ToArray();
+				s_Pending.Clear();
+				foreach (GameObject go in batch)
+					foreach (Component c in go.m_Components.ToArray()) Refresh(c);
 			}
 		}
 
@@ -296,6 +309,7 @@ namespace UnityEngine
 			s_Resources.Clear();
 			History.Clear();
 			s_Suspended = 0;
+			s_Pending.Clear();
 			s_Quit = false;
 			s_FixedAccumulator = 0f;
 			Time.time = Time.unscaledTime = Time.fixedTime = Time.deltaTime = Time.unscaledDeltaTime = 0f;
@@ -397,10 +411,18 @@ namespace UnityEngine
 		}
 
 		internal static IEnumerable<GameObject> SceneObjects() { return s_Objects.ToArray(); }
-		internal static void Register(GameObject go) { s_Objects.Add(go); }
+		internal static void Register(GameObject go)
+		{
+			s_Objects.Add(go);
+			if (s_Suspended > 0) s_Pending.Add(go);
+		}
 		internal static void Unregister(GameObject go) { s_Objects.Remove(go); }
 		internal static void Track(Component c) { if (c is MonoBehaviour) s_Behaviours.Add((MonoBehaviour)c); }
-		internal static void Added(Component c) { Refresh(c); }
+		internal static void Added(Component c)
+		{
+			if (s_Suspended > 0 && !s_Pending.Contains(c.m_GameObject)) s_Pending.Add(c.m_GameObject);
+			Refresh(c);
+		}
 		internal static void QueueDestroy(Object o) { if (!s_DestroyQueue.Contains(o)) s_DestroyQueue.Add(o); }
 		internal static void Schedule(float at, Action action) { s_Invokes.Add(new Invocation { Action = action, At = at, Repeat = -1f }); }
 

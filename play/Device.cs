@@ -1,0 +1,95 @@
+// The start's device: one command a line, as a player's touches and keys would come, with the frames that pass.
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Play
+{
+	public static class Device
+	{
+		/// <summary>Game time that passes after each command, so its effects show before the next.</summary>
+		public const float Settle = 0.2f;
+		/// <summary>Game time given to the boot before the first command is read.</summary>
+		public const float Boot = 2f;
+
+		public static void Run(TextReader input)
+		{
+			Player.Seconds(Boot);
+			string line;
+			while (!Player.QuitRequested && (line = input.ReadLine()) != null)
+			{
+				if (!Execute(line)) break;
+			}
+		}
+
+		static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+		/// <summary>Runs one command; false on quit.</summary>
+		public static bool Execute(string line)
+		{
+			string[] parts = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (parts.Length == 0) return true;
+			switch (parts[0])
+			{
+				case "quit":
+					return false;
+				case "wait":
+					Player.Seconds(F(parts[1]));
+					return true;
+				case "tap":
+					Drag(new Vector2(F(parts[1]), F(parts[2])), new Vector2(F(parts[1]), F(parts[2])));
+					break;
+				case "drag":
+					Drag(new Vector2(F(parts[1]), F(parts[2])), new Vector2(F(parts[3]), F(parts[4])));
+					break;
+				case "key":
+					Input.Key((KeyCode)Enum.Parse(typeof(KeyCode), parts[1], true));
+					Player.Frame();
+					break;
+				case "click":
+					Click(line.Trim().Substring(5).Trim());
+					break;
+				default:
+					Debug.Log("Unknown command: " + line);
+					return true;
+			}
+			Player.Seconds(Settle);
+			return true;
+		}
+
+		static void Drag(Vector2 from, Vector2 to)
+		{
+			Input.Press(from);
+			Player.Frame();
+			const int steps = 10;
+			for (int i = 1; i <= steps; i++)
+			{
+				Input.Move(from + (to - from) * ((float)i / steps));
+				Player.Frame();
+			}
+			Input.Release(to);
+			Player.Frame();
+		}
+
+		/// <summary>A UI Button or Toggle by object path, else an OnGUI button by its label.</summary>
+		public static void Click(string path)
+		{
+			GameObject go = GameObject.Find(path);
+			if (go != null)
+			{
+				EventSystem events = EventSystem.current;
+				if (events != null) events.SetSelectedGameObject(go);
+				Button button = go.GetComponent<Button>();
+				Toggle toggle = go.GetComponent<Toggle>();
+				if (button != null && button.interactable) { Debug.Log("click " + path); button.onClick.Invoke(); return; }
+				if (toggle != null && toggle.interactable) { Debug.Log("click " + path); toggle.isOn = !toggle.isOn; return; }
+			}
+			GUI.PendingClick = path;
+			Player.Frame();
+			if (GUI.PendingClick != null) Debug.Log("Nothing to click at " + path);
+		}
+	}
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Globalization;
+using System.IO;
+using Play;
+using UnityEngine;
+
+/// <summary>Starts the game as play/ does, with its saved data in a fresh folder.</summary>
+static class Start
+{
+	public static string NewDataPath()
+	{
+		string path = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(path);
+		return path;
+	}
+
+	/// <summary>Boots the game and runs the device's commands, one a line.</summary>
+	public static void Run(string commands = "", string dataPath = null)
+	{
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		Player.Log = null;
+		Application.persistentDataPath = dataPath ?? NewDataPath();
+		Game.Setup();
+		Player.Launch();
+		Device.Run(new StringReader(commands));
+	}
+}
