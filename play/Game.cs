@@ -33,7 +33,16 @@ namespace Play
 			Player.RegisterScene("LevelSelectSvZ", BuildLevelSelect);
 			Player.RegisterScene("Bumper", () => { Required(); });
 			Player.RegisterScene("AudioSetup", () => { Obj("MasterAudio").AddComponent<MasterAudio>(); });
+			SetupSpin();
+			SetupServices();
 		}
+
+		// Each area of the game adds its own assets, scenes and menu entries in its own file.
+		static partial void SetupSpin();
+		static partial void SetupServices();
+		static partial void AddSpinToMenu(GameObject menu);
+		static partial void AddServicesToMenu(GameObject menu);
+		static partial void AddServicesToGameManager(GameObject gameManager);
 
 		/// <summary>The project's own layers, from 8 on.</summary>
 		static readonly string[] Layers = { "SceneColliders", "DynamicSceneColliders", "StaticGeometry", "DynamicGeometry", "Projectile", "Zombie", "Player", "Pickup" };
@@ -109,6 +118,7 @@ namespace Play
 				timer.m_GameTimeProp = Prop<CPropertyFloat>("GameTime");
 				timer.m_LevelTimeProp = Prop<CPropertyInt>("LevelTime");
 				go.AddComponent<CAnalytics>();
+				AddServicesToGameManager(go);
 			});
 			MakePrefab("AvatarManager", go => go.AddComponent<CAvatarManager>());
 			MakePrefab("SceneManager", go => go.AddComponent<CSceneManager>());
@@ -156,6 +166,9 @@ namespace Play
 			startUp.AddComponent<StartUp>();
 			startUp.AddComponent<CAppConfig>();
 			Obj("EventSystem").AddComponent<EventSystem>();
+			GameObject menu = Obj("LevelSelectMenu", null, typeof(Canvas));
+			AddSpinToMenu(menu);
+			AddServicesToMenu(menu);
 		}
 	}
 }
