@@ -2,6 +2,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using RALRENOR.Framework;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -74,10 +75,20 @@ namespace Play
 			Player.Frame();
 		}
 
+		/// <summary>The active object at the path; "#N" at its end picks the N-th of objects that share the path.</summary>
+		public static GameObject Find(string path)
+		{
+			int hash = path.LastIndexOf('#'), n = 1;
+			if (hash > 0 && int.TryParse(path.Substring(hash + 1), out n)) path = path.Substring(0, hash);
+			foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+				if (t.gameObject.GetPath() == path && --n == 0) return t.gameObject;
+			return null;
+		}
+
 		/// <summary>A UI Button or Toggle by object path, else an OnGUI button by its label.</summary>
 		public static void Click(string path)
 		{
-			GameObject go = GameObject.Find(path);
+			GameObject go = Find(path);
 			if (go != null)
 			{
 				EventSystem events = EventSystem.current;
@@ -90,6 +101,7 @@ namespace Play
 			GUI.PendingClick = path;
 			Player.Frame();
 			if (GUI.PendingClick != null) Debug.Log("Nothing to click at " + path);
+			GUI.PendingClick = null;
 		}
 	}
 }

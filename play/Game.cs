@@ -23,7 +23,8 @@ namespace Play
 			Player.Reset();
 			s_Props.Clear();
 			s_Prefabs.Clear();
-			Application.dataPath = Path.Combine(AppContext.BaseDirectory, "Data");
+			s_Items.Clear();
+			Application.dataPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Data");
 			for (int i = 0; i < Layers.Length; i++) LayerMask.Names[8 + i] = Layers[i];
 
 			using (Player.Suspend())
@@ -32,6 +33,7 @@ namespace Play
 			}
 			Player.RegisterScene("LevelSelectSvZ", BuildLevelSelect);
 			Player.RegisterScene("Bumper", () => { Required(); });
+			Player.RegisterScene("Gameplay2D", BuildGameplay);
 			Player.RegisterScene("AudioSetup", () => { Obj("MasterAudio").AddComponent<MasterAudio>(); });
 			SetupSpin();
 			SetupServices();
@@ -130,6 +132,7 @@ namespace Play
 				inv.m_PremiumCurrencyProp = Prop<CPropertyInt>("PremiumCurrency");
 				inv.m_PlayerXPProp = Prop<CPropertyInt>("PlayerXP");
 				inv.m_NewGameItems = new CInventory.CPlayerItem[0];
+				inv.m_PremiumCurrency = inv.m_CraftingCurrency = inv.m_WearablesInventory = inv.m_AmmoInventory = inv.m_UpgradesInventory = inv.m_BoostersInventory = new CGameItem[0];
 				inv.m_PlayerItems = new List<CInventory.CPlayerItem>();
 			});
 
@@ -141,6 +144,7 @@ namespace Play
 				screen.m_FadeTime = 0.5f;
 			});
 			Player.RegisterResource("SvZ/Canvas_LoadingOverlay", overlay);
+			MakeDirectory();
 		}
 
 		/// <summary>The CRequired that every scene holds: it instantiates the persistent managers once, in this order.</summary>
@@ -167,6 +171,7 @@ namespace Play
 			startUp.AddComponent<CAppConfig>();
 			Obj("EventSystem").AddComponent<EventSystem>();
 			GameObject menu = Obj("LevelSelectMenu", null, typeof(Canvas));
+			BuildMenu(menu);
 			AddSpinToMenu(menu);
 			AddServicesToMenu(menu);
 		}

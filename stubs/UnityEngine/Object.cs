@@ -542,9 +542,9 @@ namespace UnityEngine
 			foreach (Transform child in m_Transform.m_Children.ToArray()) child.gameObject.DestroyNow();
 			foreach (Component c in m_Components.ToArray())
 				if (!(c is Transform)) Player.Retire(c);
-			m_Transform.SetParent(null, false);
 			foreach (Component c in m_Components) c.m_Destroyed = true;
 			m_Destroyed = true;
+			m_Transform.SetParent(null, false);
 			Player.Unregister(this);
 		}
 	}

@@ -353,11 +353,12 @@ namespace UnityEngine
 			}
 
 			Broadcast("Update");
+			foreach (Animator animator in Object.FindObjectsOfType<Animator>())
+				if (animator.enabled) animator.Tick(Time.deltaTime);
 			RunInvokes();
 			RunCoroutines(Coroutine.Wait.Frame);
 			Broadcast("LateUpdate");
 			Broadcast("OnGUI");
-			GUI.PendingClick = null;
 			RunCoroutines(Coroutine.Wait.EndOfFrame);
 			Input.EndFrame();
 

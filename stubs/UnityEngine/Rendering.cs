@@ -348,51 +348,80 @@ namespace UnityEngine
 		public bool IsName(string name) { return Animator.StringToHash(name) == m_NameHash; }
 	}
 
-	/// <summary>Keeps its parameters and current state; plays no animation.</summary>
+	/// <summary>Keeps its parameters and current state; plays no animation, but its placeholder clips send their events.</summary>
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<int, object> m_Params = new Dictionary<int, object>();
 		readonly HashSet<int> m_Triggers = new HashSet<int>();
+		[SerializeField] List<Clip> m_Clips = new List<Clip>();
 		public RuntimeAnimatorController runtimeAnimatorController;
-		public Avatar avatar;
 		public float speed = 1f;
-		public bool applyRootMotion;
 		internal int m_State;
-		internal float m_StateTime;
+
+		[Serializable]
+		class Clip
+		{
+			public string When;
+			public float Length;
+			public string Event;
+			public float Left = -1f;
+		}
 
 		public static int StringToHash(string name) { return name == null ? 0 : name.GetHashCode(); }
 
-		public void SetBool(string name, bool value) { m_Params[StringToHash(name)] = value; }
-		public void SetBool(int id, bool value) { m_Params[id] = value; }
-		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-		public bool GetBool(int id) { object v; return m_Params.TryGetValue(id, out v) && v is bool && (bool)v; }
+		/// <summary>
+		/// The start's placeholder for a state's clip: entered when `when` holds (a state name that is played, or
+		/// "Parameter=value"), it sends `animationEvent` to this object after `length` seconds, as the clip's event would.
+		/// </summary>
+		public void AddClip(string when, float length, string animationEvent)
+		{
+			m_Clips.Add(new Clip { When = when, Length = length, Event = animationEvent });
+		}
+
+		void Enter(string when)
+		{
+			foreach (Clip clip in m_Clips)
+				if (clip.When == when && clip.Left < 0f) clip.Left = clip.Length;
+		}
+
+		internal void Tick(float dt)
+		{
+			foreach (Clip clip in m_Clips.ToArray())
+			{
+				if (clip.Left < 0f) continue;
+				clip.Left -= dt * speed;
+				if (clip.Left > 0f) continue;
+				clip.Left = -1f;
+				if (clip.Event != null) gameObject.SendMessage(clip.Event, SendMessageOptions.DontRequireReceiver);
+			}
+		}
+
+		void Set(string name, object value)
+		{
+			object old;
+			bool changed = !m_Params.TryGetValue(StringToHash(name), out old) || !value.Equals(old);
+			m_Params[StringToHash(name)] = value;
+			if (changed) Enter(name + "=" + value.ToString().ToLowerInvariant());
+		}
+
+		public void SetBool(string name, bool value) { Set(name, value); }
+		public bool GetBool(string name) { object v; return m_Params.TryGetValue(StringToHash(name), out v) && v is bool && (bool)v; }
 		public void SetFloat(string name, float value) { m_Params[StringToHash(name)] = value; }
-		public void SetFloat(int id, float value) { m_Params[id] = value; }
-		public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(name, value); }
 		public float GetFloat(string name) { object v; return m_Params.TryGetValue(StringToHash(name), out v) && v is float ? (float)v : 0f; }
-		public void SetInteger(string name, int value) { m_Params[StringToHash(name)] = value; }
-		public void SetInteger(int id, int value) { m_Params[id] = value; }
+		public void SetInteger(string name, int value) { Set(name, value); }
 		public int GetInteger(string name) { object v; return m_Params.TryGetValue(StringToHash(name), out v) && v is int ? (int)v : 0; }
-		public void SetTrigger(string name) { m_Triggers.Add(StringToHash(name)); }
-		public void SetTrigger(int id) { m_Triggers.Add(id); }
+		public void SetTrigger(string name) { m_Triggers.Add(StringToHash(name)); Enter(name); }
 		public void ResetTrigger(string name) { m_Triggers.Remove(StringToHash(name)); }
-		public bool IsTriggerSet(string name) { return m_Triggers.Contains(StringToHash(name)); }
-		public void Play(string stateName) { Play(stateName, 0, 0f); }
-		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
-		public void Play(string stateName, int layer, float normalizedTime) { m_State = StringToHash(stateName); m_StateTime = normalizedTime; }
-		public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) { m_State = stateNameHash; m_StateTime = normalizedTime; }
-		public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { m_NameHash = m_State, m_Time = m_StateTime }; }
-		public bool IsInTransition(int layerIndex) { return false; }
-		public void SetLayerWeight(int layerIndex, float weight) { }
+		public void Play(string stateName) { m_State = StringToHash(stateName); Enter(stateName); }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { m_NameHash = m_State }; }
+		public void StopPlayback() { }
+		public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(name, value); }
 		public void SetIKPosition(AvatarIKGoal goal, Vector3 position) { }
 		public void SetIKPositionWeight(AvatarIKGoal goal, float value) { }
 		public void SetIKRotation(AvatarIKGoal goal, Quaternion rotation) { }
 		public void SetIKRotationWeight(AvatarIKGoal goal, float value) { }
 		public void SetLookAtPosition(Vector3 position) { }
 		public void SetLookAtWeight(float weight) { }
-		public void Rebind() { }
-		public void StopPlayback() { }
 	}
 
 	public class AnimationClip : Object

@@ -9,22 +9,37 @@ namespace UnityEngine.Events
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 
+	[Serializable]
 	public class UnityEvent
 	{
+		[SerializeField] List<UnityAction> m_Persistent = new List<UnityAction>();
 		readonly List<UnityAction> m_Calls = new List<UnityAction>();
+		/// <summary>A call wired in the inspector (by the start): RemoveAllListeners leaves it, as in Unity.</summary>
+		public void AddPersistentListener(UnityAction call) { m_Persistent.Add(call); }
 		public void AddListener(UnityAction call) { m_Calls.Add(call); }
 		public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
 		public void RemoveAllListeners() { m_Calls.Clear(); }
-		public void Invoke() { foreach (UnityAction call in m_Calls.ToArray()) call(); }
+		public void Invoke()
+		{
+			foreach (UnityAction call in m_Persistent.ToArray()) call();
+			foreach (UnityAction call in m_Calls.ToArray()) call();
+		}
 	}
 
+	[Serializable]
 	public class UnityEvent<T0>
 	{
+		[SerializeField] List<UnityAction<T0>> m_Persistent = new List<UnityAction<T0>>();
 		readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
+		public void AddPersistentListener(UnityAction<T0> call) { m_Persistent.Add(call); }
 		public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
 		public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
 		public void RemoveAllListeners() { m_Calls.Clear(); }
-		public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in m_Calls.ToArray()) call(arg0); }
+		public void Invoke(T0 arg0)
+		{
+			foreach (UnityAction<T0> call in m_Persistent.ToArray()) call(arg0);
+			foreach (UnityAction<T0> call in m_Calls.ToArray()) call(arg0);
+		}
 	}
 }
 
@@ -99,13 +114,13 @@ namespace UnityEngine.UI
 
 	public class Button : Selectable
 	{
-		public class ButtonClickedEvent : UnityEvent { }
+		[Serializable] public class ButtonClickedEvent : UnityEvent { }
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
 	}
 
 	public class Toggle : Selectable
 	{
-		public class ToggleEvent : UnityEvent<bool> { }
+		[Serializable] public class ToggleEvent : UnityEvent<bool> { }
 		public ToggleEvent onValueChanged = new ToggleEvent();
 		bool m_IsOn;
 		public bool isOn
@@ -122,7 +137,7 @@ namespace UnityEngine.UI
 
 	public class Slider : Selectable
 	{
-		public class SliderEvent : UnityEvent<float> { }
+		[Serializable] public class SliderEvent : UnityEvent<float> { }
 		public SliderEvent onValueChanged = new SliderEvent();
 		public float minValue;
 		public float maxValue = 1f;
