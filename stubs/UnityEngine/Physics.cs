@@ -160,6 +160,11 @@ namespace UnityEngine
 			transform.position += velocity * dt;
 			float angle = angularVelocity.magnitude * dt * Mathf.Rad2Deg;
 			if (angle > 0f) transform.rotation = Quaternion.AngleAxis(angle, angularVelocity.normalized) * transform.rotation;
+		}
+
+		/// <summary>After the contacts are resolved, so a body resting on another can sleep.</summary>
+		internal void Settle()
+		{
 			bool still = velocity.magnitude < sleepVelocity && angularVelocity.magnitude < sleepAngularVelocity;
 			m_StillSteps = still ? m_StillSteps + 1 : 0;
 			if (m_StillSteps > 10) Sleep();
@@ -336,7 +341,8 @@ namespace UnityEngine
 		/// <summary>One fixed step: integrate the bodies, then find the overlaps, push solid ones apart and send the messages.</summary>
 		internal static void Step(float dt)
 		{
-			foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>())
+			Rigidbody[] bodies = Object.FindObjectsOfType<Rigidbody>();
+			foreach (Rigidbody rb in bodies)
 				if (!rb.isKinematic) rb.Integrate(dt);
 
 			List<Collider> colliders = Colliders();
@@ -355,18 +361,27 @@ namespace UnityEngine
 					now[(a, b)] = trigger;
 					if (!trigger) Separate(a, ra, ba, b, rb, bb);
 				}
+			foreach (Rigidbody rb in bodies)
+				if (!rb.isKinematic) rb.Settle();
 
 			foreach (KeyValuePair<(Collider, Collider), bool> pair in now)
 				Notify(pair.Key.Item1, pair.Key.Item2, pair.Value, s_Contacts.ContainsKey(pair.Key) ? "Stay" : "Enter");
 			foreach (KeyValuePair<(Collider, Collider), bool> pair in s_Contacts)
-				if (!now.ContainsKey(pair.Key)) Notify(pair.Key.Item1, pair.Key.Item2, pair.Value, "Exit");
+				if (!now.ContainsKey(pair.Key))
+				{
+					// A body whose solid contact has gone (its support moved away) wakes, as in Unity.
+					foreach (Collider c in new[] { pair.Key.Item1, pair.Key.Item2 })
+						if (!pair.Value && c && c.attachedRigidbody != null) c.attachedRigidbody.WakeUp();
+					Notify(pair.Key.Item1, pair.Key.Item2, pair.Value, "Exit");
+				}
 			s_Contacts = now;
 		}
 
 		/// <summary>Moves the dynamic body out along the axis of least overlap and stops it moving inwards.</summary>
 		static void Separate(Collider a, Rigidbody ra, Bounds ba, Collider b, Rigidbody rb, Bounds bb)
 		{
-			bool movesA = ra != null && !ra.isKinematic, movesB = rb != null && !rb.isKinematic;
+			bool movesA = ra != null && !ra.isKinematic && (ra.constraints & RigidbodyConstraints.FreezePosition) != RigidbodyConstraints.FreezePosition;
+			bool movesB = rb != null && !rb.isKinematic && (rb.constraints & RigidbodyConstraints.FreezePosition) != RigidbodyConstraints.FreezePosition;
 			if (!movesA && !movesB) return;
 			Vector3 delta = bb.center - ba.center;
 			Vector3 overlap = ba.extents + bb.extents - new Vector3(Math.Abs(delta.x), Math.Abs(delta.y), Math.Abs(delta.z));

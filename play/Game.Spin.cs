@@ -1,0 +1,69 @@
+// The start's set-up for the daily spin (J15): its scene, the popup that shows the prize, and the menu's way in.
+using System;
+using System.Reflection;
+using RALRENOR.App;
+using RALRENOR.Framework;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Play
+{
+	public static partial class Game
+	{
+		const string SpinScene = "DailySpin";
+
+		static partial void SetupSpin()
+		{
+			using (Player.Suspend())
+			{
+				MakePrefab("SpinPopup", go =>
+				{
+					const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+					CPopup popup = go.AddComponent<CPopup>();
+					Type spec = typeof(CPopup).GetNestedType("TextSpec", BindingFlags.NonPublic);
+					object body = Activator.CreateInstance(spec);
+					spec.GetField("id").SetValue(body, "body");
+					spec.GetField("component").SetValue(body, Obj("Body", go.transform, typeof(Text)).GetComponent<Text>());
+					Array fields = Array.CreateInstance(spec, 1);
+					fields.SetValue(body, 0);
+					typeof(CPopup).GetField("TextFields", any).SetValue(popup, fields);
+					typeof(CPopup).GetField("Buttons", any).SetValue(popup, Array.CreateInstance(typeof(CPopup).GetNestedType("ButtonSpec", BindingFlags.NonPublic), 0));
+				});
+			}
+			Player.RegisterScene(SpinScene, BuildSpin);
+		}
+
+		/// <summary>The wheel turns about z in place; the head waits above it until the drop.</summary>
+		static void BuildSpin()
+		{
+			Required();
+			GameObject spinner = Obj("Spinner", null, typeof(Rigidbody), typeof(ConstantForce), typeof(BoxCollider));
+			Rigidbody spinnerBody = spinner.GetComponent<Rigidbody>();
+			spinnerBody.useGravity = false;
+			spinnerBody.angularDrag = 1f;
+			spinnerBody.constraints = RigidbodyConstraints.FreezePosition | RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationY;
+			spinner.GetComponent<BoxCollider>().size = new Vector3(4f, 4f, 1f);
+			for (int i = 1; i <= 8; i++) Obj("Slot" + i, spinner.transform, typeof(SpriteRenderer));
+			GameObject head = Obj("Head", null, typeof(Rigidbody), typeof(SphereCollider), typeof(HeadInSlot));
+			head.transform.position = new Vector3(0f, 4f, 0f);
+			Obj("Pegs");
+			GameObject canvas = Obj("Canvas", null, typeof(Canvas));
+			DailySpin spin = Obj("DailySpin").AddComponent<DailySpin>();
+			spin.popupPrefab = s_Prefabs["SpinPopup"];
+			spin.spinnerBody = spinnerBody;
+			spin.headBody = head.GetComponent<Rigidbody>();
+			Obj("DropButton", canvas.transform, typeof(Button)).GetComponent<Button>().onClick.AddListener(spin.Spin);
+		}
+
+		static partial void AddSpinToMenu(GameObject menu)
+		{
+			GameObject button = Obj("DailySpinButton", menu.transform, typeof(Button));
+			CNavigation nav = button.AddComponent<CNavigation>();
+			nav.m_bSceneTransition = true;
+			nav.m_SceneName = SpinScene;
+			// In Unity onClick calls CNavigation.OnClick, which goes through the scene's CUIManager to Selected;
+			// the menu holds no CUIManager, so the button calls Selected itself.
+			button.GetComponent<Button>().onClick.AddListener(nav.Selected);
+		}
+	}
+}
