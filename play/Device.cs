@@ -78,8 +78,9 @@ namespace Play
 		/// <summary>The active object at the path; "#N" at its end picks the N-th of objects that share the path.</summary>
 		public static GameObject Find(string path)
 		{
-			int hash = path.LastIndexOf('#'), n = 1;
-			if (hash > 0 && int.TryParse(path.Substring(hash + 1), out n)) path = path.Substring(0, hash);
+			int hash = path.LastIndexOf('#'), n;
+			if (hash < 0 || !int.TryParse(path.Substring(hash + 1), out n)) return GameObject.Find(path);
+			path = path.Substring(0, hash);
 			foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
 				if (t.gameObject.GetPath() == path && --n == 0) return t.gameObject;
 			return null;
