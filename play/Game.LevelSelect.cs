@@ -34,6 +34,7 @@ namespace Play
 			NewProp<CPropertyBool>("MusicEnabled", true, p => p.m_ValueNewGame = true);
 			NewProp<CPropertyInt>("StoreTab");
 
+			MakeLevelAssets();
 			Directory = Player.CreateAsset<CLevelDirectory>(d => d.name = "LevelDirectory");
 			Directory.m_Chapters = new CChapterData[2];
 			for (int c = 0; c < 2; c++)

@@ -364,6 +364,7 @@ namespace UnityEngine
 			public string When;
 			public float Length;
 			public string Event;
+			public string Argument;
 			public float Left = -1f;
 		}
 
@@ -371,11 +372,12 @@ namespace UnityEngine
 
 		/// <summary>
 		/// The start's placeholder for a state's clip: entered when `when` holds (a state name that is played, or
-		/// "Parameter=value"), it sends `animationEvent` to this object after `length` seconds, as the clip's event would.
+		/// "Parameter=value"), it sends `animationEvent` (with its string argument, if any) to this object after
+		/// `length` seconds, as the clip's event would.
 		/// </summary>
-		public void AddClip(string when, float length, string animationEvent)
+		public void AddClip(string when, float length, string animationEvent, string argument = null)
 		{
-			m_Clips.Add(new Clip { When = when, Length = length, Event = animationEvent });
+			m_Clips.Add(new Clip { When = when, Length = length, Event = animationEvent, Argument = argument });
 		}
 
 		void Enter(string when)
@@ -392,7 +394,7 @@ namespace UnityEngine
 				clip.Left -= dt * speed;
 				if (clip.Left > 0f) continue;
 				clip.Left = -1f;
-				if (clip.Event != null) gameObject.SendMessage(clip.Event, SendMessageOptions.DontRequireReceiver);
+				if (clip.Event != null) gameObject.SendMessage(clip.Event, clip.Argument, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 
