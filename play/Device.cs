@@ -74,9 +74,10 @@ namespace Play
 			Player.Frame();
 		}
 
-		/// <summary>A UI Button or Toggle by object path, else an OnGUI button by its label.</summary>
+		/// <summary>An open alert's button by its caption, else a UI Button or Toggle by object path, else an OnGUI button by its label.</summary>
 		public static void Click(string path)
 		{
+			if (Prime31.EtceteraAndroid.PressAlertButton(path)) return;
 			GameObject go = GameObject.Find(path);
 			if (go != null)
 			{

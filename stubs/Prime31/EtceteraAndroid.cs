@@ -1,7 +1,8 @@
 // Stand-in for Prime31's Etcetera Android plugin: alerts and web views only log through Debug.Log; only the members the game calls.
 //
-// No alert button is ever pressed here, so EtceteraAndroidManager.alertButtonClickedEvent is never
-// raised. Theme numbers are Android's AlertDialog themes (3 holo light, 5 device default light).
+// The start's device presses a button of the last alert shown by its caption (PressAlertButton), which
+// raises EtceteraAndroidManager.alertButtonClickedEvent with that caption. Theme numbers are Android's
+// AlertDialog themes (3 holo light, 5 device default light).
 
 using System;
 using UnityEngine;
@@ -15,6 +16,23 @@ namespace Prime31
 
 	public static class EtceteraAndroid
 	{
+		static string[] s_alertButtons = new string[0];
+
+		/// <summary>
+		/// The start's device: presses the open alert's button with this caption; false when it has none.
+		/// </summary>
+		public static bool PressAlertButton(string caption)
+		{
+			if (Array.IndexOf(s_alertButtons, caption) < 0)
+			{
+				return false;
+			}
+			s_alertButtons = new string[0];
+			Log("alert button pressed: " + caption);
+			EtceteraAndroidManager.RaiseAlertButtonClicked(caption);
+			return true;
+		}
+
 		public enum AlertDialogTheme
 		{
 			DeviceDefaultLight = 5
@@ -37,11 +55,13 @@ namespace Prime31
 
 		public static void showAlert(string title, string message, string positiveButton)
 		{
+			s_alertButtons = new[] { positiveButton };
 			Log("showAlert \"" + title + "\": \"" + message + "\" [" + positiveButton + "]");
 		}
 
 		public static void showAlert(string title, string message, string positiveButton, string negativeButton)
 		{
+			s_alertButtons = new[] { positiveButton, negativeButton };
 			Log("showAlert \"" + title + "\": \"" + message + "\" [" + positiveButton + "] [" + negativeButton + "]");
 		}
 
@@ -59,8 +79,16 @@ namespace Prime31
 	public static class EtceteraAndroidManager
 	{
 		/// <summary>
-		/// (caption of the button pressed). Never raised: no alert button is pressed here.
+		/// (caption of the button pressed).
 		/// </summary>
 		public static event Action<string> alertButtonClickedEvent;
+
+		internal static void RaiseAlertButtonClicked(string caption)
+		{
+			if (alertButtonClickedEvent != null)
+			{
+				alertButtonClickedEvent(caption);
+			}
+		}
 	}
 }

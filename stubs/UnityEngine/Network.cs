@@ -43,7 +43,10 @@ namespace UnityEngine
 	{
 		readonly Task<long> m_Task;
 		public string ip { get; private set; }
-		public bool isDone { get { return m_Task.IsCompleted; } }
+		bool m_Looked;
+		/// <summary>True once an answer came, as in Unity; a ping that gets none never completes. Game time runs
+		/// ahead of the clock here, so the first look gives the answer up to 100 ms to come.</summary>
+		public bool isDone { get { if (!m_Looked) { m_Looked = true; m_Task.Wait(100); } return m_Task.IsCompleted && m_Task.Result >= 0; } }
 		/// <summary>Round trip in milliseconds, or -1 while waiting or when no answer came.</summary>
 		public int time { get { return m_Task.IsCompleted ? (int)m_Task.Result : -1; } }
 

@@ -12,7 +12,8 @@ namespace RALRENOR.Framework {
 		/// Being false, mobile data counts as no connection.
 		/// </summary>
 		private const bool allowCarrierDataNetwork = false;
-		private const string pingAddress = "8.8.8.8"; // Google Public DNS server
+		public static string pingAddress = "8.8.8.8"; // Google Public DNS server
+		public static string webCheckURL = "http://www.google.com";
 		private const float waitingTime = 2.0f;
 		
 		public bool bInternetIsAvailable = false;
@@ -138,7 +139,7 @@ namespace RALRENOR.Framework {
 			{
 				using (var client = new WebClient())
 				{
-					using (var stream = client.OpenRead("http://www.google.com"))
+					using (var stream = client.OpenRead(webCheckURL))
 					{
 						return true;
 					}
