@@ -534,7 +534,6 @@ namespace UnityEngine
 				else if (current is WaitForFixedUpdate) co.m_Wait = Coroutine.Wait.Fixed;
 				else if (current is Coroutine) { Coroutine inner = (Coroutine)current; co.m_Wait = Coroutine.Wait.Until; co.m_Until = () => inner.m_Done; }
 				else if (current is AsyncOperation) { AsyncOperation op = (AsyncOperation)current; co.m_Wait = Coroutine.Wait.Until; co.m_Until = () => op.isDone; }
-				else if (current is WWW) { WWW www = (WWW)current; co.m_Wait = Coroutine.Wait.Until; co.m_Until = () => www.isDone; }
 				else co.m_Wait = Coroutine.Wait.Frame;
 				return;
 			}
