@@ -96,7 +96,8 @@ namespace Play
 				if (events != null) events.SetSelectedGameObject(go);
 				Button button = go.GetComponent<Button>();
 				Toggle toggle = go.GetComponent<Toggle>();
-				if (button != null && button.interactable) { Debug.Log("click " + path); button.onClick.Invoke(); return; }
+				// The event system logs an exception from a click's handler and goes on, as Unity's ExecuteEvents does.
+				if (button != null && button.interactable) { Debug.Log("click " + path); try { button.onClick.Invoke(); } catch (Exception e) { Debug.LogException(e); } return; }
 				if (toggle != null && toggle.interactable) { Debug.Log("click " + path); toggle.isOn = !toggle.isOn; return; }
 			}
 			GUI.PendingClick = path;

@@ -167,6 +167,10 @@ namespace UnityEngine
 				Object mapped;
 				return map.TryGetValue(uo, out mapped) ? mapped : uo;
 			}
+			// A persistent call (inspector-wired event) on an object inside the copy calls the copy's object, as in Unity.
+			Delegate call = value as Delegate;
+			if (call != null && call.Target is Object && map.ContainsKey((Object)call.Target))
+				return Delegate.CreateDelegate(call.GetType(), map[(Object)call.Target], call.Method);
 			Type type = value.GetType();
 			if (type.IsPrimitive || type.IsEnum || value is string) return value;
 			if (type.IsArray)
