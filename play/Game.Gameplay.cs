@@ -104,18 +104,39 @@ namespace Play
 
 			CScoreItem kill = Player.CreateAsset<CScoreItem>(s => { s.name = "ZombieKill"; s.m_Value = 100; });
 			CScoreItem hit = Player.CreateAsset<CScoreItem>(s => { s.name = "ZombieHit"; s.m_Value = 10; });
-			MakePrefab("Zombie", go =>
-			{
-				go.AddComponent<Waypoint>().m_Nodes = new Waypoint.Node[0];
-				CWalkingZombie zombie = go.AddComponent<CWalkingZombie>();
-				zombie.m_Health = 1f;
-				zombie.m_ScoreItemOnKill = kill;
-				zombie.m_ScoreItemOnHit = hit;
-				GameObject body = Box("Body", go.transform, new Vector3(1f, 2f, 1f), "Zombie");
-				body.AddComponent<Rigidbody>().isKinematic = true;
-				body.AddComponent<Animator>();
-				Path(body.transform, "jt_Head");
-			});
+			foreach (CFloater.eFloaterType type in new[] { CFloater.eFloaterType.POINTS, CFloater.eFloaterType.BRAINS, CFloater.eFloaterType.HEADSHOT })
+				MakePrefab("Floater" + type, go =>
+				{
+					CFloater floater = go.AddComponent<CFloater>();
+					floater.m_Type = type;
+					floater.m_FloatMotion = CFloater.Motion.RISE_UP;
+					Obj("Text", go.transform, typeof(Text));
+				});
+			// A walker on its waypoints; the armed kind takes two hits and loses its arm to the first.
+			foreach (bool armed in new[] { false, true })
+				MakePrefab(armed ? "ArmedZombie" : "Zombie", go =>
+				{
+					go.AddComponent<Waypoint>().m_Nodes = new Waypoint.Node[0];
+					CWalkingZombie zombie = go.AddComponent<CWalkingZombie>();
+					zombie.m_Health = armed ? 2f : 1f;
+					zombie.m_DelayRagdoll = 0.5f;
+					zombie.m_ScoreItemOnKill = kill;
+					zombie.m_ScoreItemOnHit = hit;
+					GameObject body = Box("Body", go.transform, new Vector3(1f, 2f, 1f), "Zombie");
+					body.AddComponent<Rigidbody>().isKinematic = true;
+					body.AddComponent<Animator>();
+					Path(body.transform, "jt_Head");
+					if (!armed) return;
+					CDetachable detachable = go.AddComponent<CDetachable>();
+					detachable.m_NonVitalLimbsFirst = true;
+					GameObject severed = Obj("ArmSevered", go.transform, typeof(Rigidbody));
+					severed.SetActive(false);
+					detachable.m_Limbs = new[]
+					{
+						new CDetachable.Limb { Mesh = Path<MeshRenderer>(body.transform, "Z_left_arm"), Joint = Path<CharacterJoint>(body.transform, "ArmJoint"), Severed = severed.transform, Bonus = hit },
+						new CDetachable.Limb { Mesh = Path<MeshRenderer>(body.transform, "Z_hat"), IsVital = false, DetachWhenDead = true },
+					};
+				});
 			MakePrefab("StartCinematic", go =>
 			{
 				CCinematic cine = go.AddComponent<CCinematic>();
@@ -134,7 +155,7 @@ namespace Play
 				target.m_Elevation = 1f;
 				target.m_AngleAround = -90f;
 			});
-			foreach (string name in new[] { "Player", "Zombie", "StartCinematic" }) Player.RegisterResource(name, Prefab(name));
+			foreach (string name in new[] { "Player", "Zombie", "StartCinematic", "ArmedZombie" }) Player.RegisterResource(name, Prefab(name));
 		}
 
 		static CLevelData MakeLevel(int chapter, int level)
@@ -147,7 +168,7 @@ namespace Play
 				d.m_Filename = file + ".txt";
 				d.m_Orientation = CLevelData.Orientation.XY;
 				d.m_TilePrefabPack = s_Tiles;
-				d.m_Prefabs = new[] { new CLevelData.Prefab(Prefab("Player")), new CLevelData.Prefab(Prefab("Zombie")), new CLevelData.Prefab(Prefab("StartCinematic")) };
+				d.m_Prefabs = new[] { new CLevelData.Prefab(Prefab("Player")), new CLevelData.Prefab(Prefab("Zombie")), new CLevelData.Prefab(Prefab("StartCinematic")), new CLevelData.Prefab(Prefab("ArmedZombie")) };
 				d.m_ObjectData = File.ReadAllLines(System.IO.Path.Combine(Application.dataPath, file + ".objects.txt"));
 				d.m_Ammo = new[] { s_Ammo[0], s_Ammo[0], s_Ammo[1] };
 				d._ScoreForOneStar = 100;
@@ -186,7 +207,7 @@ namespace Play
 			Path(lineup.transform, "Ammo");
 			lineup.m_ScorePosition = Path(hud.transform, "Score").transform;
 			lineup.m_Spacing = 50f;
-			Obj("FloaterManager", canvas.transform).AddComponent<CFloaterManager>().m_FloaterPrefabs = new GameObject[0];
+			Obj("FloaterManager", canvas.transform).AddComponent<CFloaterManager>().m_FloaterPrefabs = new[] { Prefab("FloaterPOINTS"), Prefab("FloaterBRAINS"), Prefab("FloaterHEADSHOT") };
 
 			GameObject tutorial = Path(canvas.transform, "TutorialPopup");
 			Path(tutorial.transform, "Background/Container");

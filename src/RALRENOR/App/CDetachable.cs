@@ -38,8 +38,8 @@ public class CDetachable : MonoBehaviour
         }
 
         ~Limb() {
-            Collisions.onTriggerEnter = null;
-            Collisions.onTriggerExit = null;
+            Collisions?.onTriggerEnter = null;
+            Collisions?.onTriggerExit = null;
         }
     }
     

@@ -441,7 +441,7 @@ private bool LastZombieDoomed(CZombieController zombie)
 		return false;
 	}
 	// The prediction only runs at health of one or below, so one more hit is assumed to kill.
-	if (zombie.m_Health > 1f) {
+	if (zombie._currentHealth > 1f) {
 		return false;
 	}
 

@@ -192,7 +192,7 @@ namespace RALRENOR.App
             if (m_FireStarter)
             {
                 // With a zombie, it only ignites at health 2 or less.
-                if (zombie == null || zombie.m_Health <= 2)
+                if (zombie == null || zombie._currentHealth <= 2)
                     IgniteIfFlammable(other.gameObject);
             }
 

@@ -19,7 +19,7 @@ namespace RALRENOR.App
         [Header("PREFAB PROPERTIES:")]
         [Tooltip("Health points this Zombie starts out with")]
         public float m_Health;
-        protected float _currentHealth;
+        public float _currentHealth;
         protected Rigidbody _rigidbody;
         protected Animator _animator;
         protected CProjectile _projectileRef;
@@ -254,9 +254,9 @@ namespace RALRENOR.App
                 }
             }
 
-            // Started before m_IsDead is set; Update returns early on a dead zombie, so the
-            // ragdoll is not started from there as well.
+            // Started before m_IsDead is set, and marked so that Update does not start it again.
             StartCoroutine (Ragdoll());
+            _isRagdoll = true;
             m_IsDead = true;
 
             if (m_ScoreItemOnKill != null)

@@ -1,0 +1,134 @@
+using System.Collections.Generic;
+using RALRENOR.App;
+using RALRENOR.Framework;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Level 1: the player at x=2 and, on the floor, a walker at x=9 and an armed walker at x=12.</summary>
+public class FireTests
+{
+	const string Level1 = "click LevelSelectMenu/Chapters/Badges/ChapterBadge(Clone)\nclick LevelSelectMenu/Levels/Patches/Group 1/Level1/Unlocked/Button\nwait 5\nclick Canvas_InGame/TutorialPopup/Background/CloseButton\nwait 2";
+	const string AtFirstZombie = "drag 465 200 465 109";
+
+	static List<(string name, Dictionary<string, object> parameters)> Events()
+	{
+		return DeltaDNA.Singleton<DeltaDNA.DDNA>.Instance.RecordedEvents;
+	}
+
+	static void Release(Vector2 from, Vector2 to)
+	{
+		Input.Press(from);
+		Player.Frame();
+		Input.Move(to);
+		Player.Frame();
+		Input.Release(to);
+		Player.Frame();
+	}
+
+	[Fact]
+	public void ADragFromAboveFiresOneShotFromThePoolAndReportsIt()
+	{
+		Start.Run(Level1);
+		Events().Clear();
+		CAmmoLineup lineup = Object.FindObjectOfType<CAmmoLineup>();
+		int pooled = GameObject.Find("ObjectPool").transform.childCount;
+
+		Play.Device.Execute(AtFirstZombie);
+
+		Assert.Equal(2, lineup.Count);
+		Assert.Equal(pooled - 1, GameObject.Find("ObjectPool").transform.childCount);
+		Assert.Single(Events().FindAll(e => e.name == "ammoFired"));
+	}
+
+	[Fact]
+	public void ADragThatStartsInTheBottomOfTheScreenDoesNotFire()
+	{
+		Start.Run(Level1 + "\ndrag 465 40 465 60");
+		Assert.Equal(3, Object.FindObjectOfType<CAmmoLineup>().Count);
+	}
+
+	[Fact]
+	public void AStraightShotBouncesOffAWall()
+	{
+		Start.Run(Level1);
+		Release(new Vector2(94f, 262f), new Vector2(94f, 262f));
+		CProjectile arrow = Object.FindObjectOfType<CProjectile>();
+		float least = arrow.transform.position.x;
+		for (int i = 0; i < 20; i++)
+		{
+			Player.Frame();
+			least = Mathf.Min(least, arrow.transform.position.x);
+		}
+		Assert.InRange(least, 0.4f, 1f);
+		Assert.True(arrow.transform.position.x > least + 1f);
+	}
+
+	[Fact]
+	public void ALobbedShotFallsToTheFloor()
+	{
+		Start.Run(Level1);
+		CAmmoLineup lineup = Object.FindObjectOfType<CAmmoLineup>();
+		lineup.AddAmmo(Play.Game.Directory.m_Chapters[0].m_Levels[0].m_Ammo[2], true);
+		Release(new Vector2(300f, 400f), new Vector2(300f, 400f));
+		CProjectile grenade = Object.FindObjectOfType<CProjectile>();
+		Assert.Equal(CAmmo.PathType.Parabolic, grenade._ammo.m_PathType);
+		float highest = grenade.transform.position.y, lowestAfter = highest;
+		for (int i = 0; i < 60; i++)
+		{
+			Player.Frame();
+			float y = grenade.transform.position.y;
+			if (y > highest) highest = lowestAfter = y;
+			lowestAfter = Mathf.Min(lowestAfter, y);
+		}
+		Assert.True(highest > 4f);
+		Assert.InRange(lowestAfter, 0.4f, 1.2f);
+	}
+
+	[Fact]
+	public void AShotKillsAndScoresAndTakesTheNextZombiesArm()
+	{
+		Start.Run(Level1);
+		Events().Clear();
+		Transform walker = GameObject.Find("Level/Characters/Zombie/Body").transform;
+		float before = walker.position.x;
+		Play.Device.Execute("wait 0.5");
+		Assert.NotEqual(before, walker.position.x);
+
+		Play.Device.Execute(AtFirstZombie);
+		Play.Device.Execute("wait 1");
+
+		Assert.True(GameObject.Find("Level/Characters/Zombie").GetComponent<CZombieController>().m_IsDead);
+		Assert.Equal(1, CServices.Instance.metrics.GetCounter("LevelZombiesKilled"));
+		Assert.Single(Events().FindAll(e => e.name == "zombieKilled"));
+		Assert.Equal(110, Play.Game.Prop<CPropertyInt>("LevelScore").Value);
+		Assert.Contains("leftarm DETACHED!", Player.History);
+		Assert.Equal("Characters", GameObject.Find("ArmSevered").transform.parent.name);
+	}
+
+	[Fact]
+	public void TheLastZombieOneHitFromDeathSlowsTimeForTheShotHeadingAtIt()
+	{
+		Start.Run(Level1);
+		Play.Device.Execute(AtFirstZombie);
+		bool slowed = Time.timeScale == 0.1f;
+		for (int i = 0; i < 60 && !slowed; i++)
+		{
+			Player.Frame();
+			slowed = Time.timeScale == 0.1f;
+		}
+		Assert.True(slowed);
+	}
+
+	[Fact]
+	public void AKilledZombieTurnsRagdollOnlyAfterItsDelay()
+	{
+		Start.Run(Level1);
+		CZombieController walker = GameObject.Find("Level/Characters/Zombie").GetComponent<CZombieController>();
+		Release(new Vector2(465f, 200f), new Vector2(465f, 109f));
+		while (!walker.m_IsDead) Player.Frame();
+		float died = Time.time;
+		while (walker != null) Player.Frame();
+		float delay = Play.Game.Prefab("Zombie").GetComponent<CZombieController>().m_DelayRagdoll;
+		Assert.InRange(Time.time - died, delay - 0.06f, delay + 0.06f);
+	}
+}
