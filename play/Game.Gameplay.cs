@@ -31,7 +31,8 @@ namespace Play
 
 			GameObject wall = MakePrefab("Wall", go =>
 			{
-				Box("Block", go.transform, Vector3.one, "StaticGeometry");
+				Obj("Block", go.transform, typeof(BoxCollider)).layer = LayerMask.NameToLayer("StaticGeometry");
+				Obj("Mesh", go.transform, typeof(MeshFilter), typeof(MeshRenderer)).GetComponent<MeshFilter>().mesh = TileMesh();
 				go.layer = LayerMask.NameToLayer("StaticGeometry");
 			});
 			s_Tiles = Player.CreateAsset<CTilePrefabPack>(p => p.tilePrefabs = new[] { new CTilePrefab { id = (int)CTileMap.ID.WALL00, prefab = wall } });

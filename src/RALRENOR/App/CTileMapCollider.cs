@@ -17,7 +17,7 @@ public class CTileMapCollider : MonoBehaviour
 		int multiplier = 1;
 
 		bool bFoundEnd = false;
-		while (!bFoundEnd)
+		while (!bFoundEnd && x >= 0)
 		{
 			int cell = m_TileMap.GetCell(layerIndex, x, y, false);
 			if ((cell >= (int)CTileMap.ID.NUMBER_0) && (cell <= (int)CTileMap.ID.NUMBER_9))
