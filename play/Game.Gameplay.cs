@@ -215,6 +215,7 @@ namespace Play
 			loader.m_CurrentLevelIndex = Prop<CPropertyInt>("LevelIndex");
 			loader.m_TutorialPopup = tutorial.transform;
 			loader.m_MusicEnabled = Prop<CPropertyBool>("MusicEnabled");
+			AddUIToGameplay(canvas.transform);
 		}
 	}
 }

@@ -130,6 +130,7 @@ namespace Play
 			quick.IndexToSet = 1;
 			quick.ChapterIndexProperty = Prop<CPropertyInt>("ChapterIndex");
 			quick.LevelIndexProperty = Prop<CPropertyInt>("LevelIndex");
+			AddUIToMenu(menu);
 		}
 	}
 }

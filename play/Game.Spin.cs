@@ -28,6 +28,7 @@ namespace Play
 					fields.SetValue(body, 0);
 					typeof(CPopup).GetField("TextFields", any).SetValue(popup, fields);
 					typeof(CPopup).GetField("Buttons", any).SetValue(popup, Array.CreateInstance(typeof(CPopup).GetNestedType("ButtonSpec", BindingFlags.NonPublic), 0));
+					AddPopupClose(go, "LevelSelectSvZ");
 				});
 			}
 			Player.RegisterScene(SpinScene, BuildSpin);
@@ -37,6 +38,7 @@ namespace Play
 		static void BuildSpin()
 		{
 			Required();
+			AddBackToSpin();
 			GameObject spinner = Obj("Spinner", null, typeof(Rigidbody), typeof(ConstantForce), typeof(BoxCollider));
 			Rigidbody spinnerBody = spinner.GetComponent<Rigidbody>();
 			spinnerBody.useGravity = false;
@@ -61,9 +63,8 @@ namespace Play
 			CNavigation nav = button.AddComponent<CNavigation>();
 			nav.m_bSceneTransition = true;
 			nav.m_SceneName = SpinScene;
-			// In Unity onClick calls CNavigation.OnClick, which goes through the scene's CUIManager to Selected;
-			// the menu holds no CUIManager, so the button calls Selected itself.
-			button.GetComponent<Button>().onClick.AddListener(nav.Selected);
+			// onClick calls CNavigation.OnClick, which goes through the menu's CUIManager to Selected.
+			button.GetComponent<Button>().onClick.AddPersistentListener(nav.OnClick);
 		}
 	}
 }

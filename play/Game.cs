@@ -37,11 +37,13 @@ namespace Play
 			Player.RegisterScene("AudioSetup", () => { Obj("MasterAudio").AddComponent<MasterAudio>(); });
 			SetupSpin();
 			SetupServices();
+			SetupUI();
 		}
 
 		// Each area of the game adds its own assets, scenes and menu entries in its own file.
 		static partial void SetupSpin();
 		static partial void SetupServices();
+		static partial void SetupUI();
 		static partial void AddSpinToMenu(GameObject menu);
 		static partial void AddServicesToMenu(GameObject menu);
 		static partial void AddServicesToGameManager(GameObject gameManager);

@@ -167,6 +167,10 @@ namespace UnityEngine
 				Object mapped;
 				return map.TryGetValue(uo, out mapped) ? mapped : uo;
 			}
+			// A persistent UI call on one of the copied components calls that component's copy.
+			Delegate call = value as Delegate;
+			Object target;
+			if (call != null && call.Target is Object && map.TryGetValue((Object)call.Target, out target)) return Delegate.CreateDelegate(call.GetType(), target, call.Method);
 			Type type = value.GetType();
 			if (type.IsPrimitive || type.IsEnum || value is string) return value;
 			if (type.IsArray)

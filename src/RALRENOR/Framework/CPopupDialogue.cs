@@ -362,11 +362,21 @@ namespace RALRENOR.Framework
         public void PopupButtonB()
         {
             Debug.Log("ButtonB");
+
+            if (ListenersDelegate[1] != null)
+            {
+                ListenersDelegate[1](this, m_Objects[1]);
+            }
         }
         //--------------------------------------------------------------
         public void PopupButtonC()
         {
             Debug.Log("ButtonC");
+
+            if (ListenersDelegate[2] != null)
+            {
+                ListenersDelegate[2](this, m_Objects[2]);
+            }
         }
 
         public bool destroyOnDeactivate

@@ -84,6 +84,8 @@ namespace RALRENOR.Framework
                         ((CPropertyBool)prop).Reset();
                     else if ( prop is CPropertyFloat )
                         ((CPropertyFloat)prop).Reset();
+                    else if ( prop is CPropertyString )
+                        ((CPropertyString)prop).Reset();
                 }
             }
         }

@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using RALRENOR.Framework;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class UITests
+{
+	const string Level1 = "click LevelSelectMenu/Chapters/Badges/ChapterBadge(Clone)\nclick LevelSelectMenu/Levels/Patches/Group 1/Level1/Unlocked/Button\nwait 5\nclick Canvas_InGame/TutorialPopup/Background/CloseButton";
+	const string Help = "click LevelSelectMenu/OptionsButton\nclick LevelSelectMenu/Panel_Settings/Tabs/About\nclick LevelSelectMenu/Panel_Settings/About/HelpButton";
+
+	[Fact]
+	public void EscapeInALevelPausesItAndResumeRunsItAgain()
+	{
+		Start.Run(Level1);
+		List<GameEvent> fired = new List<GameEvent>();
+		foreach (GameEvent e in new[] { GameEvent.BEGIN_PAUSE, GameEvent.PAUSED, GameEvent.RESUME, GameEvent.RUNNING })
+			CServices.Instance.gameManager.Subscribe(e, data => fired.Add(e));
+		Play.Device.Execute("key Escape");
+
+		// The manager's own handler comes first and fires the next event before ours hears the first.
+		Assert.Equal(new[] { GameEvent.PAUSED, GameEvent.BEGIN_PAUSE }, fired);
+		Rigidbody body = Object.FindObjectOfType<CPauseSubscriber>().GetComponent<Rigidbody>();
+		Assert.True(body.IsSleeping());
+		Assert.False(Object.FindObjectOfType<EventSounds>().enabled);
+		CPropertyFloat time = Play.Game.Prop<CPropertyFloat>("GameTime");
+		float paused = time.Value;
+
+		Play.Device.Execute("click Canvas_InGame/Panel_Pause/ResumeButton");
+		Assert.Equal(new[] { GameEvent.RUNNING, GameEvent.RESUME }, fired.GetRange(2, 2));
+		Assert.Null(GameObject.Find("Canvas_InGame/Panel_Pause"));
+		Assert.True(Object.FindObjectOfType<EventSounds>().enabled);
+		Assert.True(time.Value > paused);
+	}
+
+	[Fact]
+	public void EachPopupButtonCallsItsOwnListenerAndClosingHidesThenDestroysIt()
+	{
+		Start.Run(Help);
+		CPopupDialogue popup = Object.FindObjectOfType<CPopupDialogue>();
+		List<int> heard = new List<int>();
+		foreach (int slot in new[] { 0, 1, 2, -1 }) popup.Subscribe(slot, (p, o) => heard.Add(slot), null);
+		Assert.Equal("Help", GameObject.Find("LevelSelectMenu/PopupDialogue(Clone)/Panel_Header/Text").GetComponent<Text>().text);
+		Assert.Equal(1, PlayerPrefs.GetInt("POPUP_VISBLE"));
+
+		foreach (string button in new[] { "ButtonA", "ButtonB", "ButtonC", "Button_CLOSE" })
+			Play.Device.Execute("click LevelSelectMenu/PopupDialogue(Clone)/" + button);
+		Assert.Equal(new[] { 0, 1, 2, -1 }, heard);
+		Assert.True(popup != null);
+		Play.Device.Execute("wait 0.5");
+		Assert.True(popup == null);
+		Assert.Equal(0, PlayerPrefs.GetInt("POPUP_VISBLE"));
+	}
+
+	[Fact]
+	public void TurningTheMusicOffStopsThePlaylistAndStaysOffAfterARestart()
+	{
+		string path = Start.NewDataPath();
+		Start.Run("click LevelSelectMenu/OptionsButton\nclick LevelSelectMenu/Panel_Settings/Audio/MusicToggle\nclick LevelSelectMenu/Panel_Settings/BackButton", path);
+		Assert.False(MasterAudio.IsPlaylistPlaying);
+		Assert.Null(GameObject.Find("LevelSelectMenu/Panel_Settings"));
+
+		Start.Run("click LevelSelectMenu/OptionsButton", path);
+		Assert.False(MasterAudio.IsPlaylistPlaying);
+		Assert.False(GameObject.Find("LevelSelectMenu/Panel_Settings/Audio/MusicToggle").GetComponent<Toggle>().isOn);
+	}
+
+	[Fact]
+	public void LeavingTheMenuResetsThePopupTexts()
+	{
+		Start.Run(Help + "\nclick LevelSelectMenu/DailySpinButton\nwait 1");
+		Assert.Equal("", Play.Game.Prop<CPropertyString>("PopupHeader").Value);
+	}
+}
