@@ -38,12 +38,14 @@ namespace Play
 			SetupSpin();
 			SetupServices();
 			SetupStore();
+			SetupUI();
 		}
 
 		// Each area of the game adds its own assets, scenes and menu entries in its own file.
 		static partial void SetupSpin();
 		static partial void SetupServices();
 		static partial void SetupStore();
+		static partial void SetupUI();
 		static partial void AddSpinToMenu(GameObject menu);
 		static partial void AddServicesToMenu(GameObject menu);
 		static partial void AddServicesToGameManager(GameObject gameManager);
