@@ -11,6 +11,11 @@ namespace Play
 	public static partial class Game
 	{
 		static CTilePrefabPack s_Tiles;
+		/// <summary>The prefabs that level object data names by index ("id=N").</summary>
+		static readonly System.Collections.Generic.List<string> s_LevelPrefabs = new System.Collections.Generic.List<string>();
+
+		// The level objects (breakables, explosives, switches...) add their prefabs to s_LevelPrefabs in their own file.
+		static partial void MakeObjectAssets();
 		static CAmmo[] s_Ammo;
 
 		/// <summary>A plain box: a collider and a placeholder mesh.</summary>
@@ -156,7 +161,10 @@ namespace Play
 				target.m_Elevation = 1f;
 				target.m_AngleAround = -90f;
 			});
-			foreach (string name in new[] { "Player", "Zombie", "StartCinematic", "ArmedZombie" }) Player.RegisterResource(name, Prefab(name));
+			s_LevelPrefabs.Clear();
+			s_LevelPrefabs.AddRange(new[] { "Player", "Zombie", "StartCinematic", "ArmedZombie" });
+			MakeObjectAssets();
+			foreach (string name in s_LevelPrefabs) Player.RegisterResource(name, Prefab(name));
 		}
 
 		static CLevelData MakeLevel(int chapter, int level)
@@ -169,7 +177,7 @@ namespace Play
 				d.m_Filename = file + ".txt";
 				d.m_Orientation = CLevelData.Orientation.XY;
 				d.m_TilePrefabPack = s_Tiles;
-				d.m_Prefabs = new[] { new CLevelData.Prefab(Prefab("Player")), new CLevelData.Prefab(Prefab("Zombie")), new CLevelData.Prefab(Prefab("StartCinematic")), new CLevelData.Prefab(Prefab("ArmedZombie")) };
+				d.m_Prefabs = s_LevelPrefabs.ConvertAll(name => new CLevelData.Prefab(Prefab(name))).ToArray();
 				d.m_ObjectData = File.ReadAllLines(System.IO.Path.Combine(Application.dataPath, file + ".objects.txt"));
 				d.m_Ammo = new[] { s_Ammo[0], s_Ammo[0], s_Ammo[1] };
 				d._ScoreForOneStar = 100;

@@ -543,9 +543,10 @@ namespace UnityEngine
 		internal override void DestroyNow()
 		{
 			if (m_Destroyed) return;
-			foreach (Transform child in m_Transform.m_Children.ToArray()) child.gameObject.DestroyNow();
+			// The parent hears OnDisable/OnDestroy while its children still stand, then the children go.
 			foreach (Component c in m_Components.ToArray())
 				if (!(c is Transform)) Player.Retire(c);
+			foreach (Transform child in m_Transform.m_Children.ToArray()) child.gameObject.DestroyNow();
 			foreach (Component c in m_Components) c.m_Destroyed = true;
 			m_Destroyed = true;
 			m_Transform.SetParent(null, false);
