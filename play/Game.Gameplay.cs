@@ -140,7 +140,7 @@ namespace Play
 					detachable.m_Limbs = new[]
 					{
 						new CDetachable.Limb { Mesh = Path<MeshRenderer>(body.transform, "Z_left_arm"), Joint = Path<CharacterJoint>(body.transform, "ArmJoint"), Severed = severed.transform, Bonus = hit },
-						new CDetachable.Limb { Mesh = Path<MeshRenderer>(body.transform, "Z_hat"), IsVital = false, DetachWhenDead = true },
+						new CDetachable.Limb { Mesh = Path<MeshRenderer>(body.transform, "Z_hat"), Invulnerable = true, DetachWhenDead = true },
 					};
 				});
 			MakePrefab("StartCinematic", go =>
@@ -164,6 +164,7 @@ namespace Play
 			s_LevelPrefabs.Clear();
 			s_LevelPrefabs.AddRange(new[] { "Player", "Zombie", "StartCinematic", "ArmedZombie" });
 			MakeObjectAssets();
+			MakeOutcomeAssets();
 			foreach (string name in s_LevelPrefabs) Player.RegisterResource(name, Prefab(name));
 		}
 
@@ -246,6 +247,7 @@ namespace Play
 			loader.m_TutorialPopup = tutorial.transform;
 			loader.m_MusicEnabled = Prop<CPropertyBool>("MusicEnabled");
 			AddUIToGameplay(canvas.transform);
+			AddOutcomeToGameplay(canvas.transform);
 		}
 	}
 }

@@ -85,7 +85,7 @@ public class FireTests
 	}
 
 	[Fact]
-	public void AShotKillsAndScoresAndTakesTheNextZombiesArm()
+	public void AShotKillsScoresAndTakesTheArmedZombiesArmBeforeItsRicochetKillsIt()
 	{
 		Start.Run(Level1);
 		Events().Clear();
@@ -95,12 +95,13 @@ public class FireTests
 		Assert.NotEqual(before, walker.position.x);
 
 		Play.Device.Execute(AtFirstZombie);
-		Play.Device.Execute("wait 1");
+		Play.Device.Execute("wait 3");
 
-		Assert.True(GameObject.Find("Level/Characters/Zombie").GetComponent<CZombieController>().m_IsDead);
-		Assert.Equal(1, CServices.Instance.metrics.GetCounter("LevelZombiesKilled"));
-		Assert.Single(Events().FindAll(e => e.name == "zombieKilled"));
-		Assert.Equal(110, Play.Game.Prop<CPropertyInt>("LevelScore").Value);
+		Assert.All(Object.FindObjectsOfType<CWalkingZombie>(), z => Assert.True(z.m_IsDead));
+		Assert.Equal(2, CServices.Instance.metrics.GetCounter("LevelZombiesKilled"));
+		Assert.Equal(2, Events().FindAll(e => e.name == "zombieKilled").Count);
+		// Two kills of 100, the arm's 10, and 50 for each unused shot once the level is won.
+		Assert.Equal(310, Play.Game.Prop<CPropertyInt>("LevelScore").Value);
 		Assert.Contains("leftarm DETACHED!", Player.History);
 		Assert.Equal("Characters", GameObject.Find("ArmSevered").transform.parent.name);
 	}

@@ -96,8 +96,7 @@ public class CAmmoLineup : MonoBehaviour {
 		_dirty |= v;
 	}
 	/// <summary>
-	/// Returns null on empty; the icon is destroyed at the end of the frame, so childCount still
-	/// includes it this frame.
+	/// Returns null on empty; the icon goes at once, so calls in one frame each remove their own.
 	/// </summary>
 	public CAmmo UseAmmo()
 	{
@@ -106,7 +105,7 @@ public class CAmmoLineup : MonoBehaviour {
 			return null;
 		
 		//Remove Display Icon
-		Destroy(_ammoContainer.GetChild(0).gameObject);
+		DestroyImmediate(_ammoContainer.GetChild(0).gameObject);
 		
 		CAmmo ammo = _arsenal[0];
 		_arsenal.RemoveAt(0);

@@ -52,6 +52,12 @@ private void Start()
 	_gm.Subscribe(GameEvent.INITIALIZING, OnGameStart);
 }
 
+private void OnDestroy()
+{
+	_gm.Unsubscribe(GameEvent.INITIALIZING, OnGameStart);
+	_gm.Unsubscribe(GameEvent.RUNNING, OnGameTick);
+}
+
 
 //============================================================================
 //		OnGameStart ()                                        

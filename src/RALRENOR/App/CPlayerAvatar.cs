@@ -38,7 +38,6 @@ namespace RALRENOR.App
 		public void Initialize()
 		{
 			CommonInit();
-			Handlers_Prepare();
 			GameObject.FindObjectOfType<CAvatarManager>().RegisterPlayer( this );
 			// Relies on Awake having already cached _weaponControl and _level, so Initialize must
 			// not run before Awake.

@@ -311,7 +311,7 @@ public class CPowerup : MonoBehaviour
 			m_FailedLevelProperty.Value = false;
 
 		// Tells the game-over check a new round has begun before unpausing.
-		CGameOverCheck gameOverCheck = CRequired.Lookup<CGameManager>().GetComponent<CGameOverCheck>();
+		CGameOverCheck gameOverCheck = FindObjectOfType<CGameOverCheck>();
 		gameOverCheck.OnGameStart(null);
 
 			m_GamePauseProperty.Value = false;

@@ -47,8 +47,9 @@ namespace RALRENOR.Framework
             /////////////////
             //ZOMBIE RELATED
             /////////////////
-            // reset brain count on level start
+            // reset brain count on level start, and the counter it is read back from each frame
             m_RefTotalKillsProperty.Value = 0;
+            CServices.Instance.metrics.SetCounter("LevelZombiesKilled", 0);
 
             // Unpausing and clearing the flags also happens before resubscribing, so no events
             // fire for the reset values.
@@ -184,6 +185,7 @@ namespace RALRENOR.Framework
 
 		public void LoseGameLevel(CProperty<bool> pProp)
 		{
+            if( !pProp.Value ) { return; }
             Debug.Log("CGameManager::LoseGameLevel");
 			// Losing pauses the game, which raises the pause events before analytics is told.
 			m_RefPauseProperty.Value = true;

@@ -1,0 +1,105 @@
+using System.Collections.Generic;
+using Prime31;
+using RALRENOR.App;
+using RALRENOR.Framework;
+using UnityEngine;
+using Xunit;
+
+public class OutcomeTests
+{
+	const string Level1 = "click LevelSelectMenu/Chapters/Badges/ChapterBadge(Clone)\nclick LevelSelectMenu/Levels/Patches/Group 1/Level1/Unlocked/Button\nwait 5\nclick Canvas_InGame/TutorialPopup/Background/CloseButton\nwait 2\n";
+	const string Level2 = "click LevelSelectMenu/QuickPlay\nwait 7\n";
+	const string ShotsAtTheWall = "drag 94 262 94 262\nwait 3\ndrag 94 262 94 262\nwait 3\ndrag 94 262 94 262\nwait 6";
+	const string Powerups = "click Canvas_InGame/Panel_HUD/Powerups/";
+
+	static string Saved(params (string key, int value)[] prefs)
+	{
+		string path = Start.NewDataPath();
+		Application.persistentDataPath = path;
+		foreach (var pref in prefs) PlayerPrefs.SetInt(pref.key, pref.value);
+		return path;
+	}
+
+	static List<(string name, Dictionary<string, object> parameters)> Events()
+	{
+		return DeltaDNA.Singleton<DeltaDNA.DDNA>.Instance.RecordedEvents;
+	}
+
+	static T Prop<T>(string id) where T : CBaseProperty { return Play.Game.Prop<T>(id); }
+
+	[Fact]
+	public void KillingBothZombiesWinsWithStarsSavedAndNextLoadsLevelTwo()
+	{
+		Start.Run(Level1 + "drag 465 200 465 109\nwait 6\nclick Canvas_InGame/Panel_HUD/DebugObjectives");
+
+		Assert.NotNull(GameObject.Find("Canvas_InGame/Panel_Win/Panel/Stars/Star3"));
+		Assert.Equal(3, PlayerPrefs.GetInt("level1_1_starswon"));
+		Assert.Equal(310, PlayerPrefs.GetInt("level1_1_bestscore"));
+		Assert.Contains(PlayGameServices.submittedScores, s => s.score == 310);
+		Assert.Contains(Events(), e => e.name == "levelCompleted");
+		Assert.Equal("Win", MasterAudio.CurrentPlaylistName);
+		Assert.True(Prop<CPropertyBool>("ObjectiveDone").Value);
+
+		Player.History.Clear();
+		Play.Device.Execute("click Canvas_InGame/Panel_Win/Panel/NextButton");
+		Play.Device.Execute("wait 1");
+		Assert.Equal(1, Prop<CPropertyInt>("LevelIndex").Value);
+		Assert.Equal("Level 1-2", Prop<CPropertyString>("CurrentLevelName").Value);
+		Assert.Equal(0, Prop<CPropertyInt>("TotalKills").Value);
+		Assert.Single(Player.History.FindAll(l => l == "<<< GAME START! >>>"));
+	}
+
+	[Fact]
+	public void AfterAChaptersLastLevelNextReportsTheAchievementAndGoesToLevelSelect()
+	{
+		PlayGameServices.unlockedAchievements.Clear();
+		Start.Run(Level2 + Powerups + "KillAll\nwait 3\nclick Canvas_InGame/Panel_Win/Panel/NextButton\nwait 1", Saved(("KillAll", 1)));
+
+		Assert.Equal("LevelSelectSvZ", Application.loadedLevelName);
+		Assert.Contains("ACHIEVEMENT_ID_1", PlayGameServices.unlockedAchievements);
+	}
+
+	[Fact]
+	public void RunningOutOfShotsLosesOnceAndContinueResumes()
+	{
+		Start.Run(Level1 + ShotsAtTheWall);
+		Assert.True(Prop<CPropertyBool>("LevelFailed").Value);
+		Assert.True(CServices.Instance.gameManager.IsPaused);
+		Assert.NotNull(GameObject.Find("Canvas_InGame/Panel_LoseLevel"));
+
+		Play.Device.Execute("click Canvas_InGame/Panel_LoseLevel/Continue");
+		Assert.False(CServices.Instance.gameManager.IsPaused);
+		Assert.Null(GameObject.Find("Canvas_InGame/Panel_LoseLevel"));
+		Assert.Equal(3, Object.FindObjectOfType<CAmmoLineup>().Count);
+		Assert.Single(Events().FindAll(e => e.name == "levelLost"));
+	}
+
+	[Fact]
+	public void RestartAfterALossPlaysTheLevelAgainWithOnePlayer()
+	{
+		Start.Run(Level1 + ShotsAtTheWall + "\nclick Canvas_InGame/Panel_LoseLevel/Restart\nwait 5\nclick Canvas_InGame/TutorialPopup/Background/CloseButton\nwait 2\ndrag 465 200 465 109");
+		Assert.Equal(2, Object.FindObjectOfType<CAmmoLineup>().Count);
+		Assert.True(GameObject.Find("Level/Characters/Zombie").GetComponent<CZombieController>().m_IsDead);
+	}
+
+	[Fact]
+	public void KillAllBoughtWithBrainsKillsEveryZombieAndEmptiesTheLineup()
+	{
+		Start.Run(Level1 + Powerups + "KillAll\nclick Canvas_InGame/PurchaseDialog(Clone)/Item/StoreItem(Clone)/Buy\n" + Powerups + "KillAll\nwait 2");
+
+		Assert.Equal(50, Prop<CPropertyInt>("PremiumCurrency").Value);
+		Assert.Equal(0, Play.Game.Item("KillAll").m_CurrencyRef.Value);
+		Assert.True(Prop<CPropertyBool>("LevelCompleted").Value);
+		Assert.Equal(0, GameObject.Find("Canvas_InGame/Panel_HUD/AmmoLineup/Ammo").transform.childCount);
+	}
+
+	[Fact]
+	public void AnOwnedLaserSightLengthensTheReticle()
+	{
+		Start.Run(Level1 + Powerups + "LaserSight", Saved(("LaserSight", 1)));
+
+		Assert.Equal(2, Prop<CPropertyInt>("LaserSightExtension").Value);
+		Assert.Equal(0, Play.Game.Item("LaserSight").m_CurrencyRef.Value);
+		Assert.True(Prop<CPropertyBool>("PowerupsInUse").Value);
+	}
+}
