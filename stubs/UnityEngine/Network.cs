@@ -38,6 +38,5 @@ namespace UnityEngine
 			}
 		}
 
-		public void DestroyPing() { }
 	}
 }

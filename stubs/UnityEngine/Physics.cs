@@ -27,7 +27,6 @@ namespace UnityEngine
 		static LayerMask() { Names[0] = "Default"; Names[1] = "TransparentFX"; Names[2] = "Ignore Raycast"; Names[4] = "Water"; Names[5] = "UI"; }
 
 		public static int NameToLayer(string layerName) { return Array.IndexOf(Names, layerName); }
-		public static string LayerToName(int layer) { return Names[layer] ?? ""; }
 		public static int GetMask(params string[] layerNames)
 		{
 			int mask = 0;
@@ -70,9 +69,6 @@ namespace UnityEngine
 
 	public class PhysicMaterial : Object
 	{
-		public float bounciness;
-		public float dynamicFriction;
-		public float staticFriction;
 	}
 
 	public class Rigidbody : Component
@@ -85,7 +81,6 @@ namespace UnityEngine
 		public float angularDrag = 0.05f;
 		public bool useGravity = true;
 		public bool isKinematic;
-		public bool detectCollisions = true;
 		public RigidbodyConstraints constraints;
 		public RigidbodyInterpolation interpolation;
 		public float sleepVelocity = 0.14f;
@@ -98,12 +93,6 @@ namespace UnityEngine
 
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-		public bool freezeRotation
-		{
-			get { return (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; }
-			set { constraints = value ? constraints | RigidbodyConstraints.FreezeRotation : constraints & ~RigidbodyConstraints.FreezeRotation; }
-		}
-
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
@@ -191,9 +180,6 @@ namespace UnityEngine
 
 	public class Joint : Component
 	{
-		public Rigidbody connectedBody;
-		public float breakForce = Mathf.Infinity;
-		public float breakTorque = Mathf.Infinity;
 	}
 	public class CharacterJoint : Joint { }
 
@@ -253,12 +239,6 @@ namespace UnityEngine
 			return new Bounds(center, size);
 		}
 	}
-	public class MeshCollider : Collider
-	{
-		public Mesh sharedMesh;
-		public bool convex;
-		internal override Bounds LocalBounds() { return sharedMesh != null ? sharedMesh.bounds : base.LocalBounds(); }
-	}
 
 	public static class Physics
 	{
@@ -269,7 +249,6 @@ namespace UnityEngine
 
 		internal static void Reset() { s_Contacts.Clear(); gravity = new Vector3(0f, -9.81f, 0f); }
 
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { s_Ignore[layer1, layer2] = s_Ignore[layer2, layer1] = ignore; }
 		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return s_Ignore[layer1, layer2]; }
 
 		static List<Collider> Colliders()

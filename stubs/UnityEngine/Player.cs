@@ -11,7 +11,6 @@ namespace UnityEngine
 {
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Player.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -19,20 +18,16 @@ namespace UnityEngine
 		{
 			return StartCoroutine((IEnumerator)Messages.Call(this, methodName, value));
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopCoroutine(IEnumerator routine) { Player.StopCoroutines(this, c => c.m_Routine == routine); }
 		public void StopCoroutine(Coroutine routine) { Player.StopCoroutines(this, c => c == routine); }
 		public void StopCoroutine(string methodName) { Player.StopCoroutines(this, c => c.m_Method == methodName); }
-		public void StopAllCoroutines() { Player.StopCoroutines(this, c => true); }
 
 		public void Invoke(string methodName, float time) { Player.AddInvoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Player.AddInvoke(this, methodName, time, repeatRate); }
 		public void CancelInvoke() { Player.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { Player.CancelInvoke(this, methodName); }
 		public bool IsInvoking() { return Player.IsInvoking(this, null); }
 		public bool IsInvoking(string methodName) { return Player.IsInvoking(this, methodName); }
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class YieldInstruction { }
@@ -43,12 +38,7 @@ namespace UnityEngine
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 	public sealed class WaitForFixedUpdate : YieldInstruction { }
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone = true;
-		public float progress = 1f;
-		public bool allowSceneActivation = true;
-	}
+	public class AsyncOperation : YieldInstruction { }
 
 	public sealed class Coroutine : YieldInstruction
 	{
@@ -75,8 +65,6 @@ namespace UnityEngine
 		public static float fixedTime { get; internal set; }
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; internal set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return time - Player.s_LevelLoadTime; } }
 	}
 
 	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
@@ -91,22 +79,17 @@ namespace UnityEngine
 		/// <summary>Where the start's data files stand; Resources.Load reads text assets under its Resources folder.</summary>
 		public static string dataPath { get; set; } = AppContext.BaseDirectory;
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static int targetFrameRate { get; set; }
 		public static string loadedLevelName { get; internal set; } = "";
 		public static int loadedLevel { get; internal set; } = -1;
-		public static int levelCount { get { return Player.s_Scenes.Count; } }
-		public static bool isLoadingLevel { get { return Player.s_PendingLoads.Count > 0; } }
 		public static void LoadLevel(string name) { Player.QueueLoad(name, false); }
 		public static void LoadLevel(int index) { Player.QueueLoad(Player.s_Scenes[index].Key, false); }
 		public static void LoadLevelAdditive(string name) { Player.QueueLoad(name, true); }
-		public static AsyncOperation LoadLevelAsync(string name) { LoadLevel(name); return new AsyncOperation(); }
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 		public static void Quit() { Debug.Log("Application.Quit"); Player.s_Quit = true; }
 	}
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
 		public static void Log(object message) { Player.Output("" + message); }
 		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Player.Output("Warning: " + message); }
@@ -116,7 +99,6 @@ namespace UnityEngine
 		public static void LogException(Exception exception) { Player.Output("Exception: " + exception); }
 		public static void LogException(Exception exception, Object context) { LogException(exception); }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
 		public static void Break() { }
 	}
 
@@ -152,7 +134,6 @@ namespace UnityEngine
 				if ((pair.Key == path || pair.Key.StartsWith(path + "/")) && pair.Value is T) list.Add((T)pair.Value);
 			return list.ToArray();
 		}
-		public static void UnloadUnusedAssets() { }
 	}
 
 	public static class PlayerPrefs
@@ -186,7 +167,6 @@ namespace UnityEngine
 
 		public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
 		public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
-		public static void SetString(string key, string value) { Set(key, value); }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue)
 		{
@@ -202,7 +182,6 @@ namespace UnityEngine
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Get(key) ?? defaultValue; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
 		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void Save()
 		{
@@ -380,9 +359,6 @@ namespace UnityEngine
 				if (mb.m_Live && mb.m_Started && !mb.m_Destroyed && Messages.Has(mb, message)) Messages.Call(mb, message);
 		}
 
-		/// <summary>Live behaviours, for the stand-ins that call OnGUI and physics messages.</summary>
-		internal static MonoBehaviour[] LiveBehaviours() { return s_Behaviours.FindAll(mb => mb.m_Live && !mb.m_Destroyed).ToArray(); }
-
 		internal static void QueueLoad(string name, bool additive)
 		{
 			if (!s_Scenes.Exists(s => s.Key == name)) { Debug.LogError("Level '" + name + "' couldn't be loaded because it is not registered."); return; }
@@ -533,7 +509,6 @@ namespace UnityEngine
 				else if (current is WaitForEndOfFrame) co.m_Wait = Coroutine.Wait.EndOfFrame;
 				else if (current is WaitForFixedUpdate) co.m_Wait = Coroutine.Wait.Fixed;
 				else if (current is Coroutine) { Coroutine inner = (Coroutine)current; co.m_Wait = Coroutine.Wait.Until; co.m_Until = () => inner.m_Done; }
-				else if (current is AsyncOperation) { AsyncOperation op = (AsyncOperation)current; co.m_Wait = Coroutine.Wait.Until; co.m_Until = () => op.isDone; }
 				else co.m_Wait = Coroutine.Wait.Frame;
 				return;
 			}

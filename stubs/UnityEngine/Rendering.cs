@@ -9,16 +9,11 @@ namespace UnityEngine
 	{
 		public static int width { get; set; } = 800;
 		public static int height { get; set; } = 480;
-		public static int sleepTimeout { get; set; }
-		public static float dpi { get { return 160f; } }
 	}
 
 	public static class SystemInfo
 	{
 		public static bool supportsRenderTextures { get { return false; } }
-		public static string deviceUniqueIdentifier { get { return "local-device"; } }
-		public static string deviceModel { get { return "stand-in"; } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
 	}
 
 	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
@@ -33,7 +28,6 @@ namespace UnityEngine
 		public float farClipPlane = 1000f;
 		public float depth;
 		public int cullingMask = -1;
-		public Color backgroundColor;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public RenderTexture targetTexture;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
@@ -64,7 +58,6 @@ namespace UnityEngine
 			}
 			set { m_Projection = value; }
 		}
-		public void ResetProjectionMatrix() { m_Projection = null; }
 
 		/// <summary>World to camera space, looking down -z as OpenGL's view matrix (Unity's convention).</summary>
 		public Matrix4x4 worldToCameraMatrix
@@ -83,11 +76,6 @@ namespace UnityEngine
 			Vector3 clip = projectionMatrix.MultiplyPoint(view);
 			return new Vector3((clip.x + 1f) * 0.5f * pixelWidth, (clip.y + 1f) * 0.5f * pixelHeight, -view.z);
 		}
-		public Vector3 WorldToViewportPoint(Vector3 position)
-		{
-			Vector3 s = WorldToScreenPoint(position);
-			return new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z);
-		}
 
 		/// <summary>The point at the screen position, at z world units in front of the camera.</summary>
 		public Vector3 ScreenToWorldPoint(Vector3 position)
@@ -99,10 +87,6 @@ namespace UnityEngine
 			float t = Math.Abs(far.z - near.z) < 1e-6f ? 0f : (-position.z - near.z) / (far.z - near.z);
 			Vector3 view = near + (far - near) * t;
 			return worldToCameraMatrix.inverse.MultiplyPoint(view);
-		}
-		public Vector3 ViewportToWorldPoint(Vector3 position)
-		{
-			return ScreenToWorldPoint(new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z));
 		}
 		public Ray ScreenPointToRay(Vector3 position)
 		{
@@ -144,13 +128,9 @@ namespace UnityEngine
 		readonly Dictionary<string, object> m_Values = new Dictionary<string, object>();
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; }
-		public void SetColor(string name, Color value) { m_Values[name] = value; if (name == "_Color") color = value; }
-		public Color GetColor(string name) { object v; return m_Values.TryGetValue(name, out v) ? (Color)v : color; }
 		public void SetFloat(string name, float value) { m_Values[name] = value; }
 		public float GetFloat(string name) { object v; return m_Values.TryGetValue(name, out v) ? (float)v : 0f; }
 		public void SetTexture(string name, Texture value) { m_Values[name] = value; }
-		public void SetMatrix(string name, Matrix4x4 value) { m_Values[name] = value; }
-		public bool HasProperty(string name) { return true; }
 		public bool SetPass(int pass) { return true; }
 	}
 
@@ -177,8 +157,6 @@ namespace UnityEngine
 			}
 		}
 		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; normals = new Vector3[0]; }
-		public void RecalculateNormals() { }
-		public void RecalculateBounds() { }
 		public void Optimize() { }
 
 		/// <summary>Appends each instance's vertices, moved by its transform, and its triangles.</summary>
@@ -203,7 +181,6 @@ namespace UnityEngine
 	public struct CombineInstance
 	{
 		public Mesh mesh;
-		public int subMeshIndex;
 		public Matrix4x4 transform;
 	}
 
@@ -219,12 +196,7 @@ namespace UnityEngine
 		public Material material;
 		public Material[] materials = new Material[0];
 		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
-		public bool castShadows;
-		public bool receiveShadows;
 		public int sortingOrder;
-		public string sortingLayerName = "Default";
-		public bool isVisible { get { return enabled; } }
 		public Bounds bounds
 		{
 			get
@@ -245,31 +217,18 @@ namespace UnityEngine
 	{
 		public Mesh sharedMesh;
 	}
-	public class LineRenderer : Renderer
-	{
-		public void SetVertexCount(int count) { }
-		public void SetPosition(int index, Vector3 position) { }
-		public void SetWidth(float start, float end) { }
-		public void SetColors(Color start, Color end) { }
-	}
 
 	public class Light : Behaviour
 	{
 		public Color color = Color.white;
-		public float intensity = 1f;
 		public float range = 10f;
 	}
 
 	public class ParticleSystem : Component
 	{
 		public bool isPlaying { get; private set; }
-		public bool isStopped { get { return !isPlaying; } }
 		public bool loop;
 		public float duration = 1f;
-		public float startLifetime = 1f;
-		public float startSize = 1f;
-		public float emissionRate;
-		public bool enableEmission = true;
 		public bool playOnAwake = true;
 		public int particleCount { get { return 0; } }
 		public void Play() { isPlaying = true; }
@@ -277,7 +236,6 @@ namespace UnityEngine
 		public void Stop() { isPlaying = false; }
 		public void Stop(bool withChildren) { isPlaying = false; }
 		public void Clear() { }
-		public void Emit(int count) { }
 		public bool IsAlive() { return isPlaying; }
 		public bool IsAlive(bool withChildren) { return isPlaying; }
 	}
@@ -289,14 +247,11 @@ namespace UnityEngine
 		public static void End() { }
 		public static void Color(Color c) { }
 		public static void Vertex(Vector3 v) { }
-		public static void Vertex3(float x, float y, float z) { }
 		public static void TexCoord(Vector3 v) { }
-		public static void TexCoord2(float x, float y) { }
 		public static void PushMatrix() { }
 		public static void PopMatrix() { }
 		public static void MultMatrix(Matrix4x4 m) { }
 		public static void LoadIdentity() { }
-		public static void LoadOrtho() { }
 		public static void InvalidateState() { }
 	}
 
@@ -304,9 +259,6 @@ namespace UnityEngine
 	{
 		public static Color color;
 		public static void DrawCube(Vector3 center, Vector3 size) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
-		public static void DrawSphere(Vector3 center, float radius) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
 		public static void DrawLine(Vector3 from, Vector3 to) { }
 		public static void DrawIcon(Vector3 center, string name) { }
 		public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
@@ -320,7 +272,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public float pitch = 1f;
 		public bool loop;
 		public bool mute;
 		public bool playOnAwake = true;
@@ -331,22 +282,10 @@ namespace UnityEngine
 		public void Pause() { isPlaying = false; }
 		public void PlayOneShot(AudioClip clip) { }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
 	}
 
-	public class RuntimeAnimatorController : Object { }
 	public class Avatar : Object { }
 	public enum AvatarIKGoal { LeftFoot, RightFoot, LeftHand, RightHand }
-
-	public struct AnimatorStateInfo
-	{
-		internal int m_NameHash;
-		internal float m_Time;
-		public float normalizedTime { get { return m_Time; } }
-		public float length { get { return 1f; } }
-		public int nameHash { get { return m_NameHash; } }
-		public bool IsName(string name) { return Animator.StringToHash(name) == m_NameHash; }
-	}
 
 	/// <summary>Keeps its parameters and current state; plays no animation, but its placeholder clips send their events.</summary>
 	public class Animator : Behaviour
@@ -354,9 +293,7 @@ namespace UnityEngine
 		readonly Dictionary<int, object> m_Params = new Dictionary<int, object>();
 		readonly HashSet<int> m_Triggers = new HashSet<int>();
 		[SerializeField] List<Clip> m_Clips = new List<Clip>();
-		public RuntimeAnimatorController runtimeAnimatorController;
 		public float speed = 1f;
-		internal int m_State;
 
 		[Serializable]
 		class Clip
@@ -368,7 +305,7 @@ namespace UnityEngine
 			public float Left = -1f;
 		}
 
-		public static int StringToHash(string name) { return name == null ? 0 : name.GetHashCode(); }
+		static int StringToHash(string name) { return name == null ? 0 : name.GetHashCode(); }
 
 		/// <summary>
 		/// The start's placeholder for a state's clip: entered when `when` holds (a state name that is played, or
@@ -411,16 +348,13 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) { m_Params[StringToHash(name)] = value; }
 		public float GetFloat(string name) { object v; return m_Params.TryGetValue(StringToHash(name), out v) && v is float ? (float)v : 0f; }
 		public void SetInteger(string name, int value) { Set(name, value); }
-		public int GetInteger(string name) { object v; return m_Params.TryGetValue(StringToHash(name), out v) && v is int ? (int)v : 0; }
 		public void SetTrigger(string name) { m_Triggers.Add(StringToHash(name)); Enter(name); }
 		public void ResetTrigger(string name) { m_Triggers.Remove(StringToHash(name)); }
-		public void Play(string stateName) { m_State = StringToHash(stateName); Enter(stateName); }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { m_NameHash = m_State }; }
+		public void Play(string stateName) { Enter(stateName); }
 		public void StopPlayback() { }
 		public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(name, value); }
 		public void SetIKPosition(AvatarIKGoal goal, Vector3 position) { }
 		public void SetIKPositionWeight(AvatarIKGoal goal, float value) { }
-		public void SetIKRotation(AvatarIKGoal goal, Quaternion rotation) { }
 		public void SetIKRotationWeight(AvatarIKGoal goal, float value) { }
 		public void SetLookAtPosition(Vector3 position) { }
 		public void SetLookAtWeight(float weight) { }
@@ -442,13 +376,10 @@ namespace UnityEngine
 	public class Animation : Behaviour
 	{
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		public bool isPlaying { get; private set; }
 		public bool Play() { isPlaying = true; return true; }
 		public bool Play(string animation) { isPlaying = true; return true; }
 		public void Stop() { isPlaying = false; }
-		public void CrossFade(string animation) { isPlaying = true; }
-		public bool IsPlaying(string name) { return isPlaying; }
 		public AnimationState this[string name] { get { return new AnimationState { name = name, clip = clip }; } }
 	}
 }
