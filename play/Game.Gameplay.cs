@@ -180,6 +180,7 @@ namespace Play
 				d.m_Prefabs = s_LevelPrefabs.ConvertAll(name => new CLevelData.Prefab(Prefab(name))).ToArray();
 				d.m_ObjectData = File.ReadAllLines(System.IO.Path.Combine(Application.dataPath, file + ".objects.txt"));
 				d.m_Ammo = new[] { s_Ammo[0], s_Ammo[0], s_Ammo[1] };
+				if (chapter == 2) d.m_Ammo = s_ObjectAmmo[level - 1];
 				d._ScoreForOneStar = 100;
 				d.ScoreForTwoStars = 200;
 				d.ScoreForThreeStars = 300;
@@ -227,6 +228,7 @@ namespace Play
 
 			ObjectPool pool = Obj("ObjectPool").AddComponent<ObjectPool>();
 			pool.Entries = new[] { new ObjectPool.ObjectPoolEntry { Prefab = Prefab("Arrow"), Count = 3 }, new ObjectPool.ObjectPoolEntry { Prefab = Prefab("Grenade"), Count = 3 } };
+			PoolObjectShots(pool);
 			Obj("GameOverCheck").AddComponent<CGameOverCheck>().m_MaxWaitForPhysics = 1;
 
 			GameObject level = Obj("Level");

@@ -83,7 +83,7 @@ namespace UnityEngine
 		public Quaternion rotation
 		{
 			get { return m_Parent != null ? m_Parent.rotation * localRotation : localRotation; }
-			set { localRotation = m_Parent != null ? Quaternion.Inverse(m_Parent.rotation) * value : value; }
+			set { value = Quaternion.Normalized(value); localRotation = m_Parent != null ? Quaternion.Inverse(m_Parent.rotation) * value : value; }
 		}
 		public Vector3 lossyScale
 		{

@@ -98,9 +98,10 @@ namespace RALRENOR.App
 			/// REMOVE FLAME EFFECT IF ANY
 			if(_flammable != null)
 			{
-				// Unfreezing does not restore the flammable state.
 				if(frozen)
 					_flammable.SetState(CFlammable.State.FROZEN);
+				else
+					_flammable.SetState(CFlammable.State.UNLIT);
 			}
 		
 			/// OVERRIDE MECHANICS

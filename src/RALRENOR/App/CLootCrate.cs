@@ -85,7 +85,7 @@ namespace RALRENOR.App
 			CFloaterManager.CreateFloater(transform.position, drop.FloaterType, drop.Amount <= 1 ? -1 : drop.Amount);
 			drop.CurrentlyOwned.Value += drop.Amount;
 
-			_level.m_LootCollected = false;
+			_level.m_LootCollected = true;
 		}
 
 		/// <summary>

@@ -99,7 +99,7 @@ public override void SetValues(string[] values)
         values[1],
         (xform) => {
             if (xform != null) {
-                m_Switch = xform.GetComponent<CSwitch>();
+                m_Switch = xform.GetComponent<CSwitcher>();
                 m_Switch.OnStateChange += SwitchHandler;
 				SwitchHandler(m_Switch);
             }
