@@ -226,7 +226,11 @@ namespace Play
 				Box("Blade", go.transform, new Vector3(0.8f, 0.8f, 1f), "Projectile");
 			});
 
-			CAmmo fire = Ammo("FireArrow", "Arrow", a => a.m_FireStarter = true);
+			CAmmo fire = Ammo("FireArrow", "Arrow", a =>
+			{
+				a.m_FireStarter = true;
+				a.m_MaxRichochets = 0;
+			});
 			CAmmo ice = Ammo("IceArrow", "Arrow", a =>
 			{
 				a.m_FreezeTime = 3f;
