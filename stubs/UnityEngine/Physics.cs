@@ -351,10 +351,13 @@ namespace UnityEngine
 					// A body whose solid contact has gone (its support moved away) wakes, as in Unity.
 					foreach (Collider c in new[] { pair.Key.Item1, pair.Key.Item2 })
 						if (!pair.Value && c && c.attachedRigidbody != null) c.attachedRigidbody.WakeUp();
-					Notify(pair.Key.Item1, pair.Key.Item2, pair.Value, "Exit");
+					// As in Unity, a collider that was disabled, deactivated or destroyed inside another hears no exit.
+					if (Live(pair.Key.Item1) && Live(pair.Key.Item2)) Notify(pair.Key.Item1, pair.Key.Item2, pair.Value, "Exit");
 				}
 			s_Contacts = now;
 		}
+
+		static bool Live(Collider c) { return c && c.enabled && c.gameObject.activeInHierarchy; }
 
 		/// <summary>Moves the dynamic body out along the axis of least overlap and stops it moving inwards.</summary>
 		static void Separate(Collider a, Rigidbody ra, Bounds ba, Collider b, Rigidbody rb, Bounds bb)

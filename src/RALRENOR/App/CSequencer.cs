@@ -215,9 +215,7 @@ void SetStep(int step)
 public bool m_ForceOff {
     get { return _forceOff; }
     set {
-        // The output is forced off only when _forceOff was already true before the assignment, so
-        // the first assignment of true does not turn it off.
-        if (_forceOff) {
+        if (value) {
             SetState(false);
         }
         _forceOff = value;

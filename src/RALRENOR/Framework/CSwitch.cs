@@ -143,7 +143,7 @@ void OnDestroy() {
 public bool m_ForceOff {
     get { return _forceOff; }
     set {
-        if (_forceOff) {
+        if (value) {
             SetState(false);
         }
         _forceOff = value;
