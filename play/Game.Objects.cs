@@ -221,6 +221,8 @@ namespace Play
 			{
 				go.tag = "ZombieKiller";
 				Shot(go);
+				// The killing reach goes past the blade, so what the blade runs into is cut down.
+				go.GetComponent<SphereCollider>().radius = 0.6f;
 				go.GetComponent<Rigidbody>().drag = 10f;
 				go.AddComponent<CWeedSlasher>();
 				Box("Blade", go.transform, new Vector3(0.8f, 0.8f, 1f), "Projectile");

@@ -766,7 +766,10 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static readonly System.Random s_Rng = new System.Random();
+		static System.Random s_Rng = new System.Random(0);
+
+		/// <summary>Each run of the player starts the same sequence, so a run repeats exactly.</summary>
+		internal static void Reset() { s_Rng = new System.Random(0); }
 
 		// Max is exclusive; when max < min the result lies in (max, min].
 		public static int Range(int min, int max)

@@ -94,8 +94,10 @@ namespace UnityEngine
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+		/// <summary>A kinematic body ignores forces, as in Unity.</summary>
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
+			if (isKinematic) return;
 			WakeUp();
 			switch (mode)
 			{
@@ -109,6 +111,7 @@ namespace UnityEngine
 		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
 		public void AddTorque(Vector3 torque, ForceMode mode)
 		{
+			if (isKinematic) return;
 			WakeUp();
 			switch (mode)
 			{
@@ -337,6 +340,8 @@ namespace UnityEngine
 					Bounds ba = a.bounds, bb = b.bounds;
 					if (!ba.Intersects(bb)) continue;
 					bool trigger = a.isTrigger || b.isTrigger;
+					// Solid contacts need a body that physics moves; kinematic and static ones pass through each other.
+					if (!trigger && (ra == null || ra.isKinematic) && (rb == null || rb.isKinematic)) continue;
 					now[(a, b)] = trigger;
 					if (!trigger) Separate(a, ra, ba, b, rb, bb);
 				}

@@ -298,6 +298,7 @@ namespace UnityEngine
 			Application.loadedLevelName = "";
 			Application.loadedLevel = -1;
 			Physics.Reset();
+			Random.Reset();
 		}
 
 		/// <summary>Loads build index 0 at once, as the player does at launch.</summary>
