@@ -43,8 +43,6 @@ namespace UnityEngine
 	{
 		public Vector3 point;
 		public Vector3 normal;
-		public Collider thisCollider;
-		public Collider otherCollider;
 	}
 
 	public class Collision
@@ -404,8 +402,8 @@ namespace UnityEngine
 			Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
 			Vector3 rel = (ra != null ? ra.velocity : Vector3.zero) - (rb != null ? rb.velocity : Vector3.zero);
 			Vector3 point = a.ClosestPointOnBounds(b.bounds.center);
-			Send(a, "OnCollision" + phase, new Collision { collider = b, rigidbody = rb, relativeVelocity = rel, contacts = new[] { new ContactPoint { point = point, normal = (a.bounds.center - point).normalized, thisCollider = a, otherCollider = b } } });
-			Send(b, "OnCollision" + phase, new Collision { collider = a, rigidbody = ra, relativeVelocity = -rel, contacts = new[] { new ContactPoint { point = point, normal = (b.bounds.center - point).normalized, thisCollider = b, otherCollider = a } } });
+			Send(a, "OnCollision" + phase, new Collision { collider = b, rigidbody = rb, relativeVelocity = rel, contacts = new[] { new ContactPoint { point = point, normal = (a.bounds.center - point).normalized } } });
+			Send(b, "OnCollision" + phase, new Collision { collider = a, rigidbody = ra, relativeVelocity = -rel, contacts = new[] { new ContactPoint { point = point, normal = (b.bounds.center - point).normalized } } });
 		}
 
 		/// <summary>To the collider's own object and, when it differs, to the object of its body, as Unity does.</summary>

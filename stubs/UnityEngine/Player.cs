@@ -74,7 +74,6 @@ namespace UnityEngine
 	{
 		public static bool isPlaying { get; set; } = true;
 		public static bool isEditor { get { return false; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "game-data");
 		/// <summary>Where the start's data files stand; Resources.Load reads text assets under its Resources folder.</summary>
 		public static string dataPath { get; set; } = AppContext.BaseDirectory;
@@ -84,7 +83,6 @@ namespace UnityEngine
 		public static void LoadLevel(string name) { Player.QueueLoad(name, false); }
 		public static void LoadLevel(int index) { Player.QueueLoad(Player.s_Scenes[index].Key, false); }
 		public static void LoadLevelAdditive(string name) { Player.QueueLoad(name, true); }
-		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 		public static void Quit() { Debug.Log("Application.Quit"); Player.s_Quit = true; }
 	}
 
@@ -98,7 +96,6 @@ namespace UnityEngine
 		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Player.Output("Exception: " + exception); }
 		public static void LogException(Exception exception, Object context) { LogException(exception); }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
 		public static void Break() { }
 	}
 
@@ -173,7 +170,6 @@ namespace UnityEngine
 			int v;
 			return int.TryParse(Get(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : defaultValue;
 		}
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
 		public static float GetFloat(string key, float defaultValue)
 		{
 			float v;

@@ -26,7 +26,6 @@ namespace UnityEngine
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
-		public float depth;
 		public int cullingMask = -1;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public RenderTexture targetTexture;
@@ -129,7 +128,6 @@ namespace UnityEngine
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; }
 		public void SetFloat(string name, float value) { m_Values[name] = value; }
-		public float GetFloat(string name) { object v; return m_Values.TryGetValue(name, out v) ? (float)v : 0f; }
 		public void SetTexture(string name, Texture value) { m_Values[name] = value; }
 		public bool SetPass(int pass) { return true; }
 	}
@@ -194,9 +192,7 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public Material material;
-		public Material[] materials = new Material[0];
 		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public int sortingOrder;
 		public Bounds bounds
 		{
 			get
@@ -218,26 +214,11 @@ namespace UnityEngine
 		public Mesh sharedMesh;
 	}
 
-	public class Light : Behaviour
-	{
-		public Color color = Color.white;
-		public float range = 10f;
-	}
+	public class Light : Behaviour { }
 
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
-		public bool loop;
-		public float duration = 1f;
-		public bool playOnAwake = true;
 		public int particleCount { get { return 0; } }
-		public void Play() { isPlaying = true; }
-		public void Play(bool withChildren) { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
-		public void Stop(bool withChildren) { isPlaying = false; }
-		public void Clear() { }
-		public bool IsAlive() { return isPlaying; }
-		public bool IsAlive(bool withChildren) { return isPlaying; }
 	}
 
 	public static class GL
@@ -259,32 +240,10 @@ namespace UnityEngine
 	{
 		public static Color color;
 		public static void DrawCube(Vector3 center, Vector3 size) { }
-		public static void DrawLine(Vector3 from, Vector3 to) { }
 		public static void DrawIcon(Vector3 center, string name) { }
 		public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
 	}
 
-	public class AudioClip : Object
-	{
-		public float length = 1f;
-	}
-	public class AudioSource : Behaviour
-	{
-		public AudioClip clip;
-		public float volume = 1f;
-		public bool loop;
-		public bool mute;
-		public bool playOnAwake = true;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Play(ulong delay) { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
-	}
-
-	public class Avatar : Object { }
 	public enum AvatarIKGoal { LeftFoot, RightFoot, LeftHand, RightHand }
 
 	/// <summary>Keeps its parameters and current state; plays no animation, but its placeholder clips send their events.</summary>
@@ -346,7 +305,6 @@ namespace UnityEngine
 		public void SetBool(string name, bool value) { Set(name, value); }
 		public bool GetBool(string name) { object v; return m_Params.TryGetValue(StringToHash(name), out v) && v is bool && (bool)v; }
 		public void SetFloat(string name, float value) { m_Params[StringToHash(name)] = value; }
-		public float GetFloat(string name) { object v; return m_Params.TryGetValue(StringToHash(name), out v) && v is float ? (float)v : 0f; }
 		public void SetInteger(string name, int value) { Set(name, value); }
 		public void SetTrigger(string name) { m_Triggers.Add(StringToHash(name)); Enter(name); }
 		public void ResetTrigger(string name) { m_Triggers.Remove(StringToHash(name)); }
@@ -360,26 +318,5 @@ namespace UnityEngine
 		public void SetLookAtWeight(float weight) { }
 	}
 
-	public class AnimationClip : Object
-	{
-		public float length = 1f;
-	}
-	public class AnimationState
-	{
-		public string name;
-		public float speed = 1f;
-		public float time;
-		public float normalizedTime;
-		public float length = 1f;
-		public AnimationClip clip;
-	}
-	public class Animation : Behaviour
-	{
-		public AnimationClip clip;
-		public bool isPlaying { get; private set; }
-		public bool Play() { isPlaying = true; return true; }
-		public bool Play(string animation) { isPlaying = true; return true; }
-		public void Stop() { isPlaying = false; }
-		public AnimationState this[string name] { get { return new AnimationState { name = name, clip = clip }; } }
-	}
+	public class Animation : Behaviour { }
 }

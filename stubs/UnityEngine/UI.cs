@@ -17,7 +17,6 @@ namespace UnityEngine.Events
 		/// <summary>A call wired in the inspector (by the start): RemoveAllListeners leaves it, as in Unity.</summary>
 		public void AddPersistentListener(UnityAction call) { m_Persistent.Add(call); }
 		public void AddListener(UnityAction call) { m_Calls.Add(call); }
-		public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
 		public void RemoveAllListeners() { m_Calls.Clear(); }
 		public void Invoke()
 		{
@@ -33,7 +32,6 @@ namespace UnityEngine.Events
 		readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
 		public void AddPersistentListener(UnityAction<T0> call) { m_Persistent.Add(call); }
 		public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
 		public void RemoveAllListeners() { m_Calls.Clear(); }
 		public void Invoke(T0 arg0)
 		{
@@ -47,7 +45,6 @@ namespace UnityEngine
 {
 	public class Canvas : Behaviour
 	{
-		public int sortingOrder;
 	}
 
 	public class CanvasGroup : Component
