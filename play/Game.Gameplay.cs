@@ -42,52 +42,18 @@ namespace Play
 			});
 			s_Tiles = Player.CreateAsset<CTilePrefabPack>(p => p.tilePrefabs = new[] { new CTilePrefab { id = (int)CTileMap.ID.WALL00, prefab = wall } });
 
-			MakePrefab("Arrow", go =>
-			{
-				go.AddComponent<Rigidbody>().isKinematic = true;
-				SphereCollider c = go.AddComponent<SphereCollider>();
-				c.isTrigger = true;
-				c.radius = 0.3f;
-				go.AddComponent<CProjectile>();
-				go.layer = LayerMask.NameToLayer("Projectile");
-			});
-			MakePrefab("Grenade", go =>
-			{
-				go.AddComponent<Rigidbody>().isKinematic = true;
-				SphereCollider c = go.AddComponent<SphereCollider>();
-				c.isTrigger = true;
-				c.radius = 0.3f;
-				go.AddComponent<CProjectile>();
-				go.layer = LayerMask.NameToLayer("Projectile");
-			});
+			MakePrefab("Arrow", go => Shot(go));
+			MakePrefab("Grenade", go => Shot(go));
 			MakePrefab("AmmoIcon", go => go.AddComponent<Image>());
 			s_Ammo = new[]
 			{
-				Player.CreateAsset<CAmmo>(a =>
+				Ammo("Arrow", "Arrow", a => { }),
+				Ammo("Grenade", "Grenade", a =>
 				{
-					a.name = a.m_DisplayName = "Arrow";
-					a.m_PathType = CAmmo.PathType.Straight;
-					a.m_MuzzleVelocity = 3f;
-					a.m_MaxRichochets = 2;
-					a.m_Lifetime = 3f;
-					a.m_Projectiles = 1;
-					a.m_WeaponName = "Crossbow";
-					a.m_ProjectilePrefab = Prefab("Arrow");
-					a.m_IconPrefab = Prefab("AmmoIcon");
-					a.m_BonusPointsIfNotUsed = 50;
-				}),
-				Player.CreateAsset<CAmmo>(a =>
-				{
-					a.name = a.m_DisplayName = "Grenade";
 					a.m_PathType = CAmmo.PathType.Parabolic;
 					a.m_MuzzleVelocity = 10f;
 					a.m_MaxRichochets = 1;
-					a.m_Lifetime = 3f;
-					a.m_Projectiles = 1;
 					a.m_WeaponName = "Launcher";
-					a.m_ProjectilePrefab = Prefab("Grenade");
-					a.m_IconPrefab = Prefab("AmmoIcon");
-					a.m_BonusPointsIfNotUsed = 50;
 				}),
 			};
 

@@ -27,6 +27,18 @@ namespace Play
 			return go.GetComponent<T>() ?? go.AddComponent<T>();
 		}
 
+		/// <summary>A stars progress bar with the children it looks up.</summary>
+		static CStarsProgress StarsProgress(Transform parent, string path)
+		{
+			CStarsProgress progress = Path<CStarsProgress>(parent, path);
+			progress.m_FillBarMask = (RectTransform)Obj("FillBarMask", progress.transform, typeof(RectTransform)).transform;
+			Path(progress.transform, "FillBarMask/FillBar", typeof(Image));
+			progress.m_Counter = Path(progress.transform, "Counter/Tear Drop Pin", typeof(Image)).transform.parent;
+			progress.m_CounterText = Path<Text>(progress.transform, "Counter/Text");
+			progress.m_Total = Path<Text>(progress.transform, "Total");
+			return progress;
+		}
+
 		static void MakeDirectory()
 		{
 			NewProp<CPropertyInt>("ChapterIndex", true);
@@ -68,13 +80,7 @@ namespace Play
 				selector.m_Title = Path<Text>(go.transform, "Title");
 				selector.m_BadgeImage = Path<SpriteRenderer>(go.transform, "BadgeImage");
 				selector.m_ArrowToNext = Path(go.transform, "Arrow");
-				CStarsProgress progress = Path<CStarsProgress>(go.transform, "Progress");
-				progress.m_FillBarMask = (RectTransform)Obj("FillBarMask", progress.transform, typeof(RectTransform)).transform;
-				Path(progress.transform, "FillBarMask/FillBar", typeof(Image));
-				progress.m_Counter = Path(progress.transform, "Counter/Tear Drop Pin", typeof(Image)).transform.parent;
-				progress.m_CounterText = Path<Text>(progress.transform, "Counter/Text");
-				progress.m_Total = Path<Text>(progress.transform, "Total");
-				selector.m_Progress = progress;
+				selector.m_Progress = StarsProgress(go.transform, "Progress");
 			});
 		}
 

@@ -35,12 +35,7 @@ namespace Play
 			Path(win.transform, "Background");
 			Path(win.transform, "Panel/HighScore/NEW");
 			for (int i = 1; i <= 3; i++) Path(win.transform, "Panel/Stars/Star" + i);
-			CStarsProgress progress = Path<CStarsProgress>(win.transform, "Panel/Progress");
-			progress.m_FillBarMask = (RectTransform)Obj("FillBarMask", progress.transform, typeof(RectTransform)).transform;
-			Path(progress.transform, "FillBarMask/FillBar", typeof(Image));
-			progress.m_Counter = Path(progress.transform, "Counter/Tear Drop Pin", typeof(Image)).transform.parent;
-			progress.m_CounterText = Path<Text>(progress.transform, "Counter/Text");
-			progress.m_Total = Path<Text>(progress.transform, "Total");
+			StarsProgress(win.transform, "Panel/Progress");
 			GameObject next = Path(win.transform, "Panel/NextButton", typeof(Button));
 			Wire(next, SceneButton(next, null).Selected, events.AdvanceToNextLevel);
 			win.SetActive(false);
