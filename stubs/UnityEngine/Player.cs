@@ -11,7 +11,6 @@ namespace UnityEngine
 {
 	public class MonoBehaviour : Behaviour
 	{
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return Player.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
@@ -22,12 +21,11 @@ namespace UnityEngine
 		public void StopCoroutine(Coroutine routine) { Player.StopCoroutines(this, c => c == routine); }
 		public void StopCoroutine(string methodName) { Player.StopCoroutines(this, c => c.m_Method == methodName); }
 
-		public void Invoke(string methodName, float time) { Player.AddInvoke(this, methodName, time, -1f); }
+		public void Invoke(string methodName, float time) { Player.AddInvoke(this, methodName, time); }
 		public void CancelInvoke() { Player.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { Player.CancelInvoke(this, methodName); }
 		public bool IsInvoking() { return Player.IsInvoking(this, null); }
 		public bool IsInvoking(string methodName) { return Player.IsInvoking(this, methodName); }
-
 	}
 
 	public class YieldInstruction { }
@@ -60,9 +58,7 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float unscaledDeltaTime { get; internal set; }
-		public static float unscaledTime { get; internal set; }
 		public static float fixedDeltaTime { get; set; } = Player.Step;
-		public static float fixedTime { get; internal set; }
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; internal set; }
 	}
@@ -79,7 +75,6 @@ namespace UnityEngine
 		public static string dataPath { get; set; } = AppContext.BaseDirectory;
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static string loadedLevelName { get; internal set; } = "";
-		public static int loadedLevel { get; internal set; } = -1;
 		public static void LoadLevel(string name) { Player.QueueLoad(name, false); }
 		public static void LoadLevel(int index) { Player.QueueLoad(Player.s_Scenes[index].Key, false); }
 		public static void LoadLevelAdditive(string name) { Player.QueueLoad(name, true); }
@@ -96,13 +91,11 @@ namespace UnityEngine
 		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Player.Output("Exception: " + exception); }
 		public static void LogException(Exception exception, Object context) { LogException(exception); }
-		public static void Break() { }
 	}
 
 	public class TextAsset : Object
 	{
 		public string text { get; private set; }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 		public TextAsset() { text = ""; }
 		public TextAsset(string text) { this.text = text; }
 	}
@@ -123,13 +116,6 @@ namespace UnityEngine
 					if (File.Exists(file)) return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
 				}
 			return null;
-		}
-		public static T[] LoadAll<T>(string path) where T : Object
-		{
-			List<T> list = new List<T>();
-			foreach (KeyValuePair<string, Object> pair in Player.s_Resources)
-				if ((pair.Key == path || pair.Key.StartsWith(path + "/")) && pair.Value is T) list.Add((T)pair.Value);
-			return list.ToArray();
 		}
 	}
 
@@ -163,17 +149,11 @@ namespace UnityEngine
 		static string Get(string key) { string v; return Values.TryGetValue(key, out v) ? v : null; }
 
 		public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
-		public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue)
 		{
 			int v;
 			return int.TryParse(Get(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : defaultValue;
-		}
-		public static float GetFloat(string key, float defaultValue)
-		{
-			float v;
-			return float.TryParse(Get(key), NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : defaultValue;
 		}
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Get(key) ?? defaultValue; }
@@ -201,7 +181,6 @@ namespace UnityEngine
 		internal static readonly List<KeyValuePair<string, Action>> s_Scenes = new List<KeyValuePair<string, Action>>();
 		internal static readonly Dictionary<string, Object> s_Resources = new Dictionary<string, Object>();
 		internal static readonly List<KeyValuePair<string, bool>> s_PendingLoads = new List<KeyValuePair<string, bool>>();
-		internal static float s_LevelLoadTime;
 		internal static bool s_Quit;
 		static readonly List<GameObject> s_Objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
@@ -212,14 +191,12 @@ namespace UnityEngine
 		static readonly List<GameObject> s_Pending = new List<GameObject>();
 		static float s_FixedAccumulator;
 
-
 		class Invocation
 		{
 			public MonoBehaviour Owner;
 			public string Method;
 			public Action Action;
 			public float At;
-			public float Repeat;
 		}
 
 		public static bool QuitRequested { get { return s_Quit; } }
@@ -287,12 +264,11 @@ namespace UnityEngine
 			s_Pending.Clear();
 			s_Quit = false;
 			s_FixedAccumulator = 0f;
-			Time.time = Time.unscaledTime = Time.fixedTime = Time.deltaTime = Time.unscaledDeltaTime = 0f;
+			Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0f;
 			Time.timeScale = 1f;
 			Time.fixedDeltaTime = Step;
 			Time.frameCount = 0;
 			Application.loadedLevelName = "";
-			Application.loadedLevel = -1;
 			Physics.Reset();
 			Random.Reset();
 		}
@@ -304,14 +280,12 @@ namespace UnityEngine
 			ProcessLoads();
 		}
 
-		public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
-		public static void Seconds(float seconds) { Frames(Mathf.CeilToInt(seconds / Step - 0.001f)); }
+		public static void Seconds(float seconds) { for (int i = Mathf.CeilToInt(seconds / Step - 0.001f); i > 0; i--) Frame(); }
 
 		public static void Frame()
 		{
 			Time.frameCount++;
 			Time.unscaledDeltaTime = Step;
-			Time.unscaledTime += Step;
 			Time.deltaTime = Step * Time.timeScale;
 			Time.time += Time.deltaTime;
 
@@ -322,7 +296,6 @@ namespace UnityEngine
 			while (s_FixedAccumulator >= Time.fixedDeltaTime - 1e-6f && Time.fixedDeltaTime > 0f)
 			{
 				s_FixedAccumulator -= Time.fixedDeltaTime;
-				Time.fixedTime += Time.fixedDeltaTime;
 				Broadcast("FixedUpdate");
 				Physics.Step(Time.fixedDeltaTime);
 				RunCoroutines(Coroutine.Wait.Fixed);
@@ -374,8 +347,6 @@ namespace UnityEngine
 					foreach (GameObject go in s_Objects.ToArray())
 						if (go.transform.parent == null && !go.m_DontDestroy && !go.m_Destroyed) go.DestroyNow();
 					Application.loadedLevelName = load.Key;
-					Application.loadedLevel = index;
-					s_LevelLoadTime = Time.time;
 				}
 				using (Suspend()) s_Scenes[index].Value();
 				if (!load.Value)
@@ -398,7 +369,7 @@ namespace UnityEngine
 			Refresh(c);
 		}
 		internal static void QueueDestroy(Object o) { if (!s_DestroyQueue.Contains(o)) s_DestroyQueue.Add(o); }
-		internal static void Schedule(float at, Action action) { s_Invokes.Add(new Invocation { Action = action, At = at, Repeat = -1f }); }
+		internal static void Schedule(float at, Action action) { s_Invokes.Add(new Invocation { Action = action, At = at }); }
 
 		/// <summary>Calls Awake, OnEnable and OnDisable as the component's object and its own flag change.</summary>
 		internal static void Refresh(Component c)
@@ -529,9 +500,9 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
 		{
-			s_Invokes.Add(new Invocation { Owner = owner, Method = method, At = Time.time + time, Repeat = repeat });
+			s_Invokes.Add(new Invocation { Owner = owner, Method = method, At = Time.time + time });
 		}
 
 		internal static void CancelInvoke(MonoBehaviour owner, string method)
@@ -549,8 +520,7 @@ namespace UnityEngine
 			foreach (Invocation inv in s_Invokes.ToArray())
 			{
 				if (Time.time < inv.At - 1e-5f || !s_Invokes.Contains(inv)) continue;
-				if (inv.Repeat > 0f) inv.At += inv.Repeat;
-				else s_Invokes.Remove(inv);
+				s_Invokes.Remove(inv);
 				if (inv.Action != null) inv.Action();
 				else if (!inv.Owner.m_Destroyed) Messages.Call(inv.Owner, inv.Method);
 			}
