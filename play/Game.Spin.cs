@@ -1,6 +1,4 @@
 // The start's set-up for the daily spin (J15): its scene, the popup that shows the prize, and the menu's way in.
-using System;
-using System.Reflection;
 using RALRENOR.App;
 using RALRENOR.Framework;
 using UnityEngine;
@@ -18,16 +16,8 @@ namespace Play
 			{
 				MakePrefab("SpinPopup", go =>
 				{
-					const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 					CPopup popup = go.AddComponent<CPopup>();
-					Type spec = typeof(CPopup).GetNestedType("TextSpec", BindingFlags.NonPublic);
-					object body = Activator.CreateInstance(spec);
-					spec.GetField("id").SetValue(body, "body");
-					spec.GetField("component").SetValue(body, Obj("Body", go.transform, typeof(Text)).GetComponent<Text>());
-					Array fields = Array.CreateInstance(spec, 1);
-					fields.SetValue(body, 0);
-					typeof(CPopup).GetField("TextFields", any).SetValue(popup, fields);
-					typeof(CPopup).GetField("Buttons", any).SetValue(popup, Array.CreateInstance(typeof(CPopup).GetNestedType("ButtonSpec", BindingFlags.NonPublic), 0));
+					PopupList(popup, "TextFields", "TextSpec", ("id", "body"), ("component", Obj("Body", go.transform, typeof(Text)).GetComponent<Text>()));
 					AddPopupClose(go, "LevelSelectSvZ");
 				});
 			}

@@ -177,18 +177,23 @@ namespace Play
 			back.m_DisableBackButtonIfEnabled = new GameObject[0];
 		}
 
+		/// <summary>Sets one of CPopup's inspector lists, private there, to a single entry with these fields.</summary>
+		static void PopupList(CPopup popup, string list, string entryType, params (string field, object value)[] values)
+		{
+			Type type = typeof(CPopup).GetNestedType(entryType, BindingFlags.NonPublic);
+			object entry = Activator.CreateInstance(type);
+			foreach (var v in values) type.GetField(v.field).SetValue(entry, v.value);
+			Array array = Array.CreateInstance(type, 1);
+			array.SetValue(entry, 0);
+			typeof(CPopup).GetField(list, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(popup, array);
+		}
+
 		static void AddPopupClose(GameObject go, string scene)
 		{
 			CPopup popup = go.GetComponent<CPopup>();
 			GameObject ok = Obj("OK", go.transform, typeof(Button));
 			Wire(ok, popup.CloseWithTransition);
-			Type type = typeof(CPopup).GetNestedType("ButtonSpec", BindingFlags.NonPublic);
-			object spec = Activator.CreateInstance(type);
-			type.GetField("component").SetValue(spec, ok.GetComponent<Button>());
-			type.GetField("gotoScene").SetValue(spec, scene);
-			Array buttons = Array.CreateInstance(type, 1);
-			buttons.SetValue(spec, 0);
-			typeof(CPopup).GetField("Buttons", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(popup, buttons);
+			PopupList(popup, "Buttons", "ButtonSpec", ("component", ok.GetComponent<Button>()), ("gotoScene", scene));
 			go.AddComponent<Animator>().AddClip("Hide", 0.5f, "CloseImmediate");
 			go.AddComponent<CPopupTransition>();
 		}
