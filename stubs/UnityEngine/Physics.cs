@@ -326,12 +326,14 @@ namespace UnityEngine
 				if (!rb.isKinematic) rb.Integrate(dt);
 
 			List<Collider> colliders = Colliders();
+			// Each collider's body is looked up once a step, not once for every pair it is tested in.
+			Rigidbody[] attached = colliders.ConvertAll(c => c.attachedRigidbody).ToArray();
 			Dictionary<(Collider, Collider), bool> now = new Dictionary<(Collider, Collider), bool>();
 			for (int i = 0; i < colliders.Count; i++)
 				for (int j = i + 1; j < colliders.Count; j++)
 				{
 					Collider a = colliders[i], b = colliders[j];
-					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+					Rigidbody ra = attached[i], rb = attached[j];
 					if (ra == null && rb == null) continue;
 					if (ra != null && ra == rb) continue;
 					if (s_Ignore[a.gameObject.layer, b.gameObject.layer]) continue;

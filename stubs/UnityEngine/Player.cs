@@ -184,6 +184,7 @@ namespace UnityEngine
 		internal static bool s_Quit;
 		static readonly List<GameObject> s_Objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
+		static readonly List<Animator> s_Animators = new List<Animator>();
 		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
 		static readonly List<Invocation> s_Invokes = new List<Invocation>();
 		static readonly List<Object> s_DestroyQueue = new List<Object>();
@@ -253,6 +254,7 @@ namespace UnityEngine
 			foreach (GameObject go in s_Objects.ToArray()) if (go.transform.parent == null) go.DestroyNow();
 			s_Objects.Clear();
 			s_Behaviours.Clear();
+			s_Animators.Clear();
 			s_Coroutines.Clear();
 			s_Invokes.Clear();
 			s_DestroyQueue.Clear();
@@ -302,8 +304,8 @@ namespace UnityEngine
 			}
 
 			Broadcast("Update");
-			foreach (Animator animator in Object.FindObjectsOfType<Animator>())
-				if (animator.enabled) animator.Tick(Time.deltaTime);
+			foreach (Animator animator in s_Animators.ToArray())
+				if (animator.m_Live) animator.Tick(Time.deltaTime);
 			RunInvokes();
 			RunCoroutines(Coroutine.Wait.Frame);
 			Broadcast("LateUpdate");
@@ -362,7 +364,11 @@ namespace UnityEngine
 			if (s_Suspended > 0) s_Pending.Add(go);
 		}
 		internal static void Unregister(GameObject go) { s_Objects.Remove(go); }
-		internal static void Track(Component c) { if (c is MonoBehaviour) s_Behaviours.Add((MonoBehaviour)c); }
+		internal static void Track(Component c)
+		{
+			if (c is MonoBehaviour) s_Behaviours.Add((MonoBehaviour)c);
+			else if (c is Animator) s_Animators.Add((Animator)c);
+		}
 		internal static void Added(Component c)
 		{
 			if (s_Suspended > 0 && !s_Pending.Contains(c.m_GameObject)) s_Pending.Add(c.m_GameObject);
@@ -412,6 +418,7 @@ namespace UnityEngine
 				Messages.Call(c, "OnDisable");
 			}
 			if (c.m_Awoken) Messages.Call(c, "OnDestroy");
+			if (c is Animator) s_Animators.Remove((Animator)c);
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null)
 			{
