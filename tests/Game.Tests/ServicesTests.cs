@@ -1,7 +1,6 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using Play;
 using Prime31;
 using RALRENOR.Framework;
@@ -97,8 +96,6 @@ public class ServicesTests : IDisposable
 	public void DebugScreensRunTheirButtons()
 	{
 		FB.Logout();
-		// A new process has no purchase service yet; an earlier run in this one left its destroyed service.
-		typeof(MBIAPService).GetField("m_ralrenorIAPService", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Start.Run();
 		Application.LoadLevel("DebugScreens");
 		Player.Frame();
