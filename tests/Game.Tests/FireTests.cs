@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using RALRENOR.App;
 using RALRENOR.Framework;
 using UnityEngine;
@@ -9,11 +8,6 @@ public class FireTests
 {
 	const string Level1 = "click LevelSelectMenu/Chapters/Badges/ChapterBadge(Clone)\nclick LevelSelectMenu/Levels/Patches/Group 1/Level1/Unlocked/Button\nwait 5\nclick Canvas_InGame/TutorialPopup/Background/CloseButton\nwait 2";
 	const string AtFirstZombie = "drag 465 200 465 109";
-
-	static List<(string name, Dictionary<string, object> parameters)> Events()
-	{
-		return DeltaDNA.Singleton<DeltaDNA.DDNA>.Instance.RecordedEvents;
-	}
 
 	static void Release(Vector2 from, Vector2 to)
 	{
@@ -29,7 +23,7 @@ public class FireTests
 	public void ADragFromAboveFiresOneShotFromThePoolAndReportsIt()
 	{
 		Start.Run(Level1);
-		Events().Clear();
+		Start.Events().Clear();
 		CAmmoLineup lineup = Object.FindObjectOfType<CAmmoLineup>();
 		int pooled = GameObject.Find("ObjectPool").transform.childCount;
 
@@ -37,7 +31,7 @@ public class FireTests
 
 		Assert.Equal(2, lineup.Count);
 		Assert.Equal(pooled - 1, GameObject.Find("ObjectPool").transform.childCount);
-		Assert.Single(Events().FindAll(e => e.name == "ammoFired"));
+		Assert.Single(Start.Events().FindAll(e => e.name == "ammoFired"));
 	}
 
 	[Fact]
@@ -88,7 +82,7 @@ public class FireTests
 	public void AShotKillsScoresAndTakesTheArmedZombiesArmBeforeItsRicochetKillsIt()
 	{
 		Start.Run(Level1);
-		Events().Clear();
+		Start.Events().Clear();
 		Transform walker = GameObject.Find("Level/Characters/Zombie/Body").transform;
 		float before = walker.position.x;
 		Play.Device.Execute("wait 0.5");
@@ -99,7 +93,7 @@ public class FireTests
 
 		Assert.All(Object.FindObjectsOfType<CWalkingZombie>(), z => Assert.True(z.m_IsDead));
 		Assert.Equal(2, CServices.Instance.metrics.GetCounter("LevelZombiesKilled"));
-		Assert.Equal(2, Events().FindAll(e => e.name == "zombieKilled").Count);
+		Assert.Equal(2, Start.Events().FindAll(e => e.name == "zombieKilled").Count);
 		// Two kills of 100, the arm's 10, and 50 for each unused shot once the level is won.
 		Assert.Equal(310, Play.Game.Prop<CPropertyInt>("LevelScore").Value);
 		Assert.Contains("leftarm DETACHED!", Player.History);

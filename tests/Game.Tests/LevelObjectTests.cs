@@ -17,10 +17,7 @@ public class LevelObjectTests
 
 	static void Open(int level, string commands)
 	{
-		string path = Start.NewDataPath();
-		Application.persistentDataPath = path;
-		PlayerPrefs.SetInt("chapter2_unlockpurchased", 1);
-		PlayerPrefs.SetInt("level2_1_starswon", 1);
+		string path = Start.Saved(("chapter2_unlockpurchased", 1), ("level2_1_starswon", 1));
 		Start.Run("click LevelSelectMenu/Chapters/Badges/ChapterBadge(Clone)#2\nclick LevelSelectMenu/Levels/Patches/Group 1/Level" + level + "/Unlocked/Button\nwait 5" + commands, path);
 	}
 

@@ -8,18 +8,10 @@ public class LevelSelectTests
 	const string Level = "click LevelSelectMenu/Levels/Patches/Group 1/Level";
 	const string Buy = "click LevelSelectMenu/ChapterUnlockPopup/Panel/ButtonBuyUnlock";
 
-	static string Saved(params (string key, int value)[] prefs)
-	{
-		string path = Start.NewDataPath();
-		Application.persistentDataPath = path;
-		foreach (var pref in prefs) PlayerPrefs.SetInt(pref.key, pref.value);
-		return path;
-	}
-
 	[Fact]
 	public void ChoosingALevelSavesTheIndicesAndLoadsGameplay()
 	{
-		Start.Run(Badge + "\n" + Level + "2/Unlocked/Button\nwait 1", Saved(("level1_1_starswon", 1)));
+		Start.Run(Badge + "\n" + Level + "2/Unlocked/Button\nwait 1", Start.Saved(("level1_1_starswon", 1)));
 
 		Assert.Contains("CHAPTER SELECTED: Graveyard (0)", Player.History);
 		Assert.Equal(0, PlayerPrefs.GetInt("ChapterIndex"));
@@ -52,7 +44,7 @@ public class LevelSelectTests
 	[Fact]
 	public void BuyingAChapterUnlocksItAfterItsFanfare()
 	{
-		Start.Run(Badge + "#2\n" + Buy + "\nwait 1\n" + Badge + "#2", Saved(("PremiumCurrency", 600)));
+		Start.Run(Badge + "#2\n" + Buy + "\nwait 1\n" + Badge + "#2", Start.Saved(("PremiumCurrency", 600)));
 
 		Assert.Equal(1, PlayerPrefs.GetInt("chapter2_unlockpurchased"));
 		Assert.Equal(100, Play.Game.Prop<CPropertyInt>("PremiumCurrency").Value);
@@ -63,7 +55,7 @@ public class LevelSelectTests
 	[Fact]
 	public void EnoughStarsOpenTheNextChapterOnceItsFanfareHasPlayed()
 	{
-		Start.Run(Badge + "#2\nwait 2\n" + Badge + "#2", Saved(("level1_1_starswon", 3), ("level1_2_starswon", 1)));
+		Start.Run(Badge + "#2\nwait 2\n" + Badge + "#2", Start.Saved(("level1_1_starswon", 3), ("level1_2_starswon", 1)));
 
 		Assert.Equal(1, PlayerPrefs.GetInt("chapter2_unlockfanfare"));
 		Assert.Contains("CHAPTER SELECTED: Farm (1)", Player.History);

@@ -12,10 +12,7 @@ public class LevelTests
 	[Fact]
 	public void LoadingALevelBuildsItsTilesAndObjectsFromItsData()
 	{
-		string path = Start.NewDataPath();
-		Application.persistentDataPath = path;
-		PlayerPrefs.SetInt("level1_1_bestscore", 250);
-		Start.Run(Level1 + "wait 5", path);
+		Start.Run(Level1 + "wait 5", Start.Saved(("level1_1_bestscore", 250)));
 
 		Assert.Contains("<<< LEVEL LOAD COMPLETED >>>>", Player.History);
 		Transform tiles = GameObject.Find("Level/Tiled").transform;

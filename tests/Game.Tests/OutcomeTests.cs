@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Prime31;
 using RALRENOR.App;
 using RALRENOR.Framework;
@@ -12,19 +11,6 @@ public class OutcomeTests
 	const string ShotsAtTheWall = "drag 94 262 94 262\nwait 3\ndrag 94 262 94 262\nwait 3\ndrag 94 262 94 262\nwait 6";
 	const string Powerups = "click Canvas_InGame/Panel_HUD/Powerups/";
 
-	static string Saved(params (string key, int value)[] prefs)
-	{
-		string path = Start.NewDataPath();
-		Application.persistentDataPath = path;
-		foreach (var pref in prefs) PlayerPrefs.SetInt(pref.key, pref.value);
-		return path;
-	}
-
-	static List<(string name, Dictionary<string, object> parameters)> Events()
-	{
-		return DeltaDNA.Singleton<DeltaDNA.DDNA>.Instance.RecordedEvents;
-	}
-
 	static T Prop<T>(string id) where T : CBaseProperty { return Play.Game.Prop<T>(id); }
 
 	[Fact]
@@ -36,7 +22,7 @@ public class OutcomeTests
 		Assert.Equal(3, PlayerPrefs.GetInt("level1_1_starswon"));
 		Assert.Equal(310, PlayerPrefs.GetInt("level1_1_bestscore"));
 		Assert.Contains(PlayGameServices.submittedScores, s => s.score == 310);
-		Assert.Contains(Events(), e => e.name == "levelCompleted");
+		Assert.Contains(Start.Events(), e => e.name == "levelCompleted");
 		Assert.Equal("Win", MasterAudio.CurrentPlaylistName);
 		Assert.True(Prop<CPropertyBool>("ObjectiveDone").Value);
 
@@ -53,7 +39,7 @@ public class OutcomeTests
 	public void AfterAChaptersLastLevelNextReportsTheAchievementAndGoesToLevelSelect()
 	{
 		PlayGameServices.unlockedAchievements.Clear();
-		Start.Run(Level2 + Powerups + "KillAll\nwait 3\nclick Canvas_InGame/Panel_Win/Panel/NextButton\nwait 1", Saved(("KillAll", 1)));
+		Start.Run(Level2 + Powerups + "KillAll\nwait 3\nclick Canvas_InGame/Panel_Win/Panel/NextButton\nwait 1", Start.Saved(("KillAll", 1)));
 
 		Assert.Equal("LevelSelectSvZ", Application.loadedLevelName);
 		Assert.Contains("ACHIEVEMENT_ID_1", PlayGameServices.unlockedAchievements);
@@ -71,7 +57,7 @@ public class OutcomeTests
 		Assert.False(CServices.Instance.gameManager.IsPaused);
 		Assert.Null(GameObject.Find("Canvas_InGame/Panel_LoseLevel"));
 		Assert.Equal(3, Object.FindObjectOfType<CAmmoLineup>().Count);
-		Assert.Single(Events().FindAll(e => e.name == "levelLost"));
+		Assert.Single(Start.Events().FindAll(e => e.name == "levelLost"));
 	}
 
 	[Fact]
@@ -96,7 +82,7 @@ public class OutcomeTests
 	[Fact]
 	public void AnOwnedLaserSightLengthensTheReticle()
 	{
-		Start.Run(Level1 + Powerups + "LaserSight", Saved(("LaserSight", 1)));
+		Start.Run(Level1 + Powerups + "LaserSight", Start.Saved(("LaserSight", 1)));
 
 		Assert.Equal(2, Prop<CPropertyInt>("LaserSightExtension").Value);
 		Assert.Equal(0, Play.Game.Item("LaserSight").m_CurrencyRef.Value);

@@ -15,13 +15,6 @@ public class StoreTests
 	const string Craft = Store + "Page0/Upgrades/CraftItem(Clone)/Buy\n";
 	const string BuyPack = Store + "Tabs/Tab3\n" + Store + "Page2/Brains/StoreItem(Clone)/Buy\nclick LevelSelectMenu/IAPDialog(Clone)/ButtonA";
 
-	static string Saved(string key, int value)
-	{
-		Application.persistentDataPath = Start.NewDataPath();
-		PlayerPrefs.SetInt(key, value);
-		return Application.persistentDataPath;
-	}
-
 	static int Brains { get { return Game.Prop<CPropertyInt>("PremiumCurrency").Value; } }
 
 	static bool Wears(string item)
@@ -36,7 +29,7 @@ public class StoreTests
 		PlayGameServices.authenticate();
 		try
 		{
-			Start.Run(Open + Stetson + "Buy\nclick LevelSelectMenu/PurchaseDialog(Clone)/Item/StoreItem(Clone)/Buy\n" + Store + "Tabs/Tab2\n" + Store + "Tabs/Tab1\n" + Stetson + "Equip\n" + BuyPack, Saved("PremiumCurrency", 400));
+			Start.Run(Open + Stetson + "Buy\nclick LevelSelectMenu/PurchaseDialog(Clone)/Item/StoreItem(Clone)/Buy\n" + Store + "Tabs/Tab2\n" + Store + "Tabs/Tab1\n" + Stetson + "Equip\n" + BuyPack, Start.Saved(("PremiumCurrency", 400)));
 		}
 		finally
 		{
@@ -81,7 +74,7 @@ public class StoreTests
 	[Fact]
 	public void CraftingConsumesTheScrapByTheDialogueAndByThePlan()
 	{
-		Start.Run(Open + Craft + "click LevelSelectMenu/CraftDialog(Clone)/ButtonA\n" + Craft + "click LevelSelectMenu/CraftDialog(Clone)/Plan/Craft", Saved("Scrap", 2));
+		Start.Run(Open + Craft + "click LevelSelectMenu/CraftDialog(Clone)/ButtonA\n" + Craft + "click LevelSelectMenu/CraftDialog(Clone)/Plan/Craft", Start.Saved(("Scrap", 2)));
 
 		Assert.Equal(2, Player.History.Count(line => line.StartsWith("CRAFTED: ExplosiveArrows")));
 		Assert.Equal(0, Game.Item("Scrap").m_CurrencyRef.Value);
