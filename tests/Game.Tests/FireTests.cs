@@ -6,7 +6,7 @@ using Xunit;
 /// <summary>Level 1: the player at x=2 and, on the floor, a walker at x=9 and an armed walker at x=12.</summary>
 public class FireTests
 {
-	const string Level1 = "click LevelSelectMenu/Chapters/Badges/ChapterBadge(Clone)\nclick LevelSelectMenu/Levels/Patches/Group 1/Level1/Unlocked/Button\nwait 5\nclick Canvas_InGame/TutorialPopup/Background/CloseButton\nwait 2";
+	const string Level1 = Start.Level1Playing;
 	const string AtFirstZombie = "drag 465 200 465 109";
 
 	static void Release(Vector2 from, Vector2 to)

@@ -6,7 +6,7 @@ using Xunit;
 
 public class LevelTests
 {
-	const string Level1 = "click LevelSelectMenu/Chapters/Badges/ChapterBadge(Clone)\nclick LevelSelectMenu/Levels/Patches/Group 1/Level1/Unlocked/Button\n";
+	const string Level1 = Start.Level1;
 	const string Tutorial = "click Canvas_InGame/TutorialPopup/Background/";
 
 	[Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 public class OutcomeTests
 {
-	const string Level1 = "click LevelSelectMenu/Chapters/Badges/ChapterBadge(Clone)\nclick LevelSelectMenu/Levels/Patches/Group 1/Level1/Unlocked/Button\nwait 5\nclick Canvas_InGame/TutorialPopup/Background/CloseButton\nwait 2\n";
+	const string Level1 = Start.Level1Playing + "\n";
 	const string Level2 = "click LevelSelectMenu/QuickPlay\nwait 7\n";
 	const string ShotsAtTheWall = "drag 94 262 94 262\nwait 3\ndrag 94 262 94 262\nwait 3\ndrag 94 262 94 262\nwait 6";
 	const string Powerups = "click Canvas_InGame/Panel_HUD/Powerups/";

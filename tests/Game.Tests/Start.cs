@@ -8,6 +8,11 @@ using UnityEngine;
 /// <summary>Starts the game as play/ does, with its saved data in a fresh folder.</summary>
 static class Start
 {
+	/// <summary>Device commands that open chapter 1, level 1 from the menu, before its tutorial shows.</summary>
+	public const string Level1 = "click LevelSelectMenu/Chapters/Badges/ChapterBadge(Clone)\nclick LevelSelectMenu/Levels/Patches/Group 1/Level1/Unlocked/Button\n";
+	/// <summary>The same, past the intro and the closed tutorial, ready to aim.</summary>
+	public const string Level1Playing = Level1 + "wait 5\nclick Canvas_InGame/TutorialPopup/Background/CloseButton\nwait 2";
+
 	public static string NewDataPath()
 	{
 		string path = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));

@@ -6,7 +6,7 @@ using Xunit;
 
 public class UITests
 {
-	const string Level1 = "click LevelSelectMenu/Chapters/Badges/ChapterBadge(Clone)\nclick LevelSelectMenu/Levels/Patches/Group 1/Level1/Unlocked/Button\nwait 5\nclick Canvas_InGame/TutorialPopup/Background/CloseButton";
+	const string Level1 = Start.Level1 + "wait 5\nclick Canvas_InGame/TutorialPopup/Background/CloseButton";
 	const string Help = "click LevelSelectMenu/OptionsButton\nclick LevelSelectMenu/Panel_Settings/Tabs/About\nclick LevelSelectMenu/Panel_Settings/About/HelpButton";
 
 	[Fact]
