@@ -107,6 +107,7 @@ namespace Play
 					Path(slot, "Unlocked/Star" + s + "/Patch");
 				}
 				Path(slot, "Locked/Number", typeof(Text));
+				slot.Find("Unlocked").gameObject.SetActive(false);
 			}
 			levels.SetActive(false);
 
@@ -133,7 +134,7 @@ namespace Play
 			select._store = BuildStore(root);
 
 			CLevelSetter quick = Path(root, "QuickPlay", typeof(Button)).AddComponent<CLevelSetter>();
-			quick.IndexToSet = 1;
+			quick.IndexToSet = 0;
 			quick.ChapterIndexProperty = Prop<CPropertyInt>("ChapterIndex");
 			quick.LevelIndexProperty = Prop<CPropertyInt>("LevelIndex");
 			AddUIToMenu(menu);

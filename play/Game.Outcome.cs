@@ -47,8 +47,11 @@ namespace Play
 			canvas.Find("Panel_HUD/AmmoLineup").GetComponent<CAmmoLineup>().m_BonusEffectPrefab = Prefab("BonusEffect");
 
 			GameObject lose = Path(canvas, "Panel_LoseLevel");
-			GameObject carryOn = Path(lose.transform, "Continue", typeof(Button));
-			Wire(carryOn, Powerup(carryOn, "ExtraAmmo").BUTTON_ReloadAmmo);
+			GameObject carryOn = Path(lose.transform, "Continue");
+			CPowerup reload = Powerup(carryOn, "ExtraAmmo");
+			Wire(Path(carryOn.transform, "Button_Use", typeof(Button)), reload.BUTTON_ReloadAmmo);
+			Wire(Path(carryOn.transform, "Button_Buy", typeof(Button)), reload.BUTTON_PurchaseAmmoReload);
+			Path<Text>(carryOn.transform, "Button_Buy/Cost");
 			GameObject restart = Path(lose.transform, "Restart", typeof(Button));
 			Wire(restart, events.RestartGame, SceneButton(restart, null).Selected);
 			GameObject quit = Path(lose.transform, "Quit", typeof(Button));

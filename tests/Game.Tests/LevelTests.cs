@@ -49,7 +49,7 @@ public class LevelTests
 	[Fact]
 	public void ACinematicHoldsTheZoomOutUntilATouchSkipsIt()
 	{
-		Start.Run("click LevelSelectMenu/QuickPlay\nwait 2");
+		Start.Run(Start.Level2 + "wait 2", Start.Saved(("level1_1_starswon", 1)));
 		Camera main = GameObject.Find("Main Camera").GetComponent<Camera>();
 		Assert.False(main.enabled);
 		Assert.True(GameObject.Find("Level/Deco/StartCinematic/CineCamera").GetComponent<Camera>().enabled);

@@ -7,7 +7,6 @@ using Xunit;
 public class OutcomeTests
 {
 	const string Level1 = Start.Level1Playing + "\n";
-	const string Level2 = "click LevelSelectMenu/QuickPlay\nwait 7\n";
 	const string ShotsAtTheWall = "drag 94 262 94 262\nwait 3\ndrag 94 262 94 262\nwait 3\ndrag 94 262 94 262\nwait 6";
 	const string Powerups = "click Canvas_InGame/Panel_HUD/Powerups/";
 
@@ -39,25 +38,45 @@ public class OutcomeTests
 	public void AfterAChaptersLastLevelNextReportsTheAchievementAndGoesToLevelSelect()
 	{
 		PlayGameServices.unlockedAchievements.Clear();
-		Start.Run(Level2 + Powerups + "KillAll\nwait 3\nclick Canvas_InGame/Panel_Win/Panel/NextButton\nwait 1", Start.Saved(("KillAll", 1)));
+		Start.Run(Start.Level2 + Start.Playing + "\ndrag 465 200 465 109\nwait 6\nclick Canvas_InGame/Panel_Win/Panel/NextButton\nwait 3", Start.Saved(("level1_1_starswon", 3)));
 
 		Assert.Equal("LevelSelectSvZ", Application.loadedLevelName);
 		Assert.Contains("ACHIEVEMENT_ID_1", PlayGameServices.unlockedAchievements);
+		Assert.Equal(1, PlayerPrefs.GetInt("chapter2_unlockfanfare"));
+		Assert.DoesNotContain(Player.History, l => l.StartsWith("Exception"));
 	}
 
 	[Fact]
 	public void RunningOutOfShotsLosesOnceAndContinueResumes()
 	{
-		Start.Run(Level1 + ShotsAtTheWall);
+		Start.Run(Level1 + ShotsAtTheWall, Start.Saved(("ExtraAmmo", 1)));
 		Assert.True(Prop<CPropertyBool>("LevelFailed").Value);
 		Assert.True(CServices.Instance.gameManager.IsPaused);
 		Assert.NotNull(GameObject.Find("Canvas_InGame/Panel_LoseLevel"));
 
-		Play.Device.Execute("click Canvas_InGame/Panel_LoseLevel/Continue");
+		Play.Device.Execute("click Canvas_InGame/Panel_LoseLevel/Continue/Button_Use");
 		Assert.False(CServices.Instance.gameManager.IsPaused);
 		Assert.Null(GameObject.Find("Canvas_InGame/Panel_LoseLevel"));
 		Assert.Equal(3, Object.FindObjectOfType<CAmmoLineup>().Count);
+		Assert.Equal(0, Play.Game.Item("ExtraAmmo").m_CurrencyRef.Value);
 		Assert.Single(Start.Events().FindAll(e => e.name == "levelLost"));
+	}
+
+	[Fact]
+	public void WithNoExtraAmmoContinueOnlyBuysOneInTheStoreAndReloadsWhenItCloses()
+	{
+		Start.Run(Level1 + ShotsAtTheWall + "\nclick Canvas_InGame/Panel_LoseLevel/Continue/Button_Use");
+		Assert.True(CServices.Instance.gameManager.IsPaused);
+		Assert.Equal(0, Play.Game.Item("ExtraAmmo").m_CurrencyRef.Value);
+
+		Play.Device.Execute("click Canvas_InGame/Panel_LoseLevel/Continue/Button_Buy");
+		Play.Device.Execute("click Canvas_InGame/Panel_Store/Page1/PowerUps/StoreItem(Clone)/Buy#3");
+		Play.Device.Execute("click Canvas_InGame/PurchaseDialog(Clone)/Item/StoreItem(Clone)/Buy");
+		Play.Device.Execute("click Canvas_InGame/Panel_Store/Close");
+		Assert.Contains("USE IT!", Player.History);
+		Assert.False(CServices.Instance.gameManager.IsPaused);
+		Assert.Equal(3, Object.FindObjectOfType<CAmmoLineup>().Count);
+		Assert.Equal(0, Play.Game.Item("ExtraAmmo").m_CurrencyRef.Value);
 	}
 
 	[Fact]

@@ -9,9 +9,14 @@ using UnityEngine;
 static class Start
 {
 	/// <summary>Device commands that open chapter 1, level 1 from the menu, before its tutorial shows.</summary>
-	public const string Level1 = "click LevelSelectMenu/Chapters/Badges/ChapterBadge(Clone)\nclick LevelSelectMenu/Levels/Patches/Group 1/Level1/Unlocked/Button\n";
+	public const string Level1 = Chapter1 + "Level1/Unlocked/Button\n";
+	/// <summary>Chapter 1, level 2, open once level 1 has a saved star.</summary>
+	public const string Level2 = Chapter1 + "Level2/Unlocked/Button\n";
+	const string Chapter1 = "click LevelSelectMenu/Chapters/Badges/ChapterBadge(Clone)\nclick LevelSelectMenu/Levels/Patches/Group 1/";
 	/// <summary>The same, past the intro and the closed tutorial, ready to aim.</summary>
-	public const string Level1Playing = Level1 + "wait 5\nclick Canvas_InGame/TutorialPopup/Background/CloseButton\nwait 2";
+	public const string Level1Playing = Level1 + Playing;
+	/// <summary>Past a level's intro and its closed tutorial, ready to aim.</summary>
+	public const string Playing = "wait 5\nclick Canvas_InGame/TutorialPopup/Background/CloseButton\nwait 2";
 
 	public static string NewDataPath()
 	{
@@ -39,6 +44,7 @@ static class Start
 	{
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Player.Log = null;
+		Events().Clear();
 		Application.persistentDataPath = dataPath ?? NewDataPath();
 		Game.Setup();
 		Player.Launch();

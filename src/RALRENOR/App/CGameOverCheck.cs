@@ -54,6 +54,7 @@ private void Start()
 
 private void OnDestroy()
 {
+	if (_gm == null) return;
 	_gm.Unsubscribe(GameEvent.INITIALIZING, OnGameStart);
 	_gm.Unsubscribe(GameEvent.RUNNING, OnGameTick);
 }
