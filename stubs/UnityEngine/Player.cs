@@ -325,10 +325,11 @@ namespace UnityEngine
 			if (result is IEnumerator && mb.Alive) StartCoroutine(mb, (IEnumerator)result);
 		}
 
+		/// <summary>Sends the message to the behaviours live and started when it begins; one made active meanwhile gets it next time.</summary>
 		internal static void Broadcast(string message)
 		{
-			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-				if (mb.m_Live && mb.m_Started && !mb.m_Destroyed && Messages.Has(mb, message)) Messages.Call(mb, message);
+			foreach (MonoBehaviour mb in s_Behaviours.FindAll(b => b.m_Live && b.m_Started))
+				if (mb.m_Live && !mb.m_Destroyed && Messages.Has(mb, message)) Messages.Call(mb, message);
 		}
 
 		internal static void QueueLoad(string name, bool additive)

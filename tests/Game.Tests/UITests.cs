@@ -31,6 +31,12 @@ public class UITests
 		Assert.Null(GameObject.Find("Canvas_InGame/Panel_Pause"));
 		Assert.True(Object.FindObjectOfType<EventSounds>().enabled);
 		Assert.True(time.Value > paused);
+
+		Play.Device.Execute("key Escape");
+		Assert.Equal("Gameplay2D", Application.loadedLevelName);
+		Assert.True(CServices.Instance.gameManager.IsPaused);
+		Play.Device.Execute("click Canvas_InGame/Panel_Pause/ResumeButton");
+		Assert.False(CServices.Instance.gameManager.IsPaused);
 	}
 
 	[Fact]
