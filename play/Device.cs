@@ -53,6 +53,9 @@ namespace Play
 				case "click":
 					Click(line.Trim().Substring(5).Trim());
 					break;
+				case "slide":
+					Slide(string.Join(" ", parts, 1, parts.Length - 2), F(parts[parts.Length - 1]));
+					break;
 				default:
 					Debug.Log("Unknown command: " + line);
 					return true;
@@ -84,6 +87,16 @@ namespace Play
 			foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
 				if (t.gameObject.GetPath() == path && --n == 0) return t.gameObject;
 			return null;
+		}
+
+		/// <summary>Sets a UI Slider's value as a drag on it would, which fires its onValueChanged.</summary>
+		static void Slide(string path, float value)
+		{
+			GameObject go = Find(path);
+			Slider slider = go != null ? go.GetComponent<Slider>() : null;
+			if (slider == null || !slider.interactable) { Debug.Log("Nothing to slide at " + path); return; }
+			Debug.Log("slide " + path + " " + value);
+			slider.value = value;
 		}
 
 		/// <summary>An open alert's button by its caption, else a UI Button or Toggle by object path, else an OnGUI button by its label.</summary>

@@ -59,16 +59,21 @@ public class UITests
 	}
 
 	[Fact]
-	public void TurningTheMusicOffStopsThePlaylistAndStaysOffAfterARestart()
+	public void TheVolumeAndTurningTheMusicOffStayAfterARestart()
 	{
 		string path = Start.NewDataPath();
-		Start.Run("click LevelSelectMenu/OptionsButton\nclick LevelSelectMenu/Panel_Settings/Audio/MusicToggle\nclick LevelSelectMenu/Panel_Settings/BackButton", path);
+		Start.Run("click LevelSelectMenu/OptionsButton\nslide LevelSelectMenu/Panel_Settings/Audio/Volume 7", path);
+		Assert.Equal("7", GameObject.Find("LevelSelectMenu/Panel_Settings/Audio/Volume/Value").GetComponent<Text>().text);
+		Play.Device.Execute("click LevelSelectMenu/Panel_Settings/Audio/MusicToggle");
+		Play.Device.Execute("click LevelSelectMenu/Panel_Settings/BackButton");
 		Assert.False(MasterAudio.IsPlaylistPlaying);
 		Assert.Null(GameObject.Find("LevelSelectMenu/Panel_Settings"));
 
 		Start.Run("click LevelSelectMenu/OptionsButton", path);
 		Assert.False(MasterAudio.IsPlaylistPlaying);
 		Assert.False(GameObject.Find("LevelSelectMenu/Panel_Settings/Audio/MusicToggle").GetComponent<Toggle>().isOn);
+		Play.Device.Execute("click LevelSelectMenu/Panel_Settings/Audio/MusicToggle");
+		Assert.Equal(7f, GameObject.Find("LevelSelectMenu/Panel_Settings/Audio/Volume").GetComponent<Slider>().value);
 	}
 
 	[Fact]
