@@ -6,8 +6,8 @@ using System.Collections.Generic;
 namespace Prime31
 {
 	/// <summary>
-	/// Raised by PlayGameServices inside the call that causes them: authenticationSucceededEvent
-	/// (player id) and licenseCheckFailedEvent from authenticate, submitScoreSucceededEvent or
+	/// Raised by PlayGameServices: authenticationSucceededEvent (player id) and licenseCheckFailedEvent
+	/// on a later frame after authenticate; inside the call, submitScoreSucceededEvent or
 	/// submitScoreFailedEvent from submitScore. The others are declared because the game subscribes
 	/// them but nothing here raises them: userSignedOutEvent reports a sign-out made in the Play
 	/// Games screens, not the game's own signOut call.

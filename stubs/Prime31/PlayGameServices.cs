@@ -1,7 +1,7 @@
 // Stand-in for Prime31's Play Game Services plugin: a local sign-in service, no network; only the members the game calls.
 //
-// authenticate signs a local player in and raises GPGManager.authenticationSucceededEvent, then the
-// licence check, which always refuses: GPGManager.licenseCheckFailedEvent. signOut signs out without
+// authenticate signs a local player in on a later frame and raises GPGManager.authenticationSucceededEvent,
+// then the licence check, which always refuses: GPGManager.licenseCheckFailedEvent. signOut signs out without
 // raising anything. Scores, achievements and the leaderboard and achievement screens are recorded
 // while a player is signed in and ignored (logged) otherwise.
 // Read-back for tests: submittedScores, revealedAchievements, unlockedAchievements, shownViews.
@@ -52,11 +52,15 @@ namespace Prime31
 		public static void authenticate()
 		{
 			Log("authenticate");
-			s_signedIn = true;
-			GPGManager.RaiseAuthenticationSucceeded(LocalPlayerId);
+			// The service answers after the call returns, once the frame's Updates have run.
+			Player.Schedule(Time.time, () =>
+			{
+				s_signedIn = true;
+				GPGManager.RaiseAuthenticationSucceeded(LocalPlayerId);
 
-			Log("licence check refused");
-			GPGManager.RaiseLicenseCheckFailed();
+				Log("licence check refused");
+				GPGManager.RaiseLicenseCheckFailed();
+			});
 		}
 
 		public static void signOut()

@@ -71,6 +71,8 @@ public class ServicesTests : IDisposable
 		PlayGameServices.shownViews.Clear();
 		string data = Start.NewDataPath();
 		Start.Run("click LevelSelectMenu/GameCenterButton\nclick Sign Out", data);
+		Assert.Contains(Player.History, l => l.EndsWith("AndroidGameServices::OnAuthenticationSucceededEvent"));
+		Assert.Contains("AndroidGameCenterService::OnLicenseCheckFailedEvent", Player.History);
 		Assert.False(PlayGameServices.isSignedIn());
 
 		Start.Run("click LevelSelectMenu/GameCenterButton\nclick LevelSelectMenu/AchievementsButton", data);

@@ -26,15 +26,7 @@ public class StoreTests
 	[Fact]
 	public void BrainsBuyAndEquipAWearableWhileTheCurrencyPackEndsUnpaid()
 	{
-		PlayGameServices.authenticate();
-		try
-		{
-			Start.Run(Open + Stetson + "Buy\nclick LevelSelectMenu/PurchaseDialog(Clone)/Item/StoreItem(Clone)/Buy\n" + Store + "Tabs/Tab2\n" + Store + "Tabs/Tab1\n" + Stetson + "Equip\n" + BuyPack, Start.Saved(("PremiumCurrency", 400)));
-		}
-		finally
-		{
-			PlayGameServices.signOut();
-		}
+		Start.Run(Open + Stetson + "Buy\nclick LevelSelectMenu/PurchaseDialog(Clone)/Item/StoreItem(Clone)/Buy\n" + Store + "Tabs/Tab2\n" + Store + "Tabs/Tab1\n" + Stetson + "Equip\n" + BuyPack, Start.Saved(("PremiumCurrency", 400)));
 
 		Assert.True(Wears("Stetson"));
 		Assert.Equal("Stetson", Object.FindObjectOfType<SkinnedMeshRenderer>().sharedMaterial.name);
@@ -45,7 +37,6 @@ public class StoreTests
 	[Fact]
 	public void APaidCurrencyPackGrantsItsBrains()
 	{
-		PlayGameServices.authenticate();
 		GoogleIAB.testPaid = true;
 		try
 		{
@@ -54,7 +45,6 @@ public class StoreTests
 		finally
 		{
 			GoogleIAB.testPaid = false;
-			PlayGameServices.signOut();
 		}
 
 		Assert.Contains("Warning: Purchase result - True", Player.History);
