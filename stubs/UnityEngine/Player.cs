@@ -69,7 +69,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static bool isPlaying { get; set; } = true;
-		public static bool isEditor { get { return false; } }
+		public static bool isEditor { get; set; }
 		public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "game-data");
 		/// <summary>Where the start's data files stand; Resources.Load reads text assets under its Resources folder.</summary>
 		public static string dataPath { get; set; } = AppContext.BaseDirectory;
@@ -275,10 +275,10 @@ namespace UnityEngine
 			Random.Reset();
 		}
 
-		/// <summary>Loads build index 0 at once, as the player does at launch.</summary>
-		public static void Launch()
+		/// <summary>Loads build index 0 (or the named scene, as the editor plays the open one) at once, as the player does at launch.</summary>
+		public static void Launch(string scene = null)
 		{
-			QueueLoad(s_Scenes[0].Key, false);
+			QueueLoad(scene ?? s_Scenes[0].Key, false);
 			ProcessLoads();
 		}
 
@@ -381,7 +381,8 @@ namespace UnityEngine
 		internal static void Refresh(Component c)
 		{
 			GameObject go = c.m_GameObject;
-			if (s_Suspended > 0 || go.m_Asset || c.m_Destroyed) return;
+			// Outside play, as in the editor, only [ExecuteInEditMode] behaviours come alive.
+			if (s_Suspended > 0 || go.m_Asset || c.m_Destroyed || (!Application.isPlaying && c is MonoBehaviour && !c.GetType().IsDefined(typeof(ExecuteInEditMode), true))) return;
 			bool active = go.activeInHierarchy;
 			if (active && !c.m_Awoken)
 			{

@@ -96,11 +96,7 @@ public class ServicesTests : IDisposable
 	public void DebugScreensRunTheirButtons()
 	{
 		FB.Logout();
-		Start.Run();
-		Application.LoadLevel("DebugScreens");
-		Player.Frame();
-		foreach (string label in new[] { "Init Purchase", "Buy Test", "Login", "Post Hello World!" })
-			Device.Execute("click " + label);
+		Start.Run("click Init Purchase\nclick Buy Test\nclick Login\nclick Post Hello World!", null, "DebugScreens");
 
 		Assert.Contains("InitService() done. - True", Player.History);
 		Assert.Contains(Player.History, line => line.StartsWith("Purchase Product - False."));

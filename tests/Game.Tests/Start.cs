@@ -34,14 +34,13 @@ static class Start
 		return DeltaDNA.Singleton<DeltaDNA.DDNA>.Instance.RecordedEvents;
 	}
 
-	/// <summary>Boots the game and runs the device's commands, one a line.</summary>
-	public static void Run(string commands = "", string dataPath = null)
+	/// <summary>Boots the game with the start's arguments and runs the device's commands, one a line.</summary>
+	public static void Run(string commands = "", string dataPath = null, params string[] args)
 	{
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Player.Log = null;
 		Application.persistentDataPath = dataPath ?? NewDataPath();
-		Game.Setup();
-		Player.Launch();
+		Program.Launch(args);
 		Device.Run(new StringReader(commands));
 	}
 }
