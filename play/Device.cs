@@ -1,7 +1,11 @@
 // The start's device: one command a line, as a player's touches and keys would come, with the frames that pass.
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using RALRENOR.Framework;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -39,6 +43,12 @@ namespace Play
 					return false;
 				case "wait":
 					Player.Seconds(F(parts[1]));
+					return true;
+				case "call":
+					Call(parts[1], parts[2], parts[3..]);
+					break;
+				case "show":
+					Show(line.Trim().Substring(4).Trim());
 					return true;
 				case "tap":
 					Drag(new Vector2(F(parts[1]), F(parts[2])), new Vector2(F(parts[1]), F(parts[2])));
@@ -84,6 +94,47 @@ namespace Play
 			foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
 				if (t.gameObject.GetPath() == path && --n == 0) return t.gameObject;
 			return null;
+		}
+
+		/// <summary>A public method of a component on the object at the path, called as an inspector button does; its return is logged.</summary>
+		static void Call(string path, string member, string[] args)
+		{
+			GameObject go = Find(path);
+			int dot = member.LastIndexOf('.');
+			Component component = go == null ? null : Array.Find(go.GetComponents<Component>(), c => c.GetType().Name == member.Substring(0, dot));
+			MethodInfo method = component == null ? null : Array.Find(component.GetType().GetMethods(), m => m.Name == member.Substring(dot + 1) && m.GetParameters().Length == args.Length);
+			if (method == null) { Debug.Log("Nothing to call at " + path + " " + member); return; }
+			ParameterInfo[] parameters = method.GetParameters();
+			object[] values = new object[args.Length];
+			for (int i = 0; i < args.Length; i++) values[i] = Convert.ChangeType(args[i], parameters[i].ParameterType, CultureInfo.InvariantCulture);
+			Debug.Log("call " + path + " " + member);
+			try { object result = method.Invoke(component, values); if (method.ReturnType != typeof(void)) Debug.Log(member + " returned " + result); }
+			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+		}
+
+		/// <summary>The object at the path as the hierarchy and inspector show it: active and where, each component's public fields, its children.</summary>
+		static void Show(string path)
+		{
+			GameObject go = Find(path);
+			if (go == null) { Debug.Log("Nothing to show at " + path); return; }
+			Debug.Log(path + ": active " + go.activeInHierarchy + ", position " + go.transform.position);
+			foreach (Component c in go.GetComponents<Component>())
+			{
+				List<string> fields = new List<string>();
+				foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) fields.Add(f.Name + " " + Value(f.GetValue(c)));
+				Debug.Log("  " + c.GetType().Name + ": " + string.Join(", ", fields));
+			}
+			List<string> children = new List<string>();
+			foreach (Transform child in go.transform) children.Add(child.name + (child.gameObject.activeSelf ? "" : " (inactive)"));
+			Debug.Log("  children: " + string.Join(", ", children.GroupBy(n => n).Select(g => g.Count() > 1 ? g.Key + " x" + g.Count() : g.Key)));
+		}
+
+		static string Value(object value)
+		{
+			if (value is UnityEngine.Object) return (UnityEngine.Object)value ? ((UnityEngine.Object)value).name : "null";
+			if (value is string) return "\"" + value + "\"";
+			if (value is ICollection) return "[" + ((ICollection)value).Count + "]";
+			return value == null ? "null" : value.ToString();
 		}
 
 		/// <summary>An open alert's button by its caption, else a UI Button or Toggle by object path, else an OnGUI button by its label.</summary>

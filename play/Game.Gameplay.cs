@@ -216,6 +216,7 @@ namespace Play
 			loader.m_MusicEnabled = Prop<CPropertyBool>("MusicEnabled");
 			AddUIToGameplay(canvas.transform);
 			AddOutcomeToGameplay(canvas.transform);
+			AddLevelToolsToGameplay(level);
 		}
 	}
 }

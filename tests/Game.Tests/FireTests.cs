@@ -90,12 +90,13 @@ public class FireTests
 
 		Play.Device.Execute(AtFirstZombie);
 		Play.Device.Execute("wait 3");
+		Play.Device.Execute("show Canvas_InGame/Panel_HUD/Score");
 
 		Assert.All(Object.FindObjectsOfType<CWalkingZombie>(), z => Assert.True(z.m_IsDead));
 		Assert.Equal(2, CServices.Instance.metrics.GetCounter("LevelZombiesKilled"));
 		Assert.Equal(2, Start.Events().FindAll(e => e.name == "zombieKilled").Count);
 		// Two kills of 100, the arm's 10, and 50 for each unused shot once the level is won.
-		Assert.Equal(310, Play.Game.Prop<CPropertyInt>("LevelScore").Value);
+		Assert.Contains(Player.History, l => l.StartsWith("  Text: text \"310\""));
 		Assert.Contains("leftarm DETACHED!", Player.History);
 		Assert.Equal("Characters", GameObject.Find("ArmSevered").transform.parent.name);
 	}
