@@ -7,7 +7,8 @@
 //   "/me/permissions"                       {"data":[{"permission":"<name>","status":"granted"},...]}
 //                                           listing public_profile and every name asked for at login
 //   any other path                          {"data":[]}
-// Calls that need a session answer with an Error while no user is logged in. The HideUnity delegate
+// A call made without a delegate has its answer logged. Calls that need a session answer with an
+// Error while no user is logged in. The HideUnity delegate
 // is never called, as no dialog covers the game here.
 // Read-back for tests: FB.RecordedCalls lists every call made, e.g. "API GET /me?fields=name".
 
@@ -214,11 +215,16 @@ public static class FB
 		return new FBResult(JsonSerializer.Serialize(body), message);
 	}
 
+	/// <summary>Hands the result to the caller's delegate; a call made without one gets its answer logged.</summary>
 	static void Answer(FacebookDelegate callback, FBResult result)
 	{
 		if (callback != null)
 		{
 			callback(result);
+		}
+		else
+		{
+			Debug.Log("[FB stand-in] answer " + result.Text);
 		}
 	}
 

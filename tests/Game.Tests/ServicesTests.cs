@@ -98,10 +98,11 @@ public class ServicesTests : IDisposable
 	public void DebugScreensRunTheirButtons()
 	{
 		FB.Logout();
-		Start.Run("click Init Purchase\nclick Buy Test\nclick Login\nclick Post Hello World!", null, "DebugScreens");
+		Start.Run("click Init Purchase\nclick Buy Test\nclick Login\nclick Post Hello World!\nclick App Request", null, "DebugScreens");
 
 		Assert.Contains("InitService() done. - True", Player.History);
 		Assert.Contains(Player.History, line => line.StartsWith("Purchase Product - False."));
 		Assert.Contains("[FB stand-in] Feed http://www.studio-site.example/", Player.History);
+		Assert.Contains(Player.History, line => line.StartsWith("[FB stand-in] answer {\"request\":"));
 	}
 }
