@@ -28,6 +28,21 @@ namespace Play
 			return go;
 		}
 
+		/// <summary>
+		/// A wall of the levels' bounds on the tiles' layer, off until the designer's optimize on load switches it on.
+		/// The bounds lie over the 16 x 10 layouts' side and floor tiles, some of whose colliders the optimize drops (those
+		/// at x 4 or y 7), and over their open top.
+		/// </summary>
+		static BoxCollider Bound(string name, Transform level, Vector3 position, Vector3 size)
+		{
+			GameObject go = Obj(name, level, typeof(BoxCollider));
+			go.transform.localPosition = position;
+			go.GetComponent<BoxCollider>().size = size;
+			go.layer = LayerMask.NameToLayer("StaticGeometry");
+			go.SetActive(false);
+			return go.GetComponent<BoxCollider>();
+		}
+
 		static void MakeLevelAssets()
 		{
 			NewProp<CPropertyBool>("PlayerDead");
@@ -205,7 +220,14 @@ namespace Play
 			Obj("Outposts", level.transform).AddComponent<COutpostManager>();
 			Obj("Lights", level.transform);
 			CLevelDesigner designer = level.AddComponent<CLevelDesigner>();
-			designer.m_BoundsColliders = new BoxCollider[0];
+			designer.m_bOptimizeOnLoad = true;
+			designer.m_BoundsColliders = new[]
+			{
+				Bound("BoundsBottom", level.transform, new Vector3(7.5f, 0f, 0f), new Vector3(18f, 1f, 1f)),
+				Bound("BoundsTop", level.transform, new Vector3(7.5f, 10f, 0f), new Vector3(18f, 1f, 1f)),
+				Bound("BoundsLeft", level.transform, new Vector3(0f, 5f, 0f), new Vector3(1f, 12f, 1f)),
+				Bound("BoundsRight", level.transform, new Vector3(15f, 5f, 0f), new Vector3(1f, 12f, 1f)),
+			};
 			CLevelLoader loader = level.AddComponent<CLevelLoader>();
 			loader.m_Directory = Directory;
 			loader.m_TransitionTime = 1f;

@@ -85,11 +85,12 @@ public class LevelObjectTests
 	{
 		Open(2, Up);
 		Vector3 cargo = Deco<Transform>("Cargo").position;
-		Run("drag 466 300 466 240\nwait 1");
+		Run("drag 466 300 466 240\nwait 0.6");
+		Assert.True(Deco<Transform>("Cargo").position.y > cargo.y + 1f);
+		Run("wait 0.4");
 
 		Assert.Null(GameObject.Find("Level/Deco/Barrel"));
 		Assert.Equal(2, CServices.Instance.metrics.GetCounter("LevelZombiesKilled"));
-		Assert.True(Deco<Transform>("Cargo").position.y > cargo.y + 1f);
 		Assert.Equal(CFlammable.State.BURNING, Deco<CFlammable>("LedgeHay").m_State);
 		Assert.True(Deco<CSwitch>("BlastSwitch").CurrentState);
 		Assert.Equal("BLOWING", Deco<CAirVent>("Blower").m_Status);

@@ -16,7 +16,8 @@ public class LevelTests
 
 		Assert.Contains("<<< LEVEL LOAD COMPLETED >>>>", Player.History);
 		Transform tiles = GameObject.Find("Level/Tiled").transform;
-		Assert.Equal(34, tiles.childCount);
+		Assert.Equal(32, tiles.childCount);
+		Assert.Equal(34 * 4, tiles.Find("ComboMesh").GetComponent<MeshFilter>().mesh.vertexCount);
 		Vector3[] at = tiles.Cast<Transform>().Select(t => t.position).ToArray();
 		Assert.Contains(new Vector3(0f, 9f, 0f), at);
 		Assert.Contains(new Vector3(7f, 0f, 0f), at);

@@ -32,6 +32,7 @@ public class LevelToolsTests
 			Assert.Null(designer.m_TileMap.m_Header);
 
 			designer.m_CurrentLevel = Play.Game.Directory.m_Chapters[0].m_Levels[1];
+			designer.m_bOptimizeOnLoad = false;
 			designer.ImportTiled();
 			Transform tiles = level.transform.Find("Tiled");
 			Assert.Equal(38, tiles.childCount);
