@@ -156,4 +156,16 @@ public class LevelObjectTests
 		Play.Device.Execute("wait 5");
 		Assert.Equal(2, CServices.Instance.metrics.GetCounter("LevelZombiesKilled"));
 	}
+
+	[Fact]
+	public void ADroneFiredStraightUpSticksToTheLevelsTopBoundAndTheNextShotFires()
+	{
+		Open(1, Up + Up + Up + Up + "\nwait 0.5");
+		CDrone drone = Object.FindObjectOfType<CDrone>();
+		Assert.False(drone.InFlight);
+		Assert.Equal(9.5f, drone.transform.position.y, 0.01f);
+
+		Play.Device.Execute(Up);
+		Assert.Contains(Start.Events(), e => e.name == "ammoFired" && (string)e.parameters["ammoType"] == "WeedSlasher");
+	}
 }
