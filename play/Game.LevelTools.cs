@@ -23,7 +23,7 @@ namespace Play
 		{
 			if (!Application.isPlaying)
 			{
-				CChapterData chapter = Directory.m_Chapters[Prop<CPropertyInt>("ChapterIndex").Value % Directory.m_Chapters.Length];
+				CChapterData chapter = level.GetComponent<CLevelLoader>().CurrentChapter;
 				level.GetComponent<CLevelDesigner>().m_CurrentLevel = chapter.m_Levels[Prop<CPropertyInt>("LevelIndex").Value % chapter.m_Levels.Length];
 			}
 			Obj("MapEditor").AddComponent<CMapEditor>();
