@@ -82,7 +82,7 @@ public class OutcomeTests
 	[Fact]
 	public void RestartAfterALossPlaysTheLevelAgainWithOnePlayer()
 	{
-		Start.Run(Level1 + ShotsAtTheWall + "\nclick Canvas_InGame/Panel_LoseLevel/Restart\nwait 5\nclick Canvas_InGame/TutorialPopup/Background/CloseButton\nwait 2\ndrag 465 200 465 109");
+		Start.Run(Level1 + ShotsAtTheWall + "\nclick Canvas_InGame/Panel_LoseLevel/Restart\n" + Start.Playing + "\ndrag 465 200 465 109");
 		Assert.Equal(2, Object.FindObjectOfType<CAmmoLineup>().Count);
 		Assert.True(GameObject.Find("Level/Characters/Zombie").GetComponent<CZombieController>().m_IsDead);
 	}

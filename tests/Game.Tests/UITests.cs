@@ -6,13 +6,12 @@ using Xunit;
 
 public class UITests
 {
-	const string Level1 = Start.Level1 + "wait 5\nclick Canvas_InGame/TutorialPopup/Background/CloseButton";
 	const string Help = "click LevelSelectMenu/OptionsButton\nclick LevelSelectMenu/Panel_Settings/Tabs/About\nclick LevelSelectMenu/Panel_Settings/About/HelpButton";
 
 	[Fact]
 	public void EscapeInALevelPausesItAndResumeRunsItAgain()
 	{
-		Start.Run(Level1);
+		Start.Run(Start.Level1Playing);
 		List<GameEvent> fired = new List<GameEvent>();
 		foreach (GameEvent e in new[] { GameEvent.BEGIN_PAUSE, GameEvent.PAUSED, GameEvent.RESUME, GameEvent.RUNNING })
 			CServices.Instance.gameManager.Subscribe(e, data => fired.Add(e));
