@@ -488,7 +488,7 @@ namespace RALRENOR {
                         combine[i].mesh = filters[i].sharedMesh;
                         // The matrices combine in Unity's mesh-to-world then world-to-map order,
                         // which puts each mesh into the map's local space.
-                        combine[i].transform = filters[i].transform.localToWorldMatrix * this.gameObject.transform.worldToLocalMatrix;
+                        combine[i].transform = this.gameObject.transform.worldToLocalMatrix * filters[i].transform.localToWorldMatrix;
 
                         renderers[i].enabled = false;
                         renderers[i].gameObject.SetActive(false);
@@ -504,6 +504,7 @@ namespace RALRENOR {
                     localPosition.z = depth;
                     m_pComboObj.transform.localPosition = localPosition; 
                     m_pComboObj.transform.localRotation = Quaternion.identity;
+                    m_pComboObj.transform.localScale = Vector3.one;
                     m_pComboObj.layer = this.gameObject.layer;
 
                     MeshFilter filter = m_pComboObj.AddComponent<MeshFilter>();
@@ -522,9 +523,11 @@ namespace RALRENOR {
 
                     for (int i = 0; i < filters.Length; i++) {
                         // This destroys the parent of each renderer's object, so every mesh must
-                        // sit under its own child. Destroy is deferred, so the loop still sees
+                        // sit under its own child; an earlier combo sits directly under this object
+                        // and is destroyed itself. Destroy is deferred, so the loop still sees
                         // valid objects.
-                        Destroy (((Transform)renderers[i].gameObject.transform.parent).gameObject);
+                        Transform parent = renderers[i].gameObject.transform.parent;
+                        Destroy (parent == this.transform ? renderers[i].gameObject : parent.gameObject);
                     }
 
                 }

@@ -36,6 +36,27 @@ public class LevelToolsTests
 	}
 
 	[Fact]
+	public void OptimizeMergesAMovedMapsTilesWhereTheyStandAndCanBePressedAgain()
+	{
+		Start.Run("call Level CLevelDesigner.ImportTiled", null, "--edit", "Gameplay2D");
+		Transform tiled = GameObject.Find("Level/Tiled").transform;
+		tiled.localPosition = new Vector3(1f, 2f, 0f);
+		tiled.localScale = new Vector3(2f, 2f, 2f);
+		MeshFilter[] tiles = tiled.GetComponentsInChildren<MeshFilter>();
+		MeshFilter last = tiles[tiles.Length - 1];
+		Vector3 corner = last.transform.TransformPoint(last.sharedMesh.vertices[0]);
+
+		Play.Device.Execute("call Level/Tiled CTileMap.Optimize");
+		Transform combo = GameObject.Find("Level/Tiled/ComboMesh").transform;
+		Mesh merged = combo.GetComponent<MeshFilter>().mesh;
+		Assert.Equal(corner.ToString(), combo.TransformPoint(merged.vertices[tiles.Length * 4 - 4]).ToString());
+
+		Play.Device.Execute("call Level/Tiled CTileMap.Optimize");
+		Assert.NotNull(GameObject.Find("Level/Tiled"));
+		Assert.Equal(tiles.Length * 4, GameObject.Find("Level/Tiled/ComboMesh").GetComponent<MeshFilter>().mesh.vertexCount);
+	}
+
+	[Fact]
 	public void ANumberAtTheMapsLeftEdgeIsReadOnce()
 	{
 		Start.Run("", null, "--edit", "Gameplay2D");
