@@ -254,10 +254,12 @@ namespace RALRENOR {
                 {
                     GetToken("[tilesets]", lines[i]); i++;
 
+                    String name = tileset;
                     do{
+                        tileset = name;
                         // If the file ends inside the tileset block, lines[i] throws.
-                        tileset = GetString("tileset", lines[i]); i++;
-                    } while (tileset != String.Empty) ;
+                        name = GetString("tileset", lines[i]); i++;
+                    } while (name != String.Empty) ;
 
                     return i-1; 
                 }                    

@@ -27,7 +27,7 @@ public class LevelToolsTests
 		Assert.Equal(38 * 4, GameObject.Find("Level/Tiled/ComboMesh").GetComponent<MeshFilter>().mesh.vertexCount);
 		Assert.Contains(Player.History, l => l.Contains("m_EditableNodes [2]"));
 		Assert.DoesNotContain(Player.History, l => l.StartsWith("Exception") || l.StartsWith("Error"));
-		Digits();
+		Assert.Equal("numbers.png,32,32,0,0", Digits().m_TileMap.m_Tilesets[0].tileset);
 		Play.Device.Execute("call Level/Tiled CTileMapCollider.GetIntValue Numbers 4 0");
 		Assert.Contains("CTileMapCollider.GetIntValue returned 305", Player.History);
 
