@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Polls every half second and removes or hides this object once no child particle system has live
-/// particles.
+/// Polls every half second and removes or hides this object once no child particle system is alive
+/// (holding live particles or still to emit them).
 /// </summary>
 public class CAutoDestroyParticles : MonoBehaviour 
 {
@@ -28,7 +28,7 @@ public class CAutoDestroyParticles : MonoBehaviour
 			bool anyAlive = false;
 			for(int i = 0; i < _ps.Length && !anyAlive; ++i)
 			{
-				if (_ps[i].particleCount > 0)
+				if (_ps[i].IsAlive())
 				{
 					anyAlive = true;
 				}

@@ -218,7 +218,8 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		public int particleCount { get { return 0; } }
+		/// <summary>Plays nothing: no live particles and none still to emit.</summary>
+		public bool IsAlive(bool withChildren = true) { return false; }
 	}
 
 	public static class GL
