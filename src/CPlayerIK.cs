@@ -45,13 +45,13 @@ public class CPlayerIK : MonoBehaviour
                 animator.SetIKRotationWeight(AvatarIKGoal.RightHand, 0);
                 animator.SetIKRotationWeight(AvatarIKGoal.LeftHand, 0);
             }         
-            //if the IK is not active, set the position and rotation of the right hand back to the original position
+            //if the IK is not active, set both hands and the look back to the original position
             else 
 			{
-				// Only the right hand is reset here; the left hand keeps whatever weight it had
-				// last.
 				animator.SetIKPositionWeight(AvatarIKGoal.RightHand,0);
                 animator.SetIKRotationWeight(AvatarIKGoal.RightHand, 0);
+                animator.SetIKPositionWeight(AvatarIKGoal.LeftHand, 0);
+                animator.SetLookAtWeight(0);
             } 
 
         }
