@@ -304,7 +304,7 @@ namespace RALRENOR {
                 {
                     //whiteframe 
                     Gizmos.color = new Color(1,1,1, 0.2f);
-                    Gizmos.DrawCube(t, new Vector3(d_w,1,d_h));
+                    Gizmos.DrawWireCube(t, new Vector3(d_w,1,d_h));
                 }
 
             }
