@@ -318,9 +318,11 @@ public class AndroidGameCenterService: MonoBehaviour, IGameCenterService
 	{
 		Debug.Log(GetType() + "Achievement()");
 
-		// The achievement is revealed before it is unlocked. The completion value is not passed
-		// on.
+		// The achievement is revealed, and unlocked once completion reaches 100.
 		PlayGameServices.revealAchievement(achievementID);
-		PlayGameServices.unlockAchievement(achievementID, true);
+		if(completion >= 100f)
+		{
+			PlayGameServices.unlockAchievement(achievementID, true);
+		}
 	}
 }

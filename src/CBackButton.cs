@@ -12,8 +12,13 @@ public class CBackButton : MonoBehaviour {
 	void Start () 
 	{
        // The alert's button handler is the same ExitApp, so any alert button titled "Yes" quits
-       // the app. The handler is never removed on destroy.
+       // the app. The handler is removed on destroy.
        Prime31.EtceteraAndroidManager.alertButtonClickedEvent += ExitApp;
+	}
+
+	void OnDestroy()
+	{
+       Prime31.EtceteraAndroidManager.alertButtonClickedEvent -= ExitApp;
 	}
 	
 	// Update is called once per frame
