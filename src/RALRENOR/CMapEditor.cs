@@ -102,10 +102,9 @@ namespace RALRENOR {
                     Destroy(this); 
                 }
                 
-                // m_Nodes is not serialized and is recreated empty on every Awake, and
-                // MakeEditableNodes then overwrites m_EditableNodes with this empty list. Nodes
-                // added earlier are therefore lost on reload.
-                m_Nodes = new List<CBaseMapNode>();
+                // m_Nodes is not serialized and is recreated on every Awake from the saved
+                // m_EditableNodes, so nodes added earlier are kept on reload.
+                m_Nodes = m_EditableNodes != null ? new List<CBaseMapNode>(m_EditableNodes) : new List<CBaseMapNode>();
 
                 MakeEditableNodes();
             }

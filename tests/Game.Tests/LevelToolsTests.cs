@@ -57,6 +57,14 @@ public class LevelToolsTests
 	}
 
 	[Fact]
+	public void AMapEditorsNodesSurviveItsCopy()
+	{
+		Start.Run("call MapEditor CMapEditor.AddEnemy", null, "--edit", "Gameplay2D");
+		GameObject copy = (GameObject)Object.Instantiate(GameObject.Find("MapEditor"));
+		Assert.Single(copy.GetComponent<CMapEditor>().m_EditableNodes);
+	}
+
+	[Fact]
 	public void ANumberAtTheMapsLeftEdgeIsReadOnce()
 	{
 		Start.Run("", null, "--edit", "Gameplay2D");
