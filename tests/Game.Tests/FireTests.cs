@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using RALRENOR.App;
 using RALRENOR.Framework;
 using UnityEngine;
@@ -126,5 +127,20 @@ public class FireTests
 		while (walker != null) Player.Frame();
 		float delay = Play.Game.Prefab("Zombie").GetComponent<CZombieController>().m_DelayRagdoll;
 		Assert.InRange(Time.time - died, delay - 0.06f, delay + 0.06f);
+	}
+
+	[Fact]
+	public void TheShotsOfALevelLeftAreNoLongerScannedForLiveOnes()
+	{
+		Start.Run(Start.Level1);
+		// GetLiveInstances sizes the list to the shots it scans.
+		List<CProjectile> live = new List<CProjectile>();
+		CProjectile.GetLiveInstances(ref live);
+		int scanned = live.Capacity;
+
+		foreach (string line in ("key Escape\nkey Escape\n" + Start.Level1).Split('\n')) Play.Device.Execute(line);
+		Assert.Equal("Gameplay2D", Application.loadedLevelName);
+		CProjectile.GetLiveInstances(ref live);
+		Assert.Equal(scanned, live.Capacity);
 	}
 }

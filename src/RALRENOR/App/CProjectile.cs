@@ -39,12 +39,16 @@ namespace RALRENOR.App
         private Dictionary<Rigidbody, int> _invulnerable = new Dictionary<Rigidbody, int>();
 
         /// <summary>
-        /// Every constructed instance is registered and never removed, so entries for destroyed
-        /// projectiles stay in the list.
+        /// Every constructed instance is registered; OnDestroy removes it again.
         /// </summary>
         public CProjectile()
         {
             inst.Add(this);
+        }
+
+        void OnDestroy()
+        {
+            inst.Remove(this);
         }
 
         static List<CProjectile> inst = new List<CProjectile>();
@@ -53,8 +57,8 @@ namespace RALRENOR.App
         /// </summary>
         public static void GetLiveInstances(ref List<CProjectile> list)
         {
-            list.Capacity = inst.Count;
             list.Clear();
+            list.Capacity = inst.Count;
             for (int i = 0, n = inst.Count; i < n; ++i)
             {
                 CProjectile proj = inst[i];
