@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using RALRENOR.App;
 using RALRENOR.Framework;
 using UnityEngine;
@@ -137,6 +138,18 @@ public class LevelObjectTests
 		Play.Device.Execute("wait 5");
 		Assert.NotEqual(x, walker.position.x);
 		Assert.Equal(CFlammable.State.BURNING, Deco<CFlammable>("Hay").m_State);
+	}
+
+	[Fact]
+	public void ATimersStepTimesSaveAndLoadTheSameUnderADecimalCommaCulture()
+	{
+		Open(2, "");
+		CSequencer flicker = Deco<CSequencer>("Flicker");
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		string[] saved = flicker.GetValues();
+		Assert.Equal("0.5|T|#0.5|F|", saved[0]);
+		flicker.SetValues(saved);
+		Assert.Equal(0.5f, flicker.m_Sequence[0].time);
 	}
 
 	[Fact]

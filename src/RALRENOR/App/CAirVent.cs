@@ -1,6 +1,7 @@
 using RALRENOR.Framework;
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace RALRENOR.App
 {
@@ -62,11 +63,11 @@ namespace RALRENOR.App
 		public override string[] GetValues()
 		{
 			string[] s = new string[8];
-			s[0] = "" + m_Range;
-			s[1] = "" + m_WidthStart;
-			s[2] = "" + m_WidthEnd;
+			s[0] = m_Range.ToString(CultureInfo.InvariantCulture);
+			s[1] = m_WidthStart.ToString(CultureInfo.InvariantCulture);
+			s[2] = m_WidthEnd.ToString(CultureInfo.InvariantCulture);
 			s[3] = TransformToPath(m_Switch);
-			s[4] = "" + m_Force;
+			s[4] = m_Force.ToString(CultureInfo.InvariantCulture);
 			s[5] = BoolToString( m_Suction );
 			s[6] = BoolToString( m_SwitchReversesFlow );
 			s[7] = BoolToString( m_IgniteFlammables );
@@ -75,11 +76,11 @@ namespace RALRENOR.App
 		
 		public override void SetValues(string[] values)
 		{
-			m_Range = float.Parse(values[0]);
-			m_WidthStart = float.Parse(values[1]);
-			m_WidthEnd = float.Parse(values[2]);
+			m_Range = float.Parse(values[0], CultureInfo.InvariantCulture);
+			m_WidthStart = float.Parse(values[1], CultureInfo.InvariantCulture);
+			m_WidthEnd = float.Parse(values[2], CultureInfo.InvariantCulture);
 			PathToTransform(values[3], SetSwitch);
-			m_Force = float.Parse(values[4]);
+			m_Force = float.Parse(values[4], CultureInfo.InvariantCulture);
 			m_Suction = StringToBool( values[5] );
 			m_SwitchReversesFlow = StringToBool( values[6] );
 			m_IgniteFlammables = StringToBool( values[7] );

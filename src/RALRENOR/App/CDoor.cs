@@ -2,6 +2,7 @@ namespace RALRENOR.App
 {
 	using UnityEngine;
 	using RALRENOR.Framework;
+	using System.Globalization;
 
 //============================================================================
 //      CDoor () 
@@ -69,12 +70,12 @@ public override string[] GetValues()
 	values[0] = Vec3ToString(m_Open.Position, '|');
 	values[1] = Vec3ToString(m_Open.Rotation, '|');
 	values[2] = ((int)m_Open.MoveStyle).ToString();
-	values[3] = m_Open.MoveTime.ToString();
+	values[3] = m_Open.MoveTime.ToString(CultureInfo.InvariantCulture);
 	
 	values[4] = Vec3ToString(m_Close.Position, '|');
 	values[5] = Vec3ToString(m_Close.Rotation, '|');
 	values[6] = ((int)m_Close.MoveStyle).ToString();
-	values[7] = m_Close.MoveTime.ToString();
+	values[7] = m_Close.MoveTime.ToString(CultureInfo.InvariantCulture);
 	
 	values[8] = TransformToPath(m_Switch);
 	values[9] = BoolToString(m_SwitchClosesDoor);
@@ -86,12 +87,12 @@ public override void SetValues(string[] values)
 	m_Open.Position = StringToVec3(values[0], '|');
 	m_Open.Rotation = StringToVec3(values[1], '|');
 	m_Open.MoveStyle = (CDoor.Ease)int.Parse(values[2]);
-	m_Open.MoveTime = float.Parse(values[3]);
+	m_Open.MoveTime = float.Parse(values[3], CultureInfo.InvariantCulture);
 	
 	m_Close.Position = StringToVec3(values[4], '|');
 	m_Close.Rotation = StringToVec3(values[5], '|');
 	m_Close.MoveStyle = (CDoor.Ease)int.Parse(values[6]);
-	m_Close.MoveTime = float.Parse(values[7]);
+	m_Close.MoveTime = float.Parse(values[7], CultureInfo.InvariantCulture);
 	
 	// The switch is found by path and applied through SetSwitch, which also hooks the event and
 	// snaps the door into place.

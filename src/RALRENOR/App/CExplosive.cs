@@ -4,6 +4,7 @@ namespace RALRENOR.App
 	using System.Collections;
 	using System.Collections.Generic;
 	using System;
+	using System.Globalization;
 	using RALRENOR.Framework;
 
 //============================================================================
@@ -63,11 +64,11 @@ public override string[] GetValues()
 	string[] knownValues = new string[i + 5];
 	values.CopyTo(knownValues, 0);
 		
-	knownValues[i] = m_MaxForce.ToString();
-	knownValues[i+1] = m_MinForce.ToString();
-	knownValues[i+2] = m_ExpansionTime.ToString();
-	knownValues[i+3] = m_ForceRadius.ToString();
-	knownValues[i+4] = m_KillRadius.ToString();
+	knownValues[i] = m_MaxForce.ToString(CultureInfo.InvariantCulture);
+	knownValues[i+1] = m_MinForce.ToString(CultureInfo.InvariantCulture);
+	knownValues[i+2] = m_ExpansionTime.ToString(CultureInfo.InvariantCulture);
+	knownValues[i+3] = m_ForceRadius.ToString(CultureInfo.InvariantCulture);
+	knownValues[i+4] = m_KillRadius.ToString(CultureInfo.InvariantCulture);
 
 	return knownValues;
 }
@@ -77,11 +78,11 @@ public override void SetValues(string[] values)
 	
 	// Reads the last five entries, so base values must come first and stay the same length.
 	int i = values.Length - 5;
-	m_MaxForce = float.Parse(values[i]);
-	m_MinForce = float.Parse(values[i+1]);
-	m_ExpansionTime = float.Parse(values[i+2]);
-	m_ForceRadius = float.Parse(values[i+3]);
-	m_KillRadius = float.Parse(values[i+4]);
+	m_MaxForce = float.Parse(values[i], CultureInfo.InvariantCulture);
+	m_MinForce = float.Parse(values[i+1], CultureInfo.InvariantCulture);
+	m_ExpansionTime = float.Parse(values[i+2], CultureInfo.InvariantCulture);
+	m_ForceRadius = float.Parse(values[i+3], CultureInfo.InvariantCulture);
+	m_KillRadius = float.Parse(values[i+4], CultureInfo.InvariantCulture);
 }
 
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using RALRENOR.Framework;
 
@@ -75,9 +76,9 @@ namespace RALRENOR.App
 		{
 			return new string[] { 
 				"" + ((int)m_State),
-				"" + m_TimeToIgnite,
-				"" + m_TimeToFullyIgnite,
-				"" + m_TimeToBurn,
+				m_TimeToIgnite.ToString(CultureInfo.InvariantCulture),
+				m_TimeToFullyIgnite.ToString(CultureInfo.InvariantCulture),
+				m_TimeToBurn.ToString(CultureInfo.InvariantCulture),
 				BoolToString(m_LightByExplosion),
 				BoolToString(m_AirVentCanExtinguish),
 				TransformToPath(m_IgnitionSwitch)
@@ -87,9 +88,9 @@ namespace RALRENOR.App
 		public override void SetValues(string[] values)
 		{
 			m_State = (State)int.Parse(values[0]);
-			m_TimeToIgnite = float.Parse(values[1]);
-			m_TimeToFullyIgnite = float.Parse(values[2]);
-			m_TimeToBurn = float.Parse(values[3]);
+			m_TimeToIgnite = float.Parse(values[1], CultureInfo.InvariantCulture);
+			m_TimeToFullyIgnite = float.Parse(values[2], CultureInfo.InvariantCulture);
+			m_TimeToBurn = float.Parse(values[3], CultureInfo.InvariantCulture);
 			m_LightByExplosion = StringToBool(values[4]);
 			m_AirVentCanExtinguish = StringToBool(values[5]);
 			

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using RALRENOR.Framework;
 
@@ -170,7 +171,7 @@ namespace RALRENOR.App
 			{
 				// Node data is read as a pause in seconds when a new node is entered; unparsable
 				// data gives zero.
-				float.TryParse(_waypoint.GetNodeData(node), out _pauseTime);
+				float.TryParse(_waypoint.GetNodeData(node), NumberStyles.Float, CultureInfo.InvariantCulture, out _pauseTime);
 			}
 			_currentNode = node;
 		}
@@ -323,10 +324,10 @@ namespace RALRENOR.App
 		public override string[] GetValues()
 		{
 			return new string[] { 
-				"" + m_StartPos,
-				"" + m_Speed,
+				m_StartPos.ToString(CultureInfo.InvariantCulture),
+				m_Speed.ToString(CultureInfo.InvariantCulture),
 				BoolToString(m_Reversed),
-				"" + m_Subject.transform.localEulerAngles.z,
+				m_Subject.transform.localEulerAngles.z.ToString(CultureInfo.InvariantCulture),
 				TransformToPath(m_Cargo),
 				m_Switch == null ? "-" : TransformToPath(m_Switch.transform),
 				BoolToString(m_SwitchChangesDirection)
@@ -335,11 +336,11 @@ namespace RALRENOR.App
 		
 		public override void SetValues(string[] values)
 		{
-			m_StartPos = float.Parse(values[0]);
-			m_Speed = float.Parse(values[1]);
+			m_StartPos = float.Parse(values[0], CultureInfo.InvariantCulture);
+			m_Speed = float.Parse(values[1], CultureInfo.InvariantCulture);
 			m_Reversed = StringToBool(values[2]);
 			Vector3 localEulerAngles = m_Subject.transform.localEulerAngles;
-			localEulerAngles.z = float.Parse(values[3]);
+			localEulerAngles.z = float.Parse(values[3], CultureInfo.InvariantCulture);
 			m_Subject.transform.localEulerAngles = localEulerAngles;
 
 			// Older saves may hold fewer values; missing cargo is left, and a missing switch falls

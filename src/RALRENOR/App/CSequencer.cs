@@ -1,5 +1,6 @@
 using UnityEngine;
 using RALRENOR.Framework;
+using System.Globalization;
 
 namespace RALRENOR.App
 {
@@ -32,7 +33,7 @@ public class CStep
     /// split it wrongly.
     /// </summary>
     public string ToSerial() {
-        return time.ToString()+"|"+(!toggle ? "F" : "T") +"|"+data;
+        return time.ToString(CultureInfo.InvariantCulture)+"|"+(!toggle ? "F" : "T") +"|"+data;
     }
 
     /// <summary>
@@ -42,7 +43,7 @@ public class CStep
     public static CStep FromSerial(string data) {
         CStep result = new CStep();
         string[] vals = data.Split ('|');
-        result.time = float.Parse(vals[0]);
+        result.time = float.Parse(vals[0], CultureInfo.InvariantCulture);
         result.toggle = (vals[1] == "T");
         result.data = vals[2];
         return result;

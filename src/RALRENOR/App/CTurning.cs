@@ -1,5 +1,6 @@
 using UnityEngine;
 using RALRENOR.Framework;
+using System.Globalization;
 
 namespace RALRENOR.App
 {
@@ -37,7 +38,7 @@ public override string GetComponentName() { return "CTurning"; }
 
 public override string[] GetValues() {
     return new string[] {
-        m_TurnSpeed.ToString(),
+        m_TurnSpeed.ToString(CultureInfo.InvariantCulture),
         m_StopIntervals.ToString(),
         TransformToPath(m_Switch),
         BoolToString(m_InvertSwitch),
@@ -47,7 +48,7 @@ public override string[] GetValues() {
 ///----------------------------------------------------------
 public override void SetValues(string[] values)
 {
-    m_TurnSpeed     = float.Parse (values[0]);
+    m_TurnSpeed     = float.Parse (values[0], CultureInfo.InvariantCulture);
     m_StopIntervals = int.  Parse (values[1]);
     
     PathToTransform(values[2], SetSwitch);

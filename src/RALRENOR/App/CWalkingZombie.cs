@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using RALRENOR.Framework;
 
 namespace RALRENOR.App
@@ -46,11 +47,11 @@ namespace RALRENOR.App
         public override string[] GetValues()
         {
             return new[] {
-                m_StartPos.ToString(),
-                m_WalkSpeed.ToString(),
+                m_StartPos.ToString(CultureInfo.InvariantCulture),
+                m_WalkSpeed.ToString(CultureInfo.InvariantCulture),
                 BoolToString(m_ReversePath),
-                m_YRotationLeft.ToString(),
-                m_YRotationRight.ToString()
+                m_YRotationLeft.ToString(CultureInfo.InvariantCulture),
+                m_YRotationRight.ToString(CultureInfo.InvariantCulture)
             };
         }
 
@@ -58,13 +59,13 @@ namespace RALRENOR.App
         {
             // Order must match GetValues; the two rotations are optional, so shorter saved arrays
             // still load.
-            m_StartPos = float.Parse(values[0]);
-            m_WalkSpeed = float.Parse(values[1]);
+            m_StartPos = float.Parse(values[0], CultureInfo.InvariantCulture);
+            m_WalkSpeed = float.Parse(values[1], CultureInfo.InvariantCulture);
             m_ReversePath = StringToBool(values[2]);
             if (values.Length >= 5)
             {
-                m_YRotationLeft = float.Parse(values[3]);
-                m_YRotationRight = float.Parse(values[4]);
+                m_YRotationLeft = float.Parse(values[3], CultureInfo.InvariantCulture);
+                m_YRotationRight = float.Parse(values[4], CultureInfo.InvariantCulture);
             }
 
             //Initialize all our path & character related data
@@ -177,7 +178,7 @@ namespace RALRENOR.App
             {
                 //The following code is so we can set data to be pause time rather than a trigger
                 float pauseTime = 0.0f;
-                float.TryParse(animationTriggers[i], out pauseTime);
+                float.TryParse(animationTriggers[i], NumberStyles.Float, CultureInfo.InvariantCulture, out pauseTime);
                 if (pauseTime > 0.0f)
                 {
                     _pauseTime = pauseTime;
