@@ -489,9 +489,9 @@ private bool LastZombieDoomed(CZombieController zombie)
 private bool linecast(Vector3 posA, Vector3 posB, Transform bulletXform, out RaycastHit hitInfo)
 {
 	bool hitSomething = Physics.Linecast(posA, posB, out hitInfo);
-	// Any zombie counts, not just the one still alive; the first hit line sets _killerBullet for
-	// the camera.
-	if (hitSomething && hitInfo.collider.GetComponentInParent<CZombieController>() != null) {
+	// Only a zombie still alive counts; the first hit line sets _killerBullet for the camera.
+	CZombieController hitZombie = hitSomething ? hitInfo.collider.GetComponentInParent<CZombieController>() : null;
+	if (hitZombie != null && !hitZombie.m_IsDead) {
 		if (_killerBullet != bulletXform) {
 			_killerBullet = bulletXform;
 		}

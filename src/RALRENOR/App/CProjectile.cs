@@ -165,7 +165,7 @@ namespace RALRENOR.App
         public void ForceExplode()
         {
             Debug.Log("ForceToExplode!");
-            if (_ammo.m_ExplodesOnTime)
+            if (_ammo.m_ExplodesOnTime && m_ExplosionPrefab != null)
             {
                 StopCoroutine(TimeToLive());
                 Explode();
@@ -383,8 +383,8 @@ namespace RALRENOR.App
                 transform.localPosition = _pos;
                 transform.rotation = Quaternion.LookRotation(Vector3.forward, _dir);
 
-                // Unlike the parabolic path, no check for a negative value is made here.
-                if (_ricochetCount >= _ammo.m_MaxRichochets)
+                // Negative values mean infinite ricochets, as on the parabolic path.
+                if (_ammo.m_MaxRichochets >= 0 && _ricochetCount >= _ammo.m_MaxRichochets)
                 {
                     if (!_ammo.m_ExplodesOnTime)
                     {
