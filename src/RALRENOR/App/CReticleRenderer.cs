@@ -77,11 +77,10 @@ namespace RALRENOR.App
 
 		private void DrawAsQuads(bool onXY = true)
 		{
-			// Nothing is drawn while paused; GL.Begin is skipped, but OnPostRender still calls
-			// GL.End.
+			GL.Begin(GL.QUADS);
+			// Nothing is drawn while paused; the begun quads stay empty for OnPostRender's GL.End.
 			if (CRequired.Lookup<CGameManager>().IsPaused) return;
 
-			GL.Begin(GL.QUADS);
 			GL.Color(Color.red);
 
 			Vector3 uv1 = new Vector3(0f, 1f, 0f);
@@ -246,7 +245,7 @@ namespace RALRENOR.App
 				}
 			}
 
-			// Any drawing error is caught and dropped so it cannot stop rendering for the frame.
+			// A drawing error is logged, and the quads and the matrix are still ended and popped.
 			try
 			{
 				//To make material color & texture read by OpenGL
@@ -269,13 +268,15 @@ namespace RALRENOR.App
                     m_ReticleMtlParabolic.SetPass(0);
                     DrawQuadParabola();
                 }
-
-				GL.End();
-				GL.PopMatrix();
 			}
 			catch (Exception e)
 			{
-				e = null;
+				Debug.LogException(e);
+			}
+			finally
+			{
+				GL.End();
+				GL.PopMatrix();
 			}
 		}
 	}

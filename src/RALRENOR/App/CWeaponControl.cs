@@ -306,7 +306,7 @@ namespace RALRENOR.App
             // No tracing while the camera is blending toward perspective; the last-aim marker is
             // hidden.
             if (_zoom.m_PerspectiveBlend > 0.01f) {
-                _lastAimPosition.SetActive(false);
+                if (_lastAimPosition != null) _lastAimPosition.SetActive(false);
                 return; // no trace while we are in the camera view
             }
 
