@@ -106,6 +106,11 @@ public override void SetValues(string[] values)
 //============================================================================
 public void SetSwitch(Transform xform)
 {
+	// Any switch set before is let go first, so repeated calls leave a single handler.
+	if (m_Switch != null) {
+		m_Switch.OnStateChange -= ControlDoor;
+	}
+	
 	if (xform != null) {
 		m_Switch = xform.GetComponent<CSwitcher>();
 	} else {
@@ -118,14 +123,18 @@ public void SetSwitch(Transform xform)
 		return;
 	}
 	
-	// Each call adds one more handler, so calling this twice for the same switch runs ControlDoor
-	// twice per change.
 	m_Switch.OnStateChange += ControlDoor;
 	
 	if (ShouldOpen()) {
 		OpenDoor(true);
 	} else {
 		CloseDoor(true);
+	}
+}
+private void OnDestroy()
+{
+	if (m_Switch != null) {
+		m_Switch.OnStateChange -= ControlDoor;
 	}
 }
 private bool ShouldOpen()

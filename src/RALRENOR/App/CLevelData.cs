@@ -171,6 +171,7 @@ namespace RALRENOR.App
 			} else {
 				
 				m_Layout = reader.ReadToEnd();
+				reader.Close();
 			}
 		}
 	}

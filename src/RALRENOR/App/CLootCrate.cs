@@ -67,10 +67,9 @@ namespace RALRENOR.App
 
 				_level = levelData.m_CurrentLevel;
 				
-				// Roll is 0 to 99, so a likelihood of 100 always shows the crate and 0 shows it
-				// one time in a hundred.
+				// Roll is 0 to 99, so a likelihood of 100 always shows the crate and 0 never does.
 				int roll = UnityEngine.Random.Range(0, 100);
-				if (_level.m_LootCollected || roll > m_LikelihoodOfAppearing)
+				if (_level.m_LootCollected || roll >= m_LikelihoodOfAppearing)
 				{
 					gameObject.SetActive(false);
 				}
