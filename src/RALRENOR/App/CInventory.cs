@@ -225,7 +225,7 @@ namespace RALRENOR.App
 
 
     /// <summary>
-    /// Returns the count of the first owned entry; the count is 0 when the item is not owned.
+    /// Returns the count summed over the owned entries; the count is 0 when the item is not owned.
     /// </summary>
     public bool DoesPlayerOwnItem(CGameItem pItemRef, out int itemUnitCount)
     {
@@ -237,9 +237,8 @@ namespace RALRENOR.App
         {
           if ( item.m_bOwn == true )
           {           
-            itemUnitCount = item.m_Count;
+            itemUnitCount += item.m_Count;
             bOwns = item.m_bOwn;
-            break;
           }
         }
       }      

@@ -47,7 +47,9 @@ public class CPowerup : MonoBehaviour
 			if (m_Owned != null)
 			{
 				// UpdateButton reruns on every change to m_Owned, so count, colours and buy/use
-				// buttons stay in step with the inventory; OnDestroy removes this subscription.
+				// buttons stay in step with the inventory; an earlier enable's subscription is
+				// dropped first, and OnDestroy removes this one.
+				m_Owned.Unsubscribe(UpdateButton);
 				m_Owned.Subscribe(UpdateButton);
 			}
 

@@ -54,10 +54,9 @@ namespace RALRENOR.App {
 			if(m_CraftingContainer!=null)
 				m_CraftingContainer.SetActive(true);
 
-			// The notification is only ever hidden here, never re-shown, so it keeps the prefab's
-			// state when the item is craftable.
-			if(m_IconNotification!=null && !CInventory.instance.IsItCraftable(m_ItemRef))
-				m_IconNotification.SetActive(false);
+			// The notification shows only while the item is craftable.
+			if(m_IconNotification!=null)
+				m_IconNotification.SetActive(CInventory.instance.IsItCraftable(m_ItemRef));
 
 			if(m_ButtonBuy != null)
 				ActivateObj(m_ButtonBuy,true);
@@ -102,14 +101,14 @@ namespace RALRENOR.App {
 
 		void SetObjIconColor(GameObject pObj, bool bAvailable)
 		{
-			// Only unavailable items are tinted; available ones keep the icon's current colour.
-			if(pObj != null && !bAvailable)
+			// Unavailable items are tinted; available ones get the plain white icon back.
+			if(pObj != null)
 			{
 				RawImage temp = pObj.GetComponentInChildren<RawImage>();
 				
 				if(temp!=null)
 				{
-					temp.color = m_CraftIconDisabledColor;
+					temp.color = bAvailable ? Color.white : m_CraftIconDisabledColor;
 				}
 			}
 		}
