@@ -39,12 +39,16 @@ namespace RALRENOR.App
         private Dictionary<Rigidbody, int> _invulnerable = new Dictionary<Rigidbody, int>();
 
         /// <summary>
-        /// Every constructed instance is registered and never removed, so entries for destroyed
-        /// projectiles stay in the list.
+        /// Every constructed instance is registered; OnDestroy removes it again.
         /// </summary>
         public CProjectile()
         {
             inst.Add(this);
+        }
+
+        void OnDestroy()
+        {
+            inst.Remove(this);
         }
 
         static List<CProjectile> inst = new List<CProjectile>();
@@ -53,8 +57,8 @@ namespace RALRENOR.App
         /// </summary>
         public static void GetLiveInstances(ref List<CProjectile> list)
         {
-            list.Capacity = inst.Count;
             list.Clear();
+            list.Capacity = inst.Count;
             for (int i = 0, n = inst.Count; i < n; ++i)
             {
                 CProjectile proj = inst[i];
@@ -161,7 +165,7 @@ namespace RALRENOR.App
         public void ForceExplode()
         {
             Debug.Log("ForceToExplode!");
-            if (_ammo.m_ExplodesOnTime)
+            if (_ammo.m_ExplodesOnTime && m_ExplosionPrefab != null)
             {
                 StopCoroutine(TimeToLive());
                 Explode();
@@ -379,8 +383,8 @@ namespace RALRENOR.App
                 transform.localPosition = _pos;
                 transform.rotation = Quaternion.LookRotation(Vector3.forward, _dir);
 
-                // Unlike the parabolic path, no check for a negative value is made here.
-                if (_ricochetCount >= _ammo.m_MaxRichochets)
+                // Negative values mean infinite ricochets, as on the parabolic path.
+                if (_ammo.m_MaxRichochets >= 0 && _ricochetCount >= _ammo.m_MaxRichochets)
                 {
                     if (!_ammo.m_ExplodesOnTime)
                     {
