@@ -60,6 +60,7 @@ public class CAmmoLineup : MonoBehaviour {
 	void SetAmmo(CLevelData level)
 	{
 		_ammoContainer.gameObject.RemoveChildren();
+		_arsenal.Clear();
 		int count = level.m_Ammo==null ? 0 : level.m_Ammo.Length;
 		for(int cn=0;cn<count;cn++)
 		{
