@@ -35,6 +35,24 @@ public class OutcomeTests
 	}
 
 	[Fact]
+	public void AWinThatWaitsForTheEndCinematicCannotBeLostMeanwhile()
+	{
+		Start.Run(Level1, Start.Saved(("KillAll", 1)));
+		GameObject end = (GameObject)Object.Instantiate(Play.Game.Prefab("StartCinematic"));
+		end.name = "StartCinematic";
+		end.GetComponent<CCinematic>().m_PlayAtEnd = true;
+		end.transform.SetParent(GameObject.Find("Level/Deco").transform);
+		Play.Device.Execute(Powerups + "KillAll");
+		Play.Device.Execute("wait 3");
+		Assert.True(end.GetComponent<CCinematic>().isPlaying);
+		Assert.False(Prop<CPropertyBool>("LevelFailed").Value);
+
+		Play.Device.Execute("wait 3");
+		Assert.True(Prop<CPropertyBool>("LevelCompleted").Value);
+		Assert.False(Prop<CPropertyBool>("LevelFailed").Value);
+	}
+
+	[Fact]
 	public void AfterAChaptersLastLevelNextReportsTheAchievementAndGoesToLevelSelect()
 	{
 		PlayGameServices.unlockedAchievements.Clear();

@@ -142,7 +142,9 @@ private void OnGameTick(GameEventData gameEvent)
 	
 	// A win needs no live zombie, no high-priority floater and no dead zombie still in the array;
 	// any of these delays it by one tick.
-	if (zombiesRemaining == 0 && bWinGameSequenceStarted == false) {
+	if (zombiesRemaining == 0) {
+		// A started win waits for its end cinematic; the lose checks below must not run meanwhile.
+		if (bWinGameSequenceStarted) return;
 		CFloater floater = FindObjectOfType<CFloater>();
 		if (floater != null && floater.m_bHighPriority)
 		{
