@@ -24,6 +24,7 @@ public class OutcomeTests
 		Assert.Contains(Start.Events(), e => e.name == "levelCompleted");
 		Assert.Equal("Win", MasterAudio.CurrentPlaylistName);
 		Assert.True(Prop<CPropertyBool>("ObjectiveDone").Value);
+		Assert.False(Object.FindObjectOfType<CPlayerIK>().ikActive);
 
 		Player.History.Clear();
 		Play.Device.Execute("click Canvas_InGame/Panel_Win/Panel/NextButton");

@@ -105,8 +105,9 @@ namespace RALRENOR.App
 				pAnimator.Play("Victory");
 			}
 
-			// Unsubscribes here as well, so the callback fires at most once per enable.
-			OnDestroy();
+			// A win unsubscribes only this callback, so Victory plays at most once per enable and
+			// the avatar's tick handlers stay to turn the IK off.
+			if (pProp.Value) m_LevelComplete.Unsubscribe( OnLevelComplete );
 		}
 
 		private void PlayerUpdate()
