@@ -22,7 +22,7 @@ namespace RALRENOR.App
 
 		void OnDestroy()
 		{
-			m_GamePausedFlag.Value = true;
+			m_GamePausedFlag.Value = false;
 		}
 
 		void OnDisable () 
