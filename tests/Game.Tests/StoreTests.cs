@@ -35,6 +35,17 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void TilesFromAPrefabWithoutAnItemShowTheItemsTheStoreGivesThem()
+	{
+		Start.Run();
+		Game.Prefab("StoreItem").GetComponent<CStoreItem>().m_ItemRef = null;
+		Play.Device.Execute(Open.Trim());
+
+		Assert.DoesNotContain(Player.History, l => l.StartsWith("Exception"));
+		Assert.Equal("300", GameObject.Find("LevelSelectMenu/Panel_Store/Page0/Wearables/StoreItem(Clone)/Cost").GetComponent<Text>().text);
+	}
+
+	[Fact]
 	public void APaidCurrencyPackGrantsItsBrains()
 	{
 		GoogleIAB.testPaid = true;

@@ -280,8 +280,8 @@ namespace RALRENOR.App {
 		
 		void OnEnable () {
 			// Refreshes on each enable so ownership and equip state changes since the last showing
-			// are displayed.
-			UpdateItemDisplayState();
+			// are displayed; a fresh tile waits for Start, once the spawner has given it its item.
+			if (m_ItemRef != null) UpdateItemDisplayState();
 		}
 
 		// Update is called once per frame
