@@ -35,10 +35,11 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void TilesFromAPrefabWithoutAnItemShowTheItemsTheStoreGivesThem()
+	public void TilesFromPrefabsWithoutAnItemOrAPartImageShowTheItemsTheStoreGivesThem()
 	{
-		Start.Run();
+		Start.Run("", Start.Saved(("Scrap", 1)));
 		Game.Prefab("StoreItem").GetComponent<CStoreItem>().m_ItemRef = null;
+		Object.DestroyImmediate(Game.Prefab("CraftItem").transform.Find("Crafting/Part").GetComponent<RawImage>());
 		Play.Device.Execute(Open.Trim());
 
 		Assert.DoesNotContain(Player.History, l => l.StartsWith("Exception"));

@@ -31,7 +31,7 @@ namespace RALRENOR.App
 				return;
 			}
 
-			if (path.m_Prerequisites[m_Index].m_Item.m_CurrencyRef.Value > 0)
+			if (m_pRawImage != null && path.m_Prerequisites[m_Index].m_Item.m_CurrencyRef.Value > 0)
 				m_pRawImage.color = Color.white;
 			else
 			if (m_pRawImage != null)
