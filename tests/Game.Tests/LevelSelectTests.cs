@@ -58,7 +58,7 @@ public class LevelSelectTests
 		Start.Run(Badge + "#2\nwait 2\n" + Badge + "#2", Start.Saved(("level1_1_starswon", 3), ("level1_2_starswon", 1)));
 
 		Assert.Equal(1, PlayerPrefs.GetInt("chapter2_unlockfanfare"));
-		Assert.Contains("CHAPTER SELECTED: Farm (1)", Player.History);
+		Assert.Single(Player.History.FindAll(l => l == "CHAPTER SELECTED: Farm (1)"));
 		Assert.DoesNotContain("ShowUnlockPopup()", Player.History);
 	}
 }

@@ -72,8 +72,9 @@ namespace RALRENOR.App
 			
 			SetUnlocked(_unlocked);
 			
-			// Adds a listener on every call, and UnlockFanfareComplete calls Init again, so after
-			// a fanfare Selected can fire twice per click.
+			// UnlockFanfareComplete calls Init again, so the earlier listener goes first and
+			// Selected fires once per click.
+			m_Badge.onClick.RemoveAllListeners();
 			m_Badge.onClick.AddListener(Selected);
 			return _isUnlocking;
 		}
