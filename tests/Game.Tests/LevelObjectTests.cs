@@ -151,6 +151,7 @@ public class LevelObjectTests
 		Play.Device.Execute("drag 596 200 596 87");
 		CWeedSlasher slasher = Object.FindObjectOfType<CWeedSlasher>();
 		Assert.False(slasher.rigidbody.isKinematic);
+		Assert.InRange(Mathf.DeltaAngle(0f, slasher.transform.eulerAngles.z), -45f, 45f);
 		Assert.Single(Player.History.FindAll(line => line.Contains("zombieKilled")));
 		Assert.Contains(Player.History, line => line.Contains("\"zombieType\":\"ArmedZombie\""));
 		Play.Device.Execute("wait 5");

@@ -137,9 +137,8 @@ namespace RALRENOR.App
                 }
 
                 Quaternion fwd = transform.rotation;
-                // Writes the raw quaternion z component, not an angle, so the tilt is not in
-                // degrees.
-                fwd.z += 3.0f * _direction;
+                // Turns a further 3 degrees about z each frame, with the direction of travel.
+                fwd *= Quaternion.Euler(0f, 0f, 3.0f * _direction);
                 transform.rotation = fwd;
                 _body.MoveRotation(transform.rotation);
             }
