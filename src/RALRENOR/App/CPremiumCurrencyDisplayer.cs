@@ -28,6 +28,7 @@ namespace RALRENOR.App {
 
         void OnEnable() {
             Subscribe();
+            if(m_bMoreBrains) StartCoroutine(MoreBrains());
         }
 
         private void Subscribe() {
@@ -62,8 +63,8 @@ namespace RALRENOR.App {
                 m_pStoreScreen.ShowBrainCounter(false);
             }
 
-            // If the object is disabled during this wait, Unity stops the coroutine, so
-            // m_bMoreBrains stays true and later changes never show the counter.
+            // If the object is disabled during this wait, Unity stops the coroutine; m_bMoreBrains
+            // stays true, so OnEnable runs it again to hide the counter and clear the flag.
             yield return new WaitForSeconds(3f);
 
             if(m_pStoreScreen != null) {
