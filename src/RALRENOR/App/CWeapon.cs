@@ -77,10 +77,9 @@ namespace RALRENOR.App
             bool orientXY = CLevelDesigner.OrientXY ;
             Vector3 spreadOrientation = (orientXY ? Vector3.forward : Vector3.up); 
 
-            // The start angle is step*count/2 rather than step*(count-1)/2. With 4 projectiles at
-            // 10 degrees the fan starts at -20 and ends at +10, so it is off-centre by half a
-            // step.
-            qt = Quaternion.AngleAxis(-k_angleSpreed * pTheAmmo.m_Projectiles * 0.5f, spreadOrientation );
+            // The fan starts at step*(count-1)/2 before the aim, e.g. 4 projectiles at 10 degrees
+            // fly at -15, -5, +5 and +15, centred on the aim.
+            qt = Quaternion.AngleAxis(-k_angleSpreed * (pTheAmmo.m_Projectiles - 1) * 0.5f, spreadOrientation );
             
             normalizedMuzzleVelocity = qt * normalizedMuzzleVelocity;  // rotate to start
             
