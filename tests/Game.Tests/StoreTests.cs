@@ -86,6 +86,18 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void OnAScaledCanvasTheCraftPlanAndItsIconsKeepTheirOwnSize()
+	{
+		Start.Run(Open.Trim(), Start.Saved(("Scrap", 1)));
+		GameObject.Find("LevelSelectMenu").transform.localScale = new Vector3(0.5f, 0.5f, 1f);
+		Play.Device.Execute(Craft.Trim());
+
+		Transform plan = GameObject.Find("LevelSelectMenu/CraftDialog(Clone)/Plan").transform;
+		Assert.Equal(Vector3.one, plan.parent.localScale);
+		Assert.All(plan.GetComponentsInChildren<CStoreItem>(), icon => Assert.Equal(Vector3.one, icon.transform.localScale));
+	}
+
+	[Fact]
 	public void CraftingWithoutScrapIsRefused()
 	{
 		Start.Run(Open + Craft);

@@ -94,7 +94,7 @@ namespace RALRENOR.App {
 						
 						cntrl.m_ItemRef = pItemRef;
 						cntrl.m_DisplayStyle = CStoreItem.eDisplayMode.CRAFT_INGREDIENT;
-						o.transform.SetParent(transform);
+						o.transform.SetParent(transform, false);
 						o.transform.localPosition = m_ElementPos[i].localPosition;
 					}
 				}
@@ -122,7 +122,7 @@ namespace RALRENOR.App {
 					
 					cntrl.m_ItemRef = pItemRef;
 					cntrl.m_DisplayStyle = CStoreItem.eDisplayMode.CRAFT_RECIPE_RESULT;
-					o.transform.SetParent(transform);
+					o.transform.SetParent(transform, false);
 					o.transform.localPosition = new Vector3(itemStartX,0,0);
 				}
 			}

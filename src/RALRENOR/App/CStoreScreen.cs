@@ -115,7 +115,7 @@ namespace RALRENOR.App
 			}
 
 			GameObject PopupObj = GameObject.Instantiate(pPrefab, Vector2.zero, Quaternion.identity) as GameObject;
-			PopupObj.transform.SetParent(m_PopupSceneParent);
+			PopupObj.transform.SetParent(m_PopupSceneParent, false);
 			PopupObj.transform.localPosition = Vector3.zero;
 
 			CPopupDialogue pPopupDialog = PopupObj.GetComponent<CPopupDialogue>();
