@@ -24,6 +24,7 @@ public class OutcomeTests
 		Assert.Contains(Start.Events(), e => e.name == "levelCompleted");
 		Assert.Equal("Win", MasterAudio.CurrentPlaylistName);
 		Assert.True(Prop<CPropertyBool>("ObjectiveDone").Value);
+		Assert.False(Object.FindObjectOfType<CPlayerIK>().ikActive);
 
 		Player.History.Clear();
 		Play.Device.Execute("click Canvas_InGame/Panel_Win/Panel/NextButton");
@@ -32,6 +33,24 @@ public class OutcomeTests
 		Assert.Equal("Level 1-2", Prop<CPropertyString>("CurrentLevelName").Value);
 		Assert.Equal(0, Prop<CPropertyInt>("TotalKills").Value);
 		Assert.Single(Player.History.FindAll(l => l == "<<< GAME START! >>>"));
+	}
+
+	[Fact]
+	public void AWinThatWaitsForTheEndCinematicCannotBeLostMeanwhile()
+	{
+		Start.Run(Level1, Start.Saved(("KillAll", 1)));
+		GameObject end = (GameObject)Object.Instantiate(Play.Game.Prefab("StartCinematic"));
+		end.name = "StartCinematic";
+		end.GetComponent<CCinematic>().m_PlayAtEnd = true;
+		end.transform.SetParent(GameObject.Find("Level/Deco").transform);
+		Play.Device.Execute(Powerups + "KillAll");
+		Play.Device.Execute("wait 3");
+		Assert.True(end.GetComponent<CCinematic>().isPlaying);
+		Assert.False(Prop<CPropertyBool>("LevelFailed").Value);
+
+		Play.Device.Execute("wait 3");
+		Assert.True(Prop<CPropertyBool>("LevelCompleted").Value);
+		Assert.False(Prop<CPropertyBool>("LevelFailed").Value);
 	}
 
 	[Fact]

@@ -35,6 +35,18 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void TilesFromPrefabsWithoutAnItemOrAPartImageShowTheItemsTheStoreGivesThem()
+	{
+		Start.Run("", Start.Saved(("Scrap", 1)));
+		Game.Prefab("StoreItem").GetComponent<CStoreItem>().m_ItemRef = null;
+		Object.DestroyImmediate(Game.Prefab("CraftItem").transform.Find("Crafting/Part").GetComponent<RawImage>());
+		Play.Device.Execute(Open.Trim());
+
+		Assert.DoesNotContain(Player.History, l => l.StartsWith("Exception"));
+		Assert.Equal("300", GameObject.Find("LevelSelectMenu/Panel_Store/Page0/Wearables/StoreItem(Clone)/Cost").GetComponent<Text>().text);
+	}
+
+	[Fact]
 	public void APaidCurrencyPackGrantsItsBrains()
 	{
 		GoogleIAB.testPaid = true;
@@ -71,6 +83,18 @@ public class StoreTests
 		Assert.Equal(2, Game.Item("ExplosiveArrows").m_CurrencyRef.Value);
 		Assert.Equal(Vector3.zero, GameObject.Find("LevelSelectMenu/Panel_Store/Tabs/Tab1/Craftable").transform.localScale);
 		Assert.Equal(new Color(0.5f, 0.5f, 0.5f), GameObject.Find("LevelSelectMenu/Panel_Store/Page0/Upgrades/CraftItem(Clone)/Crafting/Part").GetComponent<RawImage>().color);
+	}
+
+	[Fact]
+	public void OnAScaledCanvasTheCraftPlanAndItsIconsKeepTheirOwnSize()
+	{
+		Start.Run(Open.Trim(), Start.Saved(("Scrap", 1)));
+		GameObject.Find("LevelSelectMenu").transform.localScale = new Vector3(0.5f, 0.5f, 1f);
+		Play.Device.Execute(Craft.Trim());
+
+		Transform plan = GameObject.Find("LevelSelectMenu/CraftDialog(Clone)/Plan").transform;
+		Assert.Equal(Vector3.one, plan.parent.localScale);
+		Assert.All(plan.GetComponentsInChildren<CStoreItem>(), icon => Assert.Equal(Vector3.one, icon.transform.localScale));
 	}
 
 	[Fact]
