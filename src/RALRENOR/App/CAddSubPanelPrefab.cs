@@ -30,7 +30,7 @@ namespace RALRENOR.App {
 			if(m_SubPanelPrefab != null && m_SubPanelInst == null)
 			{
 				m_SubPanelInst = Instantiate(m_SubPanelPrefab, Vector3.zero, Quaternion.identity) as GameObject;
-				m_SubPanelInst.transform.SetParent(transform);
+				m_SubPanelInst.transform.SetParent(transform, false);
 				m_SubPanelInst.transform.localPosition = Vector3.zero;
 			}
 		}

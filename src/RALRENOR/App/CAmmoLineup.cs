@@ -84,7 +84,7 @@ public class CAmmoLineup : MonoBehaviour {
 		bool v=true;
 		
 		GameObject go=Instantiate(ammo.m_IconPrefab) as GameObject;
-		go.transform.SetParent(_ammoContainer);
+		go.transform.SetParent(_ammoContainer, false);
 		
 		if (atFront)
 		{

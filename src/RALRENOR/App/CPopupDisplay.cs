@@ -53,9 +53,9 @@ namespace RALRENOR.App
             Debug.Log("CPopupDialog::OnClick");
 
             GameObject pDialog = Instantiate(m_PopupPrefab, Vector2.zero, Quaternion.identity) as GameObject;
-            // SetParent keeps the world position by default, so the local position is reset next
-            // to put the popup on the parent's origin.
-            pDialog.transform.SetParent(m_PopupSceneParent);
+            // SetParent keeps the local scale, so the popup keeps its size on a scaled canvas; the
+            // local position is reset next to put the popup on the parent's origin.
+            pDialog.transform.SetParent(m_PopupSceneParent, false);
             pDialog.transform.localPosition = Vector3.zero;
 
             CPopupDialogue pPopup = pDialog.GetComponent<CPopupDialogue>();
