@@ -127,4 +127,16 @@ public class FireTests
 		float delay = Play.Game.Prefab("Zombie").GetComponent<CZombieController>().m_DelayRagdoll;
 		Assert.InRange(Time.time - died, delay - 0.06f, delay + 0.06f);
 	}
+
+	[Fact]
+	public void AWalkerOnALoopedPathWalksRoundItBackwardAndStopsTurningOnceItFacesItsYaw()
+	{
+		Start.Run();
+		Play.Game.Directory.m_Chapters[0].m_Levels[0].m_ObjectData[2] = "id=1;pos=9,1,0;Waypoint=0,F,F,T,2,-1|0|0|,1|0|0|;CWalkingZombie=0,2,T,-90,90";
+		foreach (string line in (Level1 + "\nwait 3").Split('\n')) Play.Device.Execute(line);
+		GameObject body = GameObject.Find("Level/Characters/Zombie/Body");
+		Assert.DoesNotContain(Player.History, l => l.StartsWith("Exception"));
+		Assert.InRange(body.transform.position.x, 8f, 10f);
+		Assert.False(body.GetComponent<Animator>().GetBool("turning"));
+	}
 }

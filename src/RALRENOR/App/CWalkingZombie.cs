@@ -105,7 +105,7 @@ namespace RALRENOR.App
             Vector3 euler = _walkSubject.eulerAngles;
             float targetY = (_facingLeft) ? m_YRotationLeft : m_YRotationRight;
             // Shows the turning animation while more than 5 degrees from the target yaw.
-            _animator.SetBool("turning", Mathf.Abs(targetY - euler.y) > 5);
+            _animator.SetBool("turning", Mathf.Abs(Mathf.DeltaAngle(euler.y, targetY)) > 5);
             euler.y = Mathf.SmoothDampAngle(euler.y, targetY, ref _turnVelocity, m_TurnTime);
             _walkSubject.eulerAngles = euler;
 
@@ -140,8 +140,8 @@ namespace RALRENOR.App
             int after = _waypoint.GetNode(_currentPos, _movingBack);
             if (_waypoint.m_IsLooped)
             {
-                // Looped paths wrap around, e.g. 1.02 becomes 0.02.
-                _currentPos %= 1f;
+                // Looped paths wrap around, e.g. 1.02 becomes 0.02 and -0.02 becomes 0.98.
+                _currentPos = Mathf.Repeat(_currentPos, 1f);
             }
 
             else
