@@ -15,10 +15,13 @@ public class LevelObjectTests
 	const string Up = "\ndrag 160 400 160 460";
 	const string AtTarget = "\ndrag 204 300 204 371";
 
+	const string Chapter2 = "click LevelSelectMenu/Chapters/Badges/ChapterBadge(Clone)#2\nclick LevelSelectMenu/Levels/Patches/Group 1/Level";
+
+	static string Bought() { return Start.Saved(("chapter2_unlockpurchased", 1), ("level2_1_starswon", 1)); }
+
 	static void Open(int level, string commands)
 	{
-		string path = Start.Saved(("chapter2_unlockpurchased", 1), ("level2_1_starswon", 1));
-		Start.Run("click LevelSelectMenu/Chapters/Badges/ChapterBadge(Clone)#2\nclick LevelSelectMenu/Levels/Patches/Group 1/Level" + level + "/Unlocked/Button\nwait 5" + commands, path);
+		Start.Run(Chapter2 + level + "/Unlocked/Button\nwait 5" + commands, Bought());
 	}
 
 	static T Deco<T>(string name) where T : Component
@@ -167,5 +170,16 @@ public class LevelObjectTests
 
 		Play.Device.Execute("drag 596 200 596 87");
 		Assert.Contains(Start.Events(), e => e.name == "ammoFired" && (string)e.parameters["ammoType"] == "WeedSlasher");
+	}
+
+	[Fact]
+	public void ATimerSavedWithNoStepsLoadsAndKeepsItsOutputOn()
+	{
+		Start.Run("", Bought());
+		string[] data = Play.Game.Directory.m_Chapters[1].m_Levels[1].m_ObjectData;
+		data[System.Array.FindIndex(data, l => l.Contains("name=Timer"))] = "id=10;name=Timer;pos=2.7,5.5,0;CSequencer=,-,0";
+		Run(Chapter2 + "2/Unlocked/Button\nwait 5");
+		Assert.Empty(Deco<CSequencer>("Timer").m_Sequence);
+		Assert.True(Deco<CSequencer>("Timer").CurrentState);
 	}
 }

@@ -84,9 +84,10 @@ public override string[] GetValues() {
 ///----------------------------------------------------------
 public override void SetValues(string[] values)
 {
-    // An empty values[0] still splits into one empty string, which FromSerial cannot parse.
+    // An empty values[0] (saved with no steps) still splits into one empty string, so it counts as
+    // no steps.
     string[] steps = values[0].Split ('#');
-    int cnt = steps.Length;
+    int cnt = values[0].Length > 0 ? steps.Length : 0;
 
     m_Sequence = new CStep[cnt];
     for (int i = 0; i < cnt; ++i) {
