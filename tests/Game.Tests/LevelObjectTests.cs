@@ -172,14 +172,38 @@ public class LevelObjectTests
 		Assert.Contains(Start.Events(), e => e.name == "ammoFired" && (string)e.parameters["ammoType"] == "WeedSlasher");
 	}
 
-	[Fact]
-	public void ATimerSavedWithNoStepsLoadsAndKeepsItsOutputOn()
+	/// <summary>Level 2 with its object data saved otherwise: each line's text changed as given.</summary>
+	static void OpenSaved(string from, string to, string commands)
 	{
 		Start.Run("", Bought());
 		string[] data = Play.Game.Directory.m_Chapters[1].m_Levels[1].m_ObjectData;
-		data[System.Array.FindIndex(data, l => l.Contains("name=Timer"))] = "id=10;name=Timer;pos=2.7,5.5,0;CSequencer=,-,0";
-		Run(Chapter2 + "2/Unlocked/Button\nwait 5");
+		for (int i = 0; i < data.Length; i++) data[i] = data[i].Replace(from, to);
+		Run(Chapter2 + "2/Unlocked/Button\nwait 5" + commands);
+	}
+
+	[Fact]
+	public void ATimerSavedWithNoStepsLoadsAndKeepsItsOutputOn()
+	{
+		OpenSaved("CSequencer=2|F|#2|T|,", "CSequencer=,", "");
 		Assert.Empty(Deco<CSequencer>("Timer").m_Sequence);
 		Assert.True(Deco<CSequencer>("Timer").CurrentState);
+	}
+
+	[Fact]
+	public void ABarrelsBlastBreaksTheNextBarrelInItsKillRadiusBeyondItsForceRadius()
+	{
+		OpenSaved("0.25,5,3", "0.25,1,3", "\ndrag 466 300 466 240\nwait 1");
+		Assert.Null(GameObject.Find("Level/Deco/Barrel"));
+	}
+
+	[Fact]
+	public void ARocketsBlastBreaksABarrelInItsKillRadiusBeyondItsForceRadius()
+	{
+		OpenSaved("0.25,5,3", "0.25,5,1", Up);
+		CExplosion blast = Play.Game.Prefab("Explosion").GetComponent<CExplosion>();
+		blast.m_ForceRadius = 1f;
+		blast.m_KillRadius = 3f;
+		Run("drag 466 300 466 240\nwait 1");
+		Assert.Null(GameObject.Find("Level/Deco/Barrel"));
 	}
 }

@@ -196,7 +196,7 @@ namespace RALRENOR.App
                 }
 
                 //Rigidbodies
-                if (radius <= m_ForceRadius)
+                if (radius <= _maxRadius)
                 {
                     for (int rbNum = 0; rbNum < _bodies.Length; ++rbNum)
                     {
@@ -212,7 +212,10 @@ namespace RALRENOR.App
                             {
                                 if (_bodiesDist[body] <= radius)
                                 {
-                                    ApplyForce(body, force);
+                                    if (_bodiesDist[body] <= m_ForceRadius)
+                                    {
+                                        ApplyForce(body, force);
+                                    }
                                     if (_bodiesDist[body] <= m_KillRadius)
                                     {
                                         CBreakable breakable = body.GetComponentInParent<CBreakable>();

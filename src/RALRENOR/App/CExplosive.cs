@@ -256,7 +256,7 @@ private IEnumerator StepExplosion()
 		}
 
         //Only tumble bodies when the expansion reaches their current distance
-        if (radius <= m_ForceRadius) {
+        if (radius <= _maxRadius) {
 			
 			//Check each rigidbody to see if the explosion's current radius has reached it
 			for (int i = 0;  i < _bodies.Length;  i++) {
@@ -272,7 +272,9 @@ private IEnumerator StepExplosion()
 				}
 				
 				if (_bodiesDist[body] <= radius) {
-                    ApplyForce(body, force);
+					if (_bodiesDist[body] <= m_ForceRadius) {
+						ApplyForce(body, force);
+					}
 
 					//Check if we should break the object that we just tumbled
 					if (_bodiesDist[body] <= m_KillRadius) {
