@@ -327,9 +327,8 @@ private bool AllBodiesSleeping()
 		}
 
 		float spin = body.angularVelocity.magnitude;
-		// Either slow spin or slow speed is enough for the body to be damped and not counted as
-		// awake.
-		if (spin <= body.sleepAngularVelocity || body.velocity.magnitude <= body.sleepVelocity) {
+		// Only a body both slow to spin and slow to move is damped and not counted as awake.
+		if (spin <= body.sleepAngularVelocity && body.velocity.magnitude <= body.sleepVelocity) {
 			//Damp slow-moving bodies quickly in order to encourage sleeping
 			body.angularVelocity = Vector3.Lerp(body.angularVelocity, Vector3.zero, 0.025f);
 			body.velocity = Vector3.Lerp(body.velocity, Vector3.zero, 0.025f);
