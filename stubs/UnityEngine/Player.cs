@@ -295,13 +295,17 @@ namespace UnityEngine
 				if (mb.m_Live && !mb.m_Started) CallStart(mb);
 
 			s_FixedAccumulator += Time.deltaTime;
+			float frameDelta = Time.deltaTime;
 			while (s_FixedAccumulator >= Time.fixedDeltaTime - 1e-6f && Time.fixedDeltaTime > 0f)
 			{
 				s_FixedAccumulator -= Time.fixedDeltaTime;
+				// As in Unity, deltaTime reads the fixed step inside FixedUpdate.
+				Time.deltaTime = Time.fixedDeltaTime;
 				Broadcast("FixedUpdate");
 				Physics.Step(Time.fixedDeltaTime);
 				RunCoroutines(Coroutine.Wait.Fixed);
 			}
+			Time.deltaTime = frameDelta;
 
 			Broadcast("Update");
 			foreach (Animator animator in s_Animators.ToArray())

@@ -156,8 +156,18 @@ public class LevelObjectTests
 		Assert.False(slasher.rigidbody.isKinematic);
 		Assert.Single(Player.History.FindAll(line => line.Contains("zombieKilled")));
 		Assert.Contains(Player.History, line => line.Contains("\"zombieType\":\"ArmedZombie\""));
-		Play.Device.Execute("wait 5");
+		Play.Device.Execute("wait 1");
 		Assert.Equal(2, CServices.Instance.metrics.GetCounter("LevelZombiesKilled"));
+
+		// In slow motion, with two frames to a physics step, the blade runs no faster than at full speed (4 to 5).
+		Time.timeScale = 0.5f;
+		float fastest = 0f;
+		for (int i = 0; i < 100; i++)
+		{
+			Player.Frame();
+			fastest = Mathf.Max(fastest, Mathf.Abs(slasher.rigidbody.velocity.x));
+		}
+		Assert.InRange(fastest, 3.5f, 5.5f);
 	}
 
 	[Fact]

@@ -28,7 +28,7 @@ namespace RALRENOR.App
         private Vector3 _meshRotation;
 
         /// <summary>
-        /// TURN and FORWARD are scaled by _direction (+1 or -1) each frame.
+        /// TURN and FORWARD are scaled by _direction (+1 or -1) each physics step.
         /// </summary>
         private Vector3 TURN = new Vector3(0, 0, 30);
         private Vector3 FORWARD = new Vector3(1, 0, 0);
@@ -99,7 +99,7 @@ namespace RALRENOR.App
 
         }
 
-        void  Update ()
+        void  FixedUpdate ()
         {
 
             // Idle until a ricochet makes the body non-kinematic.
