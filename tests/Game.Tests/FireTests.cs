@@ -66,16 +66,20 @@ public class FireTests
 		Release(new Vector2(300f, 400f), new Vector2(300f, 400f));
 		CProjectile grenade = Object.FindObjectOfType<CProjectile>();
 		Assert.Equal(CAmmo.PathType.Parabolic, grenade._ammo.m_PathType);
-		float highest = grenade.transform.position.y, lowestAfter = highest;
+		float highest = grenade.transform.position.y, lowestAfter = highest, last = highest;
+		bool headsUpOrDownAsItGoes = true;
 		for (int i = 0; i < 60; i++)
 		{
 			Player.Frame();
 			float y = grenade.transform.position.y;
+			if (y != last) headsUpOrDownAsItGoes &= (y > last) == (grenade.transform.up.y > 0f);
+			last = y;
 			if (y > highest) highest = lowestAfter = y;
 			lowestAfter = Mathf.Min(lowestAfter, y);
 		}
 		Assert.True(highest > 4f);
 		Assert.InRange(lowestAfter, 0.4f, 1.2f);
+		Assert.True(headsUpOrDownAsItGoes);
 	}
 
 	[Fact]

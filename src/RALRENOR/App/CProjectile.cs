@@ -409,7 +409,7 @@ namespace RALRENOR.App
             RaycastHit? hit = StepTrajectory(_trajectory, 0);
 
             // The direction comes from the old position toward the new point of the path.
-            _dir = (transform.localPosition - _trajectory.path[0]).normalized;
+            _dir = (_trajectory.path[0] - transform.localPosition).normalized;
             transform.localPosition = _trajectory.path[0];
             transform.rotation = Quaternion.LookRotation(Vector3.forward, _dir);
 
