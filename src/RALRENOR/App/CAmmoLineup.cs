@@ -128,7 +128,7 @@ public class CAmmoLineup : MonoBehaviour {
 		
 		_ammoBonusComplete = callback;
 		
-		Vector3 position = _ammoContainer.GetChild(0).transform.position;
+		Vector3 position = _ammoContainer.childCount>0 ? _ammoContainer.GetChild(0).transform.position : Vector3.zero;
 		// Each icon flies horizontally to the score's x.
 		_bonusTarget=m_ScorePosition.position.x;
 	}
