@@ -67,16 +67,20 @@ public class FireTests
 		Release(new Vector2(300f, 400f), new Vector2(300f, 400f));
 		CProjectile grenade = Object.FindObjectOfType<CProjectile>();
 		Assert.Equal(CAmmo.PathType.Parabolic, grenade._ammo.m_PathType);
-		float highest = grenade.transform.position.y, lowestAfter = highest;
+		float highest = grenade.transform.position.y, lowestAfter = highest, last = highest;
+		bool headsUpOrDownAsItGoes = true;
 		for (int i = 0; i < 60; i++)
 		{
 			Player.Frame();
 			float y = grenade.transform.position.y;
+			if (y != last) headsUpOrDownAsItGoes &= (y > last) == (grenade.transform.up.y > 0f);
+			last = y;
 			if (y > highest) highest = lowestAfter = y;
 			lowestAfter = Mathf.Min(lowestAfter, y);
 		}
 		Assert.True(highest > 4f);
 		Assert.InRange(lowestAfter, 0.4f, 1.2f);
+		Assert.True(headsUpOrDownAsItGoes);
 	}
 
 	[Fact]
@@ -142,5 +146,17 @@ public class FireTests
 		Assert.Equal("Gameplay2D", Application.loadedLevelName);
 		CProjectile.GetLiveInstances(ref live);
 		Assert.Equal(scanned, live.Capacity);
+	}
+
+	[Fact]
+	public void AWalkerOnALoopedPathWalksRoundItBackwardAndStopsTurningOnceItFacesItsYaw()
+	{
+		Start.Run();
+		Play.Game.Directory.m_Chapters[0].m_Levels[0].m_ObjectData[2] = "id=1;pos=9,1,0;Waypoint=0,F,F,T,2,-1|0|0|,1|0|0|;CWalkingZombie=0,2,T,-90,90";
+		foreach (string line in (Level1 + "\nwait 3").Split('\n')) Play.Device.Execute(line);
+		GameObject body = GameObject.Find("Level/Characters/Zombie/Body");
+		Assert.DoesNotContain(Player.History, l => l.StartsWith("Exception"));
+		Assert.InRange(body.transform.position.x, 8f, 10f);
+		Assert.False(body.GetComponent<Animator>().GetBool("turning"));
 	}
 }

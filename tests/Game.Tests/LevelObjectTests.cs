@@ -16,10 +16,13 @@ public class LevelObjectTests
 	const string Up = "\ndrag 160 400 160 460";
 	const string AtTarget = "\ndrag 204 300 204 371";
 
+	const string Chapter2 = "click LevelSelectMenu/Chapters/Badges/ChapterBadge(Clone)#2\nclick LevelSelectMenu/Levels/Patches/Group 1/Level";
+
+	static string Bought() { return Start.Saved(("chapter2_unlockpurchased", 1), ("level2_1_starswon", 1)); }
+
 	static void Open(int level, string commands)
 	{
-		string path = Start.Saved(("chapter2_unlockpurchased", 1), ("level2_1_starswon", 1));
-		Start.Run("click LevelSelectMenu/Chapters/Badges/ChapterBadge(Clone)#2\nclick LevelSelectMenu/Levels/Patches/Group 1/Level" + level + "/Unlocked/Button\nwait 5" + commands, path);
+		Start.Run(Chapter2 + level + "/Unlocked/Button\nwait 5" + commands, Bought());
 	}
 
 	static T Deco<T>(string name) where T : Component
@@ -167,8 +170,18 @@ public class LevelObjectTests
 		Assert.InRange(Mathf.DeltaAngle(0f, slasher.transform.eulerAngles.z), -45f, 45f);
 		Assert.Single(Player.History.FindAll(line => line.Contains("zombieKilled")));
 		Assert.Contains(Player.History, line => line.Contains("\"zombieType\":\"ArmedZombie\""));
-		Play.Device.Execute("wait 5");
+		Play.Device.Execute("wait 1");
 		Assert.Equal(2, CServices.Instance.metrics.GetCounter("LevelZombiesKilled"));
+
+		// In slow motion, with two frames to a physics step, the blade runs no faster than at full speed (4 to 5).
+		Time.timeScale = 0.5f;
+		float fastest = 0f;
+		for (int i = 0; i < 100; i++)
+		{
+			Player.Frame();
+			fastest = Mathf.Max(fastest, Mathf.Abs(slasher.rigidbody.velocity.x));
+		}
+		Assert.InRange(fastest, 3.5f, 5.5f);
 	}
 
 	[Fact]
@@ -181,5 +194,40 @@ public class LevelObjectTests
 
 		Play.Device.Execute("drag 596 200 596 87");
 		Assert.Contains(Start.Events(), e => e.name == "ammoFired" && (string)e.parameters["ammoType"] == "WeedSlasher");
+	}
+
+	/// <summary>Level 2 with its object data saved otherwise: each line's text changed as given.</summary>
+	static void OpenSaved(string from, string to, string commands)
+	{
+		Start.Run("", Bought());
+		string[] data = Play.Game.Directory.m_Chapters[1].m_Levels[1].m_ObjectData;
+		for (int i = 0; i < data.Length; i++) data[i] = data[i].Replace(from, to);
+		Run(Chapter2 + "2/Unlocked/Button\nwait 5" + commands);
+	}
+
+	[Fact]
+	public void ATimerSavedWithNoStepsLoadsAndKeepsItsOutputOn()
+	{
+		OpenSaved("CSequencer=2|F|#2|T|,", "CSequencer=,", "");
+		Assert.Empty(Deco<CSequencer>("Timer").m_Sequence);
+		Assert.True(Deco<CSequencer>("Timer").CurrentState);
+	}
+
+	[Fact]
+	public void ABarrelsBlastBreaksTheNextBarrelInItsKillRadiusBeyondItsForceRadius()
+	{
+		OpenSaved("0.25,5,3", "0.25,1,3", "\ndrag 466 300 466 240\nwait 1");
+		Assert.Null(GameObject.Find("Level/Deco/Barrel"));
+	}
+
+	[Fact]
+	public void ARocketsBlastBreaksABarrelInItsKillRadiusBeyondItsForceRadius()
+	{
+		OpenSaved("0.25,5,3", "0.25,5,1", Up);
+		CExplosion blast = Play.Game.Prefab("Explosion").GetComponent<CExplosion>();
+		blast.m_ForceRadius = 1f;
+		blast.m_KillRadius = 3f;
+		Run("drag 466 300 466 240\nwait 1");
+		Assert.Null(GameObject.Find("Level/Deco/Barrel"));
 	}
 }
