@@ -63,11 +63,9 @@ namespace RALRENOR.Framework
 			if( !FindObjectOfType<T>() )
 			{
 				Debug.Log("Init "+name);
-				//Instantiate the manager object and set it beside this object
+				//Instantiate the manager object at the root, so it can persist across loads
 				GameObject manager = Instantiate(prefab) as GameObject;
-				// The manager is placed under this object's parent, which means the root when this
-				// object sits at the root.
-				manager.transform.SetParent(transform.parent);
+				manager.transform.SetParent(null);
 				manager.name = name;
 				DontDestroyOnLoad(manager);
 			}
