@@ -98,7 +98,8 @@ namespace RALRENOR.Framework
             {
                 Hit = hit;
                 _touched = true;
-                _down = true;
+                // Held only while the button is: the hit test on release leaves it up.
+                _down = Input.GetMouseButton(0);
                 return true;
             }
 
