@@ -39,6 +39,18 @@ public class UITests
 	}
 
 	[Fact]
+	public void LoadingALevelFiresNoPauseEventsWhileItResets()
+	{
+		Start.Run();
+		List<GameEvent> fired = new List<GameEvent>();
+		foreach (GameEvent e in new[] { GameEvent.INITIALIZING, GameEvent.BEGIN_PAUSE })
+			CServices.Instance.gameManager.Subscribe(e, data => fired.Add(e));
+		foreach (string line in Start.Level1.Split('\n')) Play.Device.Execute(line);
+
+		Assert.Equal(new[] { GameEvent.INITIALIZING }, fired);
+	}
+
+	[Fact]
 	public void EachPopupButtonCallsItsOwnListenerAndClosingHidesThenDestroysIt()
 	{
 		Start.Run(Help);

@@ -41,8 +41,8 @@ namespace RALRENOR.Framework
         {
 			// Pause is set while the property listeners are detached, so no pause event fires
 			// during the reset.
-			m_RefPauseProperty.Value = true;
 			UnsubscribeProperties();
+			m_RefPauseProperty.Value = true;
 
             /////////////////
             //ZOMBIE RELATED
