@@ -36,6 +36,15 @@ public class LevelToolsTests
 	}
 
 	[Fact]
+	public void TheDesignerMakesAMissingContainerAndLoadsTheLevelIntoIt()
+	{
+		Start.Run("", null, "--edit", "Gameplay2D");
+		Object.DestroyImmediate(GameObject.Find("Level/Characters"));
+		Play.Device.Execute("call Level CLevelDesigner.LoadLevel");
+		Assert.Equal(3, GameObject.Find("Level/Characters").transform.childCount);
+	}
+
+	[Fact]
 	public void ANumberAtTheMapsLeftEdgeIsReadOnce()
 	{
 		Start.Run("", null, "--edit", "Gameplay2D");

@@ -36,10 +36,11 @@ namespace RALRENOR.Framework
 
 		public GameObject m_GoTiled { get { if (_goTiled == null)
 				{
-					_goTiled = transform.FindChild("Tiled").gameObject;
+					_goTiled = gameObject.FindChildPath("Tiled");
 					if (_goTiled == null)
 					{
 						_goTiled = new GameObject("Tiled");
+						_goTiled.transform.SetParent(transform);
 						_goTiled.AddComponent<CTileMap>();
 					}
 					
@@ -47,20 +48,22 @@ namespace RALRENOR.Framework
 				return _goTiled;}}
 		public GameObject m_GoDeco { get { if (_goDeco == null)
 				{
-					_goDeco = transform.FindChild("Deco").gameObject;
+					_goDeco = gameObject.FindChildPath("Deco");
 					if (_goDeco == null)
 					{
 						_goDeco = new GameObject("Deco");
+						_goDeco.transform.SetParent(transform);
 					}
 				}
 			return _goDeco;
 		} }
 		public GameObject m_GoCharacters { get { if (_goCharacters == null)
 				{
-					_goCharacters = transform.FindChild("Characters").gameObject;
+					_goCharacters = gameObject.FindChildPath("Characters");
 					if (_goCharacters == null)
 					{
 						_goCharacters = new GameObject("Characters");
+						_goCharacters.transform.SetParent(transform);
 						_goCharacters.AddComponent<CAvatarManager>();
 					}
 				}
@@ -68,10 +71,11 @@ namespace RALRENOR.Framework
 		} }
 		public GameObject m_GoOutposts { get { if (_goOutposts == null)
 				{
-					_goOutposts = transform.FindChild("Outposts").gameObject;
+					_goOutposts = gameObject.FindChildPath("Outposts");
 					if (_goOutposts == null)
 					{
 						_goOutposts = new GameObject("Outposts");
+						_goOutposts.transform.SetParent(transform);
 						_goOutposts.AddComponent<COutpostManager>();
 					}
 				}
@@ -79,10 +83,11 @@ namespace RALRENOR.Framework
 		} }
 		public GameObject m_GoLights { get { if (_goLights == null)
 				{
-					_goLights = transform.FindChild("Lights").gameObject;
+					_goLights = gameObject.FindChildPath("Lights");
 					if (_goLights == null)
 					{
 						_goLights = new GameObject("Lights");
+						_goLights.transform.SetParent(transform);
 						
 					}
 				}
