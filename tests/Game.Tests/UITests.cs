@@ -70,6 +70,21 @@ public class UITests
 	}
 
 	[Fact]
+	public void APopupLeftInPlaceWhenClosedHidesAndLetsEscapeGoBack()
+	{
+		Start.Run(Help);
+		CPopupDialogue popup = Object.FindObjectOfType<CPopupDialogue>();
+		popup.destroyOnDeactivate = false;
+		Play.Device.Execute("click LevelSelectMenu/PopupDialogue(Clone)/Button_CLOSE");
+		Play.Device.Execute("wait 0.5");
+		Play.Device.Execute("key Escape");
+
+		Assert.False(popup.gameObject.activeSelf);
+		Assert.Null(GameObject.Find("LevelSelectMenu/Panel_Settings"));
+		Assert.DoesNotContain(Player.History, l => l.StartsWith("Exception"));
+	}
+
+	[Fact]
 	public void TheVolumeAndTurningTheMusicOffStayAfterARestart()
 	{
 		string path = Start.NewDataPath();

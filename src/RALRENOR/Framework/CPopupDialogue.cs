@@ -332,12 +332,13 @@ namespace RALRENOR.Framework
         /// </summary>
         public void DestroyPopup()
         {
-            // After this the listener arrays are null, so the popup must not receive any more
-            // button or close calls.
+            // After this the listener arrays are null, so the popup is deactivated and gets no
+            // more button or close calls.
             ListenersDelegate = null;
             m_Objects = null;
+            this.gameObject.SetActive(false);
 
-            // When false, the GameObject is left in place and this method does not deactivate it.
+            // When false, the deactivated GameObject is left in place.
             if (destroyOnDeactivate == true)
             {
                 GameObject.Destroy(this.gameObject);
