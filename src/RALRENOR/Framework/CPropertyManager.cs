@@ -86,6 +86,8 @@ namespace RALRENOR.Framework
                         ((CPropertyFloat)prop).Reset();
                     else if ( prop is CPropertyString )
                         ((CPropertyString)prop).Reset();
+                    else if ( prop is CPropertyObject )
+                        ((CPropertyObject)prop).Reset();
                 }
             }
         }
