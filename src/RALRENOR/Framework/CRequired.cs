@@ -113,7 +113,8 @@ namespace RALRENOR.Framework
 					GameObject inst = Instantiate(item) as GameObject;
 					FindInitializers(inst);
 					inst.name = item.name;
-					inst.transform.SetParent(parent.transform);
+					// Items that don't persist stay at the root, so the next load destroys them.
+					inst.transform.SetParent(ri.DoNotDestroy ? parent.transform : null);
 					if(ri.DoNotDestroy)
 						DontDestroyOnLoad(inst);
 					if(ri.Singleton)
