@@ -127,7 +127,10 @@ namespace RALRENOR.Framework
 			if( m_gameCenterPrefabScript != null )
 			{
 				m_gameCenterService = m_gameCenterPrefabScript.m_gameCenterService;
-				m_gameCenterService.InitService();
+				if( m_gameCenterService != null )
+				{
+					m_gameCenterService.InitService();
+				}
 			}
 			
 			if( m_gameCenterPrefabScript == null || m_gameCenterService == null )
