@@ -27,7 +27,7 @@ namespace RALRENOR.Framework
 		public class Node
 		{
 			public Vector3 Position;
-			public string Data;
+			public string Data = "";	// never null, as the inspector leaves it
 			public bool IsCorner;
 
 			public Node(){}
