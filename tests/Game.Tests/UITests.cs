@@ -103,6 +103,23 @@ public class UITests
 	}
 
 	[Fact]
+	public void TurningTheMusicBackOnPlaysOnlyTheOpenScenesPlaylist()
+	{
+		Start.Run(Start.Level1Playing + "\nkey Escape");
+		Player.History.Clear();
+		Play.Device.Execute("click Canvas_InGame/Panel_Pause/MusicButton");
+		Play.Device.Execute("click Canvas_InGame/Panel_Pause/MusicButton");
+		Assert.DoesNotContain(Player.History, l => l.Contains("StartPlaylist(Menu)"));
+
+		Play.Device.Execute("key Escape");
+		Play.Device.Execute("click LevelSelectMenu/OptionsButton");
+		Player.History.Clear();
+		Play.Device.Execute("click LevelSelectMenu/Panel_Settings/Audio/MusicToggle");
+		Play.Device.Execute("click LevelSelectMenu/Panel_Settings/Audio/MusicToggle");
+		Assert.DoesNotContain(Player.History, l => l.Contains("StartPlaylist(Chapter1)"));
+	}
+
+	[Fact]
 	public void LeavingTheMenuResetsThePopupTexts()
 	{
 		Start.Run(Help + "\nclick LevelSelectMenu/DailySpinButton\nwait 1");

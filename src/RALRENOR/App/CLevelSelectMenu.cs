@@ -80,6 +80,11 @@ namespace RALRENOR.App
 			// playlists.
 			m_MusicEnabled.Subscribe(PlayMusic);
 		}
+
+		private void OnDestroy()
+		{
+			m_MusicEnabled.Unsubscribe(PlayMusic);
+		}
 		
 		private void PlayMusic(CProperty<bool> pProp = null)
 		{

@@ -63,6 +63,7 @@ namespace RALRENOR.Framework
 			if (gm != null) {
 				gm.Unsubscribe(GameEvent.INITIALIZING, OnGameLoading);
 			}
+			m_MusicEnabled.Unsubscribe(PlayMusic);
 		}
 
 		void OnGameLoading(GameEventData gameEvent)
