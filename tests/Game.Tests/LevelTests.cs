@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using RALRENOR.App;
 using RALRENOR.Framework;
@@ -29,6 +30,18 @@ public class LevelTests
 		Assert.Equal(250, Play.Game.Prop<CPropertyInt>("LevelHighScore").Value);
 		Assert.Equal(3, Object.FindObjectOfType<CAmmoLineup>().Count);
 		Assert.Equal("Chapter1", MasterAudio.CurrentPlaylistName);
+	}
+
+	[Fact]
+	public void ALevelsObjectDataPlacesTheSameUnderADecimalCommaCulture()
+	{
+		Start.Run("", Start.Saved(("chapter2_unlockpurchased", 1), ("level2_1_starswon", 1)));
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		Play.Device.Execute("click LevelSelectMenu/Chapters/Badges/ChapterBadge(Clone)#2");
+		Play.Device.Execute("click LevelSelectMenu/Levels/Patches/Group 1/Level2/Unlocked/Button");
+
+		Assert.Equal(new Vector3(4.2f, 0.7f, 0f), GameObject.Find("Level/Deco/Plate").transform.localPosition);
+		Assert.Equal(new Vector3(0f, 1.5f, 0f), GameObject.Find("Level/Deco/Door").GetComponent<CDoor>().m_Open.Position);
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using AdvancedInspector;
 using UnityEngine;
 using System.Collections;
@@ -320,9 +321,9 @@ namespace RALRENOR.Framework
 		Vector3 Vec3Param(string[] val)
 		{
 			Vector3 v;
-			v.x = float.Parse(val[0]);
-			v.y = float.Parse(val[1]);
-			v.z = float.Parse(val[2]);
+			v.x = float.Parse(val[0], CultureInfo.InvariantCulture);
+			v.y = float.Parse(val[1], CultureInfo.InvariantCulture);
+			v.z = float.Parse(val[2], CultureInfo.InvariantCulture);
 			return v;
 		}
 

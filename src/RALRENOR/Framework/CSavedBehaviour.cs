@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 namespace RALRENOR.Framework
 {
@@ -27,20 +28,20 @@ namespace RALRENOR.Framework
             }
 
             return
-                  vector.x + seperator.ToString()
-                + vector.y + seperator.ToString()
-                + vector.z;
+                  vector.x.ToString(CultureInfo.InvariantCulture) + seperator.ToString()
+                + vector.y.ToString(CultureInfo.InvariantCulture) + seperator.ToString()
+                + vector.z.ToString(CultureInfo.InvariantCulture);
         }
         /// <summary>
-        /// Expects exactly three parts; fewer throws, and float.Parse uses the current culture, so
-        /// decimal commas must match the writing side.
+        /// Expects exactly three parts; fewer throws. Numbers use the invariant culture, as
+        /// Vec3ToString writes them.
         /// </summary>
         protected Vector3 StringToVec3(string value, char seperator = '|') {
             string[] values = value.Split(seperator);
             return new Vector3(
-                float.Parse(values[0]),
-                float.Parse(values[1]),
-                float.Parse(values[2])
+                float.Parse(values[0], CultureInfo.InvariantCulture),
+                float.Parse(values[1], CultureInfo.InvariantCulture),
+                float.Parse(values[2], CultureInfo.InvariantCulture)
             );
         }
         protected string BoolToString(bool value) {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 namespace RALRENOR.Framework
 {
@@ -104,7 +105,7 @@ namespace RALRENOR.Framework
                 w_d = w_d.Replace ('=', '#');
                 w_d = w_d.Replace ('|', '#');
 
-                values[5 + i] = pos.x + "|" + pos.y + "|" + pos.z + "|" + w_d;
+                values[5 + i] = pos.x.ToString(CultureInfo.InvariantCulture) + "|" + pos.y.ToString(CultureInfo.InvariantCulture) + "|" + pos.z.ToString(CultureInfo.InvariantCulture) + "|" + w_d;
             }
             
             return values;
@@ -125,7 +126,7 @@ namespace RALRENOR.Framework
             {
 				string[] wpSplit = values[5 + i].Split(new char [] { '|' });
 
-                this.m_Nodes[i] = new Node(float.Parse(wpSplit[0]), float.Parse(wpSplit[1]), float.Parse(wpSplit[2]));
+                this.m_Nodes[i] = new Node(float.Parse(wpSplit[0], CultureInfo.InvariantCulture), float.Parse(wpSplit[1], CultureInfo.InvariantCulture), float.Parse(wpSplit[2], CultureInfo.InvariantCulture));
                 this.m_Nodes[i].Data = wpSplit[3];
             }
         }
