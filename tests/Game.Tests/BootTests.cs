@@ -19,4 +19,15 @@ public class BootTests
 		Assert.Null(GameObject.Find("Canvas_LoadingOverlay"));
 		Assert.NotNull(CRequired.Lookup<CSceneManager>());
 	}
+
+	[Fact]
+	public void TheLoadingOverlayFadesOutWhileGameTimeIsStopped()
+	{
+		Start.Run();
+		Time.timeScale = 0f;
+		foreach (string line in (Start.Level1 + "wait 1").Split('\n')) Play.Device.Execute(line);
+
+		Assert.Equal("Gameplay2D", Application.loadedLevelName);
+		Assert.Null(GameObject.Find("Canvas_LoadingOverlay"));
+	}
 }

@@ -47,7 +47,10 @@ namespace RALRENOR.Framework
 		{
             SetAlpha(1f);
 			yield return new WaitForEndOfFrame ();
-            yield return new WaitForSeconds(0.25f);
+            for (float wait = 0.25f; wait > 0f; wait -= Time.unscaledDeltaTime)
+            {
+                yield return null;
+            }
 
 			float timeRemaining = m_FadeTime;
 			while (timeRemaining > 0f)
