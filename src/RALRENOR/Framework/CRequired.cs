@@ -87,13 +87,14 @@ namespace RALRENOR.Framework
 				// existing in the scene
 				if(passed)
 				{
-					// Initializers are collected before the null check, so an entry that has been
-					// destroyed can still add a stale lookup.
-					FindInitializers(cache[item.name]);
 					if(cache[item.name] == null)
 					{
 						passed = false;
 						cache.Remove(item.name);
+					}
+					else
+					{
+						FindInitializers(cache[item.name]);
 					}
 				}
 				
