@@ -31,8 +31,12 @@ namespace RALRENOR.Framework
 		
 		public void AddPoints(int pts)
 		{
-            // The metric is added even when the score property is missing.
-            CServices.Instance.metrics.Add("LevelScore", pts);
+            // The metric is added even when the score property is missing, and skipped (the lookup
+            // warns) when there is no metrics component.
+            if (CServices.Instance.metrics != null)
+            {
+                CServices.Instance.metrics.Add("LevelScore", pts);
+            }
 
 			if (m_LevelScorePropRef != null)
 			{
