@@ -231,9 +231,8 @@ void OnTriggerExit(Collider other)
 void TakeHit(Collider hitBy, bool exit = false)
 {
     // After a trigger, hits are ignored for 6 frames (counted down in Update) so that one contact
-    // does not toggle several times. This also means exits are missed and can leave bodies in
-    // _standingOn.
-    if (_invulnerable > 0) {
+    // does not toggle several times. A stand-on switch counts every arrival and exit instead.
+    if (_invulnerable > 0 && m_Cause != Cause.WHILE_STOOD_ON_BY_OBJECT) {
 		return;
 	}
 
