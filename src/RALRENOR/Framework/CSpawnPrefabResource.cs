@@ -15,11 +15,11 @@ namespace RALRENOR.Framework
 		{
 			if (!string.IsNullOrEmpty(m_ResourceName))
 			{
-				// The loaded prefab asset itself is stored and renamed; it is not instantiated
-				// here.
+				// The loaded prefab is instantiated; the copy is renamed and kept across loads.
 				m_PrefabInst = CResourceLoader.instance.Load<GameObject>(m_ResourceName) as GameObject;
 				if (m_PrefabInst != null)
 				{
+					m_PrefabInst = Instantiate(m_PrefabInst) as GameObject;
 					m_PrefabInst.name = m_ResourceName;
 					DontDestroyOnLoad(m_PrefabInst);
 				}
