@@ -62,8 +62,9 @@ namespace RALRENOR.Framework {
 			if (ping != null) 
 			{
 				bool stopCheck = true;
-				// Any completed ping counts as available, whatever its round-trip time.
-				if (ping.isDone) 
+				// A completed ping counts as available only with a round-trip time; a failed one
+				// (time -1) is treated as no answer and runs out the wait.
+				if (ping.isDone && ping.time >= 0) 
 				{
 					InternetAvailable();
 				}
