@@ -20,6 +20,7 @@ namespace UnityEngine
 		public void StopCoroutine(IEnumerator routine) { Player.StopCoroutines(this, c => c.m_Routine == routine); }
 		public void StopCoroutine(Coroutine routine) { Player.StopCoroutines(this, c => c == routine); }
 		public void StopCoroutine(string methodName) { Player.StopCoroutines(this, c => c.m_Method == methodName); }
+		public void StopAllCoroutines() { Player.StopCoroutines(this, c => true); }
 
 		public void Invoke(string methodName, float time) { Player.AddInvoke(this, methodName, time); }
 		public void CancelInvoke() { Player.CancelInvoke(this, null); }

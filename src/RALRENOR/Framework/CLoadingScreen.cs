@@ -20,8 +20,9 @@ namespace RALRENOR.Framework
 		public void CutToBlack ()
 		{
 			gameObject.SetActive(true);
-			// Reusing Start forces full opacity and clears the transition flag, so a new FadeIn is
-			// accepted even mid-fade.
+			// A fade still running is stopped, so it can't undo the cut. Reusing Start forces full
+			// opacity and clears the transition flag, so a new FadeIn is accepted even mid-fade.
+			StopAllCoroutines ();
 			Start ();
 		}
 		
