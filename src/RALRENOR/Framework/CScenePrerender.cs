@@ -44,6 +44,11 @@ namespace RALRENOR.Framework
 				rtHeight = 1536;
 			}
 			
+			// A texture from an earlier call gives back its memory before it is replaced.
+			if (m_RenderTexture != null)
+			{
+				m_RenderTexture.Release();
+			}
 			m_RenderTexture = new RenderTexture(rtWidth,rtHeight,24);
 			this.camera.targetTexture = m_RenderTexture;
 			
@@ -60,7 +65,10 @@ namespace RALRENOR.Framework
 			m_RedrawObject.transform.localScale = redrawScale;
 			MeshRenderer mr = m_RedrawObject.GetComponent<MeshRenderer>();
 			
-			_RedrawMaterial = new Material(m_RedrawShader);
+			if (_RedrawMaterial == null)
+			{
+				_RedrawMaterial = new Material(m_RedrawShader);
+			}
 			_RedrawMaterial.SetTexture("_MainTex" , m_RenderTexture);
 			mr.material = _RedrawMaterial;
 			mr.enabled = true;
