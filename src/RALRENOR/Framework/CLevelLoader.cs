@@ -93,6 +93,9 @@ namespace RALRENOR.Framework
 			// music and intro are all skipped.
 			if (player == null) {
 				Debug.LogError("PLAYER NOT FOUND!");
+				if (_mainCamera != null) {
+					_mainCamera.cullingMask = camMask;
+				}
 				return;
 			}
 			player.Initialize();
