@@ -309,7 +309,7 @@ namespace RALRENOR.Framework
 						break;
 
 					default:
-						Debug.LogError("Strange data \""+ bits[0]+ "\" in:  " + segments);
+						Debug.LogError("Strange data \""+ bits[0]+ "\" in:  " + m_CurrentLevel.m_ObjectData[line]);
 						break;
 					}
 				}
