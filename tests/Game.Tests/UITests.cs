@@ -39,6 +39,18 @@ public class UITests
 	}
 
 	[Fact]
+	public void LoadingALevelFiresNoPauseEventsWhileItResets()
+	{
+		Start.Run();
+		List<GameEvent> fired = new List<GameEvent>();
+		foreach (GameEvent e in new[] { GameEvent.INITIALIZING, GameEvent.BEGIN_PAUSE })
+			CServices.Instance.gameManager.Subscribe(e, data => fired.Add(e));
+		foreach (string line in Start.Level1.Split('\n')) Play.Device.Execute(line);
+
+		Assert.Equal(new[] { GameEvent.INITIALIZING }, fired);
+	}
+
+	[Fact]
 	public void EachPopupButtonCallsItsOwnListenerAndClosingHidesThenDestroysIt()
 	{
 		Start.Run(Help);
@@ -58,6 +70,21 @@ public class UITests
 	}
 
 	[Fact]
+	public void APopupLeftInPlaceWhenClosedHidesAndLetsEscapeGoBack()
+	{
+		Start.Run(Help);
+		CPopupDialogue popup = Object.FindObjectOfType<CPopupDialogue>();
+		popup.destroyOnDeactivate = false;
+		Play.Device.Execute("click LevelSelectMenu/PopupDialogue(Clone)/Button_CLOSE");
+		Play.Device.Execute("wait 0.5");
+		Play.Device.Execute("key Escape");
+
+		Assert.False(popup.gameObject.activeSelf);
+		Assert.Null(GameObject.Find("LevelSelectMenu/Panel_Settings"));
+		Assert.DoesNotContain(Player.History, l => l.StartsWith("Exception"));
+	}
+
+	[Fact]
 	public void TheVolumeAndTurningTheMusicOffStayAfterARestart()
 	{
 		string path = Start.NewDataPath();
@@ -73,6 +100,23 @@ public class UITests
 		Assert.False(GameObject.Find("LevelSelectMenu/Panel_Settings/Audio/MusicToggle").GetComponent<Toggle>().isOn);
 		Play.Device.Execute("click LevelSelectMenu/Panel_Settings/Audio/MusicToggle");
 		Assert.Equal(7f, GameObject.Find("LevelSelectMenu/Panel_Settings/Audio/Volume").GetComponent<Slider>().value);
+	}
+
+	[Fact]
+	public void TurningTheMusicBackOnPlaysOnlyTheOpenScenesPlaylist()
+	{
+		Start.Run(Start.Level1Playing + "\nkey Escape");
+		Player.History.Clear();
+		Play.Device.Execute("click Canvas_InGame/Panel_Pause/MusicButton");
+		Play.Device.Execute("click Canvas_InGame/Panel_Pause/MusicButton");
+		Assert.DoesNotContain(Player.History, l => l.Contains("StartPlaylist(Menu)"));
+
+		Play.Device.Execute("key Escape");
+		Play.Device.Execute("click LevelSelectMenu/OptionsButton");
+		Player.History.Clear();
+		Play.Device.Execute("click LevelSelectMenu/Panel_Settings/Audio/MusicToggle");
+		Play.Device.Execute("click LevelSelectMenu/Panel_Settings/Audio/MusicToggle");
+		Assert.DoesNotContain(Player.History, l => l.Contains("StartPlaylist(Chapter1)"));
 	}
 
 	[Fact]

@@ -63,6 +63,7 @@ namespace RALRENOR.Framework
 			if (gm != null) {
 				gm.Unsubscribe(GameEvent.INITIALIZING, OnGameLoading);
 			}
+			m_MusicEnabled.Unsubscribe(PlayMusic);
 		}
 
 		void OnGameLoading(GameEventData gameEvent)
@@ -92,6 +93,9 @@ namespace RALRENOR.Framework
 			// music and intro are all skipped.
 			if (player == null) {
 				Debug.LogError("PLAYER NOT FOUND!");
+				if (_mainCamera != null) {
+					_mainCamera.cullingMask = camMask;
+				}
 				return;
 			}
 			player.Initialize();

@@ -20,8 +20,9 @@ namespace RALRENOR.Framework
 		public void CutToBlack ()
 		{
 			gameObject.SetActive(true);
-			// Reusing Start forces full opacity and clears the transition flag, so a new FadeIn is
-			// accepted even mid-fade.
+			// A fade still running is stopped, so it can't undo the cut. Reusing Start forces full
+			// opacity and clears the transition flag, so a new FadeIn is accepted even mid-fade.
+			StopAllCoroutines ();
 			Start ();
 		}
 		
@@ -47,7 +48,10 @@ namespace RALRENOR.Framework
 		{
             SetAlpha(1f);
 			yield return new WaitForEndOfFrame ();
-            yield return new WaitForSeconds(0.25f);
+            for (float wait = 0.25f; wait > 0f; wait -= Time.unscaledDeltaTime)
+            {
+                yield return null;
+            }
 
 			float timeRemaining = m_FadeTime;
 			while (timeRemaining > 0f)

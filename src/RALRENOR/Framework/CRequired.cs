@@ -87,13 +87,14 @@ namespace RALRENOR.Framework
 				// existing in the scene
 				if(passed)
 				{
-					// Initializers are collected before the null check, so an entry that has been
-					// destroyed can still add a stale lookup.
-					FindInitializers(cache[item.name]);
 					if(cache[item.name] == null)
 					{
 						passed = false;
 						cache.Remove(item.name);
+					}
+					else
+					{
+						FindInitializers(cache[item.name]);
 					}
 				}
 				
@@ -113,7 +114,8 @@ namespace RALRENOR.Framework
 					GameObject inst = Instantiate(item) as GameObject;
 					FindInitializers(inst);
 					inst.name = item.name;
-					inst.transform.SetParent(parent.transform);
+					// Items that don't persist stay at the root, so the next load destroys them.
+					inst.transform.SetParent(ri.DoNotDestroy ? parent.transform : null);
 					if(ri.DoNotDestroy)
 						DontDestroyOnLoad(inst);
 					if(ri.Singleton)
