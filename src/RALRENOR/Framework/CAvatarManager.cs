@@ -16,7 +16,7 @@ namespace RALRENOR.Framework
         private void Awake()
         {
             // Sized for seven avatar events; an event value of 7 or more would overflow the array.
-            m_Handlers = new OnAvatarEvent[7];
+            m_Handlers = new OnAvatarEvent[(int)AvatarEvent.MAX_EVENTS];
             Subscribe(AvatarEvent.INITIALIZING, HandlerDefault_Initalize);
 
             // Requires the game manager to exist before this Awake runs.

@@ -96,7 +96,7 @@ namespace RALRENOR.Framework
 		private void Awake()
 		{
             // Sized for ten game events; the enum values must stay below 10.
-            m_Handlers = new OnGameEvent[10];
+            m_Handlers = new OnGameEvent[(int)GameEvent.MAX_EVENTS];
 
 			// Keeps the parent object alive across scene loads; the manager must have a parent.
 			DontDestroyOnLoad(transform.parent);
