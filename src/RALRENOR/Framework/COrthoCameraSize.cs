@@ -148,7 +148,7 @@ namespace RALRENOR.Framework
             float aspect	= _camera.aspect;
             // Linear in aspect: 4:3 gives ratio 0, 16:9 gives 1; other aspects extrapolate, e.g.
             // 2:1 gives about 1.5.
-            float ratio		= (aspect - ASPECT_4x3) / 0.44444442f;
+            float ratio		= (aspect - ASPECT_4x3) / (ASPECT_16x9 - ASPECT_4x3);
             return m_Size_4x3 * (1f - ratio) + m_Size_16x9 * ratio;
         }
 
