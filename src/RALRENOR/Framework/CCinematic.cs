@@ -86,7 +86,7 @@ namespace RALRENOR.Framework
 
 		Camera GetMainCamera()
 		{
-			_mainCamera = Camera.main as Camera;
+			_mainCamera = Camera.main;
 			if (_mainCamera != null) return _mainCamera;
 
 			GameObject go = gameObject.FindPath("Main Camera");
