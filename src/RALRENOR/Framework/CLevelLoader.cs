@@ -104,8 +104,7 @@ namespace RALRENOR.Framework
 
 			gm.CurrentLevelName.Value = gm.CurrentLevelName.m_ValueNewGame = level.m_DisplayName;
 
-			var sman = CRequired.Lookup<CSceneManager>();
-			sman.RemoveLoadingScreen();
+			CRequired.Lookup<CSceneManager>().RemoveLoadingScreen();
 
 
 			if (OnLevelLoaded != null) {
@@ -199,8 +198,7 @@ namespace RALRENOR.Framework
 				_zoom.m_PerspectiveBlend = 1f - delta;
 				
 				if (_effect != null) {
-					var ad = 1f - CEase.Cubic.In(delta);
-					_effect.amount = ad;
+					_effect.amount = 1f - CEase.Cubic.In(delta);
 				}
 				yield return new WaitForEndOfFrame();
 			}
