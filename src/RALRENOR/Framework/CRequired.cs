@@ -59,16 +59,16 @@ namespace RALRENOR.Framework
 			if(rpaths.Length == 2)
 			{
 				// There is alwasy at least one result with the path of (this) CRequired
-				GameObject i = (rpaths[0] == gameObject ? rpaths[1] : rpaths[0]);
-				NestedRequired = i.GetComponent<CRequired>();
+				GameObject nestedObject = (rpaths[0] == gameObject ? rpaths[1] : rpaths[0]);
+				NestedRequired = nestedObject.GetComponent<CRequired>();
 				if(NestedRequired)
 				{
 					parent = NestedRequired.gameObject;
 					RequiredItemsModified = new List<RequiredItem>();
-					for(int i2 = 0; i2 < NestedRequired.RequiredItems.Length; i2++)
+					for(int i = 0; i < NestedRequired.RequiredItems.Length; i++)
 					{
-						if(NestedRequired.RequiredItems[i2].enabled)
-							RequiredItemsModified.Add(NestedRequired.RequiredItems[i2]);
+						if(NestedRequired.RequiredItems[i].enabled)
+							RequiredItemsModified.Add(NestedRequired.RequiredItems[i]);
 					}
 				}
 			}
