@@ -61,9 +61,9 @@ namespace RALRENOR.Framework
                     TimeStamp("Cannot find Canvas_LoadingOverlay");
 
                     Debug.Log("Instantiating:  Canvas_LoadingOverlay");
-                    GameObject temp = CResourceLoader.instance.Load<GameObject>("Canvas_LoadingOverlay") as GameObject;
+                    GameObject overlayPrefab = CResourceLoader.instance.Load<GameObject>("Canvas_LoadingOverlay") as GameObject;
 
-                    loadingOverlay = (Instantiate(temp) as GameObject);
+                    loadingOverlay = (Instantiate(overlayPrefab) as GameObject);
                     loadingOverlay.name = "Canvas_LoadingOverlay";
 
                     TimeStamp("Instantiated Canvas_LoadingOverlay");
