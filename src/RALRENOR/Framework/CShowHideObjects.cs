@@ -24,8 +24,7 @@ namespace RALRENOR.Framework
 		{
 			if (m_RefProperty != null)
 			{
-				bool val = m_RefProperty.Value;
-				if (val)
+				if (m_RefProperty.Value)
 				{
 					for (int i = 0; i < m_ObjectSet.Length; ++i)
 					{
