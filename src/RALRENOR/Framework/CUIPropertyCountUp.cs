@@ -21,8 +21,7 @@ namespace RALRENOR.Framework
 
 			if (m_RefProp!=null)
 			{
-				int val = (m_RefProp as CPropertyInt).Value;
-				m_Counter = val;
+				m_Counter = (m_RefProp as CPropertyInt).Value;
 			}
 		}
 
