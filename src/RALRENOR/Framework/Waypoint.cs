@@ -96,16 +96,16 @@ namespace RALRENOR.Framework
             {
                 Node node = m_Nodes[i];
                 Vector3 pos = node.Position;
-                string w_d = node.Data;
+                string nodeData = node.Data;
 
                 // Separator characters in node data become '#' so they cannot split the serialized
                 // entry; the original characters are lost.
-                w_d = w_d.Replace (';', '#');
-                w_d = w_d.Replace (',', '#');
-                w_d = w_d.Replace ('=', '#');
-                w_d = w_d.Replace ('|', '#');
+                nodeData = nodeData.Replace (';', '#');
+                nodeData = nodeData.Replace (',', '#');
+                nodeData = nodeData.Replace ('=', '#');
+                nodeData = nodeData.Replace ('|', '#');
 
-                values[5 + i] = pos.x.ToString(CultureInfo.InvariantCulture) + "|" + pos.y.ToString(CultureInfo.InvariantCulture) + "|" + pos.z.ToString(CultureInfo.InvariantCulture) + "|" + w_d;
+                values[5 + i] = pos.x.ToString(CultureInfo.InvariantCulture) + "|" + pos.y.ToString(CultureInfo.InvariantCulture) + "|" + pos.z.ToString(CultureInfo.InvariantCulture) + "|" + nodeData;
             }
             
             return values;
@@ -145,8 +145,7 @@ namespace RALRENOR.Framework
 
 		public float SegmentToPercent(int segment, float t)
 		{
-			float res = (float)(segment + t) / this.SegmentCount;
-			return res;
+			return (segment + t) / this.SegmentCount;
 		}
 
 		public int GetNode(float t, bool roundUp)
@@ -168,8 +167,7 @@ namespace RALRENOR.Framework
 
 		public string GetNodeData (int node)
 		{
-			string result = m_Nodes[node].Data;
-			return result;
+			return m_Nodes[node].Data;
 		}
         
         public Vector3 GetPosition(int segment, float t)
@@ -241,8 +239,7 @@ namespace RALRENOR.Framework
         {
             float s = t * t;
             // Standard Catmull-Rom: passes through p1 at t 0 and p2 at t 1.
-            Vector3 v = 0.5f * (2 * p1 + (p2 - p0) * t + (2 * p0 - 5 * p1 + 4 * p2 - p3) * s + (3 * p1 - p0 - 3 * p2 + p3) * s * t);
-			return v;
+            return 0.5f * (2 * p1 + (p2 - p0) * t + (2 * p0 - 5 * p1 + 4 * p2 - p3) * s + (3 * p1 - p0 - 3 * p2 + p3) * s * t);
         }
 
         /// <summary>
