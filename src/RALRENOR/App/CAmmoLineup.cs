@@ -81,8 +81,6 @@ public class CAmmoLineup : MonoBehaviour {
 	/// </summary>
 	public void AddAmmo(CAmmo ammo, bool atFront = false)
 	{
-		bool v=true;
-		
 		GameObject go=Instantiate(ammo.m_IconPrefab) as GameObject;
 		go.transform.SetParent(_ammoContainer, false);
 		
@@ -94,14 +92,13 @@ public class CAmmoLineup : MonoBehaviour {
 		else
 			_arsenal.Add(ammo);
 
-		_dirty |= v;
+		_dirty = true;
 	}
 	/// <summary>
 	/// Returns null on empty; the icon goes at once, so calls in one frame each remove their own.
 	/// </summary>
 	public CAmmo UseAmmo()
 	{
-		bool v=true;
 		if (_arsenal.Count==0)
 			return null;
 		
@@ -111,7 +108,7 @@ public class CAmmoLineup : MonoBehaviour {
 		CAmmo ammo = _arsenal[0];
 		_arsenal.RemoveAt(0);
 
-		_dirty |= v;
+		_dirty = true;
 
 		return ammo; 
 	}
@@ -129,7 +126,6 @@ public class CAmmoLineup : MonoBehaviour {
 		
 		_ammoBonusComplete = callback;
 		
-		Vector3 position = _ammoContainer.childCount>0 ? _ammoContainer.GetChild(0).transform.position : Vector3.zero;
 		// Each icon flies horizontally to the score's x.
 		_bonusTarget=m_ScorePosition.position.x;
 	}
@@ -137,8 +133,7 @@ public class CAmmoLineup : MonoBehaviour {
 	void Update()
 	{
 		{
-			bool v=_dirty;
-			if (v)
+			if (_dirty)
 			{
 				_dirty=false;
 				
