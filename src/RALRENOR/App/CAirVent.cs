@@ -270,7 +270,7 @@ namespace RALRENOR.App
 					Vector3 wind = pair.Value;
 					// The push ignores the ray's length, only its direction; z is zeroed to keep
 					// motion in the XY plane.
-					wind = wind.normalized * (float)blowing * m_Force * 0.2f;
+					wind = wind.normalized * blowing * m_Force * 0.2f;
 					wind.z = 0.0f;
 					rb.AddForce(wind, ForceMode.VelocityChange);
 					rb.angularVelocity = rb.angularVelocity * 0.8f;
