@@ -22,16 +22,16 @@ namespace RALRENOR.App
       bool    craftable = true;
       for (int i=0; i < m_Prerequisites.Length; i++)
       {
-        int   currencyCost;
+        int   ownedCount;
 
-        if (CInventory.instance.DoesPlayerOwnItem(m_Prerequisites[i].m_Item, out currencyCost ))
+        if (CInventory.instance.DoesPlayerOwnItem(m_Prerequisites[i].m_Item, out ownedCount ))
         {
           continue;
         }
 
-        if (currencyCost < m_Prerequisites[i].m_Count)
+        if (ownedCount < m_Prerequisites[i].m_Count)
         {
-          Debug.Log("Recipe Needs:" + m_Prerequisites[i].m_Count + " " + m_Prerequisites[i].m_Item + " But only have:" + currencyCost);
+          Debug.Log("Recipe Needs:" + m_Prerequisites[i].m_Count + " " + m_Prerequisites[i].m_Item + " But only have:" + ownedCount);
           craftable = false;
           break;
         }
