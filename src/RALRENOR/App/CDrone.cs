@@ -64,9 +64,8 @@ namespace RALRENOR.App
             _projectile.m_Dead = true;
 			
 			// Make our drone face the out direction of the normal
-			float angle;
             Vector3 normal = hit.normal;
-            angle = Mathf.Atan2(normal.y,hit.normal.x) * Mathf.Rad2Deg;
+            float angle = Mathf.Atan2(normal.y,normal.x) * Mathf.Rad2Deg;
 			
             // Faces along the surface normal: a normal of (0,1) gives 90 degrees.
             transform.eulerAngles = new Vector3( 0, 0, angle );
