@@ -131,12 +131,11 @@ namespace RALRENOR.App
             this._panel.GetComponent<Animator>().SetBool("In", true);
             // From here on _panel is the Background child, which Update copies rotation from.
             this._panel = this._panel.FindChildPath("Background");
-            Text component = this._panel.FindChildPath("HeaderText").GetComponent<Text>();
-            Text text = this._panel.FindChildPath("MainText").GetComponent<Text>();
-            component.text = this.m_TutorialText;
-            text.text = this.m_TutorialText2;
-            CPropertyToggle component2 = this._panel.FindChildPath("XButton").GetComponent<CPropertyToggle>();
-            component2.UpdatePropertyToggle();
+            Text headerText = this._panel.FindChildPath("HeaderText").GetComponent<Text>();
+            Text mainText = this._panel.FindChildPath("MainText").GetComponent<Text>();
+            headerText.text = this.m_TutorialText;
+            mainText.text = this.m_TutorialText2;
+            this._panel.FindChildPath("XButton").GetComponent<CPropertyToggle>().UpdatePropertyToggle();
         }
 
         private void Update()
@@ -180,22 +179,22 @@ namespace RALRENOR.App
                     return;
                 }
             }
-            float num = this._time / this._duration;
+            float progress = this._time / this._duration;
             this._vec3 = base.transform.localPosition;
-            this._vec3.x = CEase.Cubic.Out(this._start.x, this._target.x, num);
+            this._vec3.x = CEase.Cubic.Out(this._start.x, this._target.x, progress);
             // The last leg accelerates vertically while easing out horizontally, giving a curved
             // path into the target.
             if (this._motion != Motion.FLY_OFF_SCREEN)
             {
-                this._vec3.y = CEase.Cubic.Out(this._start.y, this._target.y, num);
+                this._vec3.y = CEase.Cubic.Out(this._start.y, this._target.y, progress);
             }
             else
             {
-                this._vec3.y = CEase.Cubic.In(this._start.y, this._target.y, num);
+                this._vec3.y = CEase.Cubic.In(this._start.y, this._target.y, progress);
             }
             base.transform.localPosition = this._vec3;
             // Uniform scale from the same progress value, e.g. halfway through 1 to 3 gives 2.
-            this._vec3.x = (this._vec3.y = (this._vec3.z = CEase.Cubic.InOut(this._startScale, this._endScale, num)));
+            this._vec3.x = (this._vec3.y = (this._vec3.z = CEase.Cubic.InOut(this._startScale, this._endScale, progress)));
             base.transform.localScale = this._vec3;
         }
     }
