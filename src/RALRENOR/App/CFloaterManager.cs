@@ -40,22 +40,21 @@ namespace RALRENOR.App
         {
             for (int i = 0; i < this.m_FloaterPrefabs.Length; i++)
             {
-                CFloater.eFloaterType eFloaterType = this.m_FloaterPrefabs[i].GetComponent<CFloater>().m_Type;
-                if (eFloaterType == floaterType)
+                if (this.m_FloaterPrefabs[i].GetComponent<CFloater>().m_Type == floaterType)
                 {
-                    GameObject gameObject = UnityEngine.Object.Instantiate(this.m_FloaterPrefabs[i]) as GameObject;
-                    gameObject.transform.SetParent(base.transform);
-                    CFloater component = gameObject.GetComponent<CFloater>();
+                    GameObject floaterObject = UnityEngine.Object.Instantiate(this.m_FloaterPrefabs[i]) as GameObject;
+                    floaterObject.transform.SetParent(base.transform);
+                    CFloater floater = floaterObject.GetComponent<CFloater>();
                     // The world point becomes a screen point, which SetPosition assigns as the
                     // floater's world position.
                     Vector3 start = this.m_Camera3D.WorldToScreenPoint(worldPos);
-                    component.SetPosition(start);
+                    floater.SetPosition(start);
                     if (pts > 0)
                     {
-                        Text componentInChildren = gameObject.GetComponentInChildren<Text>();
-                        if (componentInChildren != null)
+                        Text ptsText = floaterObject.GetComponentInChildren<Text>();
+                        if (ptsText != null)
                         {
-                            componentInChildren.text = pts.ToString();
+                            ptsText.text = pts.ToString();
                         }
                     }
                     return;
