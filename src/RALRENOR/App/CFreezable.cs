@@ -90,9 +90,9 @@ namespace RALRENOR.App
 			/// APPLY FROST EFFECT
 			if(m_EffectAnimator != null)
 			{
-				// The frost look is Flame value 5; unfreezing sets 0 regardless of any earlier
-				// flame state.
-				m_EffectAnimator.SetInteger("Flame", frozen ? 5 : 0);
+				// The frost look is the Flame value of FROZEN; unfreezing sets UNLIT regardless of
+				// any earlier flame state.
+				m_EffectAnimator.SetInteger("Flame", frozen ? (int)CFlammable.State.FROZEN : (int)CFlammable.State.UNLIT);
 			}
 
 			/// REMOVE FLAME EFFECT IF ANY
