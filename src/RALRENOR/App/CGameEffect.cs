@@ -34,7 +34,7 @@ namespace RALRENOR.App
         {
           // Pooled objects come from CFX_SpawnSystem, so the rotation added below stacks on
           // whatever rotation the reused object already has.
-          fxInstance.m_VFX = (GameObject)CFX_SpawnSystem.GetNextObject(m_VFXPrefab, true);
+          fxInstance.m_VFX = CFX_SpawnSystem.GetNextObject(m_VFXPrefab, true);
         }
         else
         {
