@@ -159,9 +159,9 @@ private void OnGameTick(GameEventData gameEvent)
 		}
         else
         {
-            GameObject fl = GameObject.Find("Panel_ItemCollected");
+            GameObject itemCollectedPanel = GameObject.Find("Panel_ItemCollected");
             // An open item-collected panel blocks the win each tick until it is closed.
-            if (fl == null)
+            if (itemCollectedPanel == null)
             {
                 bWinGameSequenceStarted = true;
                 WinGame();
