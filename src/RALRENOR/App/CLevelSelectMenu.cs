@@ -202,8 +202,7 @@ namespace RALRENOR.App
 			// chapter index start at 0.
 			for (var i = 1; i <= _background.Length; i++)
 			{
-				var red = "Background_World0" + i;
-				var n = gameObject.FindChildPath(red);
+				var n = gameObject.FindChildPath("Background_World0" + i);
 				_background[i-1] = n.GetComponent<CanvasGroup>();
 				_background[i-1].alpha = (i-1 != index ? 0f : 1f);
             }
@@ -219,8 +218,7 @@ namespace RALRENOR.App
 			_chapterLabel.text = CHAPTER.m_ChapterName;
             Debug.Log("CHAPTER SELECTED: " + CHAPTER.m_ChapterName + " (" + +selector.m_Index + ")");
 			
-			var ALLOW_UNLOCK = false;
-			const bool UNLOCK_OPEN = true;
+			var LOCK_REST = false;
 			for (var i = 0; i < LEVELS.Length; i++)
 			{
 				var group = Mathf.FloorToInt(i * 0.1f);
@@ -228,11 +226,11 @@ namespace RALRENOR.App
 				var stars = LEVELS[i].m_StarsWon;
 				// A level is locked if the previous level has no stars; once one is locked every
 				// later level stays locked.
-				if (ALLOW_UNLOCK || (i > 0 && LEVELS[i-1].m_StarsWon == 0))
+				if (LOCK_REST || (i > 0 && LEVELS[i-1].m_StarsWon == 0))
 				{
 					// -1 tells CLevelSelector to show the locked view.
 					stars = -1;
-					ALLOW_UNLOCK |= UNLOCK_OPEN;
+					LOCK_REST = true;
 				}
 				level.Init(i, stars);
 			}
@@ -397,9 +395,9 @@ namespace RALRENOR.App
                 // stores the flag.
                 if (!_selectors[_chapterIsUnlocking].IsUnlocking)
                 {
-                    var SELECTOR = _selectors[_chapterIsUnlocking]._data;
-                    SELECTOR.m_UnlockFanfarePlayed = true;
-                    SELECTOR.Save();
+                    var CHAPTER = _selectors[_chapterIsUnlocking]._data;
+                    CHAPTER.m_UnlockFanfarePlayed = true;
+                    CHAPTER.Save();
                     _chapterIsUnlocking = -1;
                 }
             }
