@@ -216,7 +216,7 @@ namespace RALRENOR.App
 			var CHAPTER = selector._data;
 			var LEVELS = CHAPTER.m_Levels;
 			_chapterLabel.text = CHAPTER.m_ChapterName;
-            Debug.Log("CHAPTER SELECTED: " + CHAPTER.m_ChapterName + " (" + +selector.m_Index + ")");
+            Debug.Log("CHAPTER SELECTED: " + CHAPTER.m_ChapterName + " (" + selector.m_Index + ")");
 			
 			var LOCK_REST = false;
 			for (var i = 0; i < LEVELS.Length; i++)
@@ -405,7 +405,7 @@ namespace RALRENOR.App
 			{
 				var DELTA = _mouseDownAt - _mouseUpAt;
                 // Swipe threshold scales with width: 50 px at 1024 wide, 100 px at 2048.
-                var QUICK_SWIPE = Mathf.Abs(DELTA) > 50f * ((float)Screen.width / 1024f);
+                var QUICK_SWIPE = Mathf.Abs(DELTA) > 50f * (Screen.width / 1024f);
 				if (!CHAPTER_SCREEN_SHOWING)
 				{
 					// determine which end of the levelscroller to snap to
