@@ -375,9 +375,7 @@ namespace RALRENOR.App
                 normal.z = 0;
                 normal.Normalize();
 
-                Vector3 newDir = Vector3.Reflect(_dir, normal);
-
-                _dir = newDir;
+                _dir = Vector3.Reflect(_dir, normal);
                 _pos = _intersections[0].point;
                 _pos.z = 0;
                 transform.localPosition = _pos;
