@@ -130,7 +130,7 @@ namespace RALRENOR.App
 
 					// One piece length along the segment; adding it to "to" stretches each quad
 					// forward so neighbouring quads overlap.
-					Vector3 dX = segDistance / (float)segments * seg;
+					Vector3 dX = segDistance / segments * seg;
 					// Half the segment size on each side, so the strip is m_SegmentSize wide.
 					Vector3 dH = m_SegmentSize * right * 0.5f;
 
