@@ -63,9 +63,9 @@ namespace RALRENOR.App
 		{
 			if (Application.isPlaying)
 			{
-				CLevelDesigner levelData = GameObject.FindObjectOfType<CLevelDesigner>();
+				CLevelDesigner levelDesigner = GameObject.FindObjectOfType<CLevelDesigner>();
 
-				_level = levelData.m_CurrentLevel;
+				_level = levelDesigner.m_CurrentLevel;
 				
 				// Roll is 0 to 99, so a likelihood of 100 always shows the crate and 0 never does.
 				int roll = UnityEngine.Random.Range(0, 100);
