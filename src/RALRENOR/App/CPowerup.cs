@@ -378,10 +378,10 @@ public class CPowerup : MonoBehaviour
 
         private void CloseOutOfAmmoPanel()
 		{
-			GameObject unlockedPanel = gameObject.FindPath("Canvas_InGame/Panel_OutOfAmmo");
-			if (unlockedPanel != null)
+			GameObject outOfAmmoPanel = gameObject.FindPath("Canvas_InGame/Panel_OutOfAmmo");
+			if (outOfAmmoPanel != null)
 			{
-				unlockedPanel.SetActive(false);
+				outOfAmmoPanel.SetActive(false);
 			}
 
 		}
