@@ -1,9 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 using RALRENOR.Framework;
-using RALRENOR.App;
 
-namespace RALRENOR.APP {
+namespace RALRENOR.App {
     /// <summary>
     /// On-screen readout listing every CZombieController's name and local position; it needs a Text
     /// on the same object.
