@@ -493,8 +493,8 @@ namespace RALRENOR.App
 			
 			Vector3 target = Camera.main.ScreenToWorldPoint(screenPos);
 
-			// xyz is computed but nothing reads it. xy is taken before z is zeroed? No: target.z
-			// is zeroed first, but pos.z may still be non-zero.
+			// xyz is computed but nothing reads it. target.z is zeroed before xy is taken, but
+			// pos.z may still be non-zero.
 			Vector3 xyz = target-pos;
 			target.z = 0f;
 			xyz.z = 0f;
@@ -516,7 +516,7 @@ namespace RALRENOR.App
             {
                 // Even spread; for example, 5 projectiles over 40 degrees puts them 10 degrees
                 // apart, at -20, -10, 0, 10 and 20 degrees.
-                angleBetweenProjectiles = ammoType.m_AngleOfSpread / (float)(ammoType.m_Projectiles-1);
+                angleBetweenProjectiles = ammoType.m_AngleOfSpread / (ammoType.m_Projectiles-1);
             }
 
             bool xyOrient = CLevelDesigner.OrientXY;
