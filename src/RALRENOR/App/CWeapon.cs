@@ -60,7 +60,7 @@ namespace RALRENOR.App
             pMunitions.m_Rounds --;
 
             GameObject go = null;
-            float k_angleSpreed = 0;
+            float angleBetweenProjectiles = 0;
 
             CAmmo pTheAmmo = m_Munitions[m_AmmoSelector].m_Ammo;
 
@@ -68,7 +68,7 @@ namespace RALRENOR.App
             // degrees. A single projectile gets step 0 and flies straight at tgt.
             if (pTheAmmo.m_Projectiles > 1)
             {
-                k_angleSpreed = pTheAmmo.m_AngleOfSpread / (pTheAmmo.m_Projectiles - 1);
+                angleBetweenProjectiles = pTheAmmo.m_AngleOfSpread / (pTheAmmo.m_Projectiles - 1);
             }
             Quaternion qt;
 
@@ -79,11 +79,11 @@ namespace RALRENOR.App
 
             // The fan starts at step*(count-1)/2 before the aim, e.g. 4 projectiles at 10 degrees
             // fly at -15, -5, +5 and +15, centred on the aim.
-            qt = Quaternion.AngleAxis(-k_angleSpreed * (pTheAmmo.m_Projectiles - 1) * 0.5f, spreadOrientation );
+            qt = Quaternion.AngleAxis(-angleBetweenProjectiles * (pTheAmmo.m_Projectiles - 1) * 0.5f, spreadOrientation );
             
             normalizedMuzzleVelocity = qt * normalizedMuzzleVelocity;  // rotate to start
             
-            qt = Quaternion.AngleAxis(k_angleSpreed, spreadOrientation); // the rotation we'll be using to spread projectiles
+            qt = Quaternion.AngleAxis(angleBetweenProjectiles, spreadOrientation); // the rotation we'll be using to spread projectiles
 
             for (int i = 0; i < pTheAmmo.m_Projectiles; i++)
             {
