@@ -54,7 +54,7 @@ namespace RALRENOR.App
             var xform = m_FillBarMask;
             var counter = m_Counter;
             // A maxValue of 0 needs nothing more, so the bar shows full.
-            var PROGRESS = m_MaxValue > 0 ? (float)m_Value / (float)m_MaxValue : 1f;
+            var PROGRESS = m_MaxValue > 0 ? (float)m_Value / m_MaxValue : 1f;
             // Pin and bar interpolate between inspector pixel ends, e.g. 30 of 60 stars with mask
             // 0..200 gives width 100.
             SetPosX(counter, Mathf.Lerp(m_CounterZero, m_CounterFull, PROGRESS));
