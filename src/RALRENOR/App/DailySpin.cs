@@ -81,7 +81,7 @@ namespace RALRENOR.App
 			GameObject popup = Instantiate(popupPrefab) as GameObject;
 			CPopup p = popup.GetComponent<CPopup>();
 			// Requires an object named Canvas and a popup text field with ID body.
-			p.transform.SetParent((GameObject.Find("Canvas") as GameObject).transform);
+			p.transform.SetParent(GameObject.Find("Canvas").transform);
 			
 			p.GetTextFieldByID("body").text = "WINNING SLOT IS... " + headInSlot.winningSlot;
 		}
