@@ -59,7 +59,7 @@ namespace RALRENOR.App
         // If this object doesn't need loading, these functions do not need to be defined
         public override string[] GetValues()
         {
-            return new string[] { }; ;
+            return new string[] { };
         }
 
         public override void SetValues(string[] values)
