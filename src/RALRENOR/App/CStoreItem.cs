@@ -104,11 +104,11 @@ namespace RALRENOR.App {
 			// Unavailable items are tinted; available ones get the plain white icon back.
 			if(pObj != null)
 			{
-				RawImage temp = pObj.GetComponentInChildren<RawImage>();
+				RawImage pImage = pObj.GetComponentInChildren<RawImage>();
 				
-				if(temp!=null)
+				if(pImage!=null)
 				{
-					temp.color = bAvailable ? Color.white : m_CraftIconDisabledColor;
+					pImage.color = bAvailable ? Color.white : m_CraftIconDisabledColor;
 				}
 			}
 		}
