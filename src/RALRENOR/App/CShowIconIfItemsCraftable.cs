@@ -27,17 +27,17 @@ namespace RALRENOR.App {
 		void ShowUIElement()
 		{	
 			CGameItem[] items = CInventory.instance.GetIemCategory(m_Filter);
-			bool bItemCount = false;
+			bool bAnyCraftable = false;
 			for(int i = 0 ; i < items.Length ; i++)
 			{
 				if(CInventory.instance.IsItCraftable(items[i])){
-					bItemCount = true;
+					bAnyCraftable = true;
 					break;
 				}
 			}
 
 			// Display if any item is craftable.
-			if(bItemCount){
+			if(bAnyCraftable){
 				// Hidden by scaling to zero instead of deactivating, since a deactivated object
 				// would stop its own Update and never reappear.
 				gameObject.transform.localScale = Vector3.one;
