@@ -41,10 +41,10 @@ namespace RALRENOR.App {
             //Activate CTrap
             if(m_ActivationCount < m_MaxActivations )
             {
-                CTrap pTrigger = this.GetComponent<CTrap>(); 
-                if(pTrigger != null) {
+                CTrap pTrap = this.GetComponent<CTrap>(); 
+                if(pTrap != null) {
                     m_ActivationCount++; 
-                    pTrigger.Activate();
+                    pTrap.Activate();
                 }
             }
         }
