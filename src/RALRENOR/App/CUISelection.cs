@@ -10,10 +10,6 @@ namespace RALRENOR.App
     {
         public CPropertyInt m_WeaponSelection;
 
-        public CUISelection()
-        {
-        }
-
         private void Start()
         {
         }

@@ -8,8 +8,5 @@ namespace RALRENOR.App
 	/// </summary>
 	public class CZombieFactory : RALRENORMonoBehaviour
 	{
-		public CZombieFactory ()
-		{
-		}
 	}
 }
