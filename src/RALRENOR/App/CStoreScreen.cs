@@ -150,20 +150,17 @@ namespace RALRENOR.App
 			
 		public CPopupDialogue IAPSimulationDialog(CGameItem pItemRef)
 		{
-			CPopupDialogue pPopupDialog = PopupDialog(pItemRef, m_IAPSimulationPopupPrefab);
-			return pPopupDialog;
+			return PopupDialog(pItemRef, m_IAPSimulationPopupPrefab);
 		}
 
 		public CPopupDialogue CraftDialog(CGameItem pItemRef)
 		{
-			CPopupDialogue pPopupDialog = PopupDialog(pItemRef, m_CraftDialogPopupPrefab);
-			return pPopupDialog;
+			return PopupDialog(pItemRef, m_CraftDialogPopupPrefab);
 		}
 
 		public CPopupDialogue PurchaseDialog(CGameItem pItemRef)
 		{
-			CPopupDialogue pPopupDialog = PopupDialog(pItemRef, m_PurchaseDialogPopupPrefab);
-			return pPopupDialog;
+			return PopupDialog(pItemRef, m_PurchaseDialogPopupPrefab);
 		}
 				
 		public static void Connected () {
@@ -194,8 +191,7 @@ namespace RALRENOR.App
 		public CPopupDialogue PurchaseCurrencyDialog(CGameItem pItemRef)
 		{
 			Debug.Log("Purchase Currency Popup");
-			CPopupDialogue pPopupDialog = PopupDialog(pItemRef, m_PurchaseCurrencyDialogPopupPrefab);
-			return pPopupDialog;
+			return PopupDialog(pItemRef, m_PurchaseCurrencyDialogPopupPrefab);
 		}
 
 		void ConfirmCrafting(CPopupDialogue pPopup, Object obj)
