@@ -197,10 +197,8 @@ namespace RALRENOR.App
                 float pos = (!startPos) ? _currentPos : (!m_ReversePath) ? m_StartPos : 1.0f - m_StartPos;
                 Vector3 newPos = _waypoint.GetPosition(pos);
 
-                Vector3 curPos = _walkSubject.position;
-
                 // Only X follows the path; the current height and depth are kept.
-                newPos.y = curPos.y;
+                newPos.y = _walkSubject.position.y;
                 newPos.z = _walkSubject.position.z;
 
                 if (Application.isPlaying)
