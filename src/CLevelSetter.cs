@@ -11,14 +11,13 @@ public class CLevelSetter : MonoBehaviour
 
 	void Start ()
 	{
-		var bt = GetComponent<Button>();
-		bt.onClick.AddListener(SelectLevel);
+		GetComponent<Button>().onClick.AddListener(SelectLevel);
 	}
 
 	public void SelectLevel()
 	{
 		// Each chapter spans 20 slots: index 47 picks chapter 2, level 7.
-		int chIndex = Mathf.FloorToInt(IndexToSet / (float)20);
+		int chIndex = Mathf.FloorToInt(IndexToSet / 20f);
 		int levIndex = IndexToSet % 20;
 		ChapterIndexProperty.Value = chIndex;
 		LevelIndexProperty.Value = levIndex;
