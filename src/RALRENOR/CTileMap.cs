@@ -442,10 +442,10 @@ namespace RALRENOR {
             /// It is the inverse of MapPosToWorldPos for integer cells.
             /// </summary>
             public Vector2 WorldPosToMapPos(Vector3 pos) {
-                int tmpx = (int)Mathf.Floor(pos.x)  ;
-                int tmpy = (int)Mathf.Floor(pos.z) ;
+                int cellX = (int)Mathf.Floor(pos.x)  ;
+                int cellY = (int)Mathf.Floor(pos.z) ;
 
-                return new Vector2((float)tmpx, (float) (m_Header.height-1 - tmpy) );
+                return new Vector2(cellX, m_Header.height-1 - cellY );
             }
 
             public Vector3 MapPosToWorldPos(Vector2 pos) {
@@ -515,10 +515,10 @@ namespace RALRENOR {
                     renderer.enabled = true;
                     renderer.sharedMaterial = renderers[0].sharedMaterial;
 
-                    ((Transform) m_pComboObj.transform).GetComponent<MeshFilter>().mesh = new Mesh();
+                    m_pComboObj.transform.GetComponent<MeshFilter>().mesh = new Mesh();
 
-                    ((Transform) m_pComboObj.transform).GetComponent<MeshFilter>().sharedMesh.CombineMeshes(combine, true, true);
-                    ((Transform) m_pComboObj.transform).gameObject.active   = true;
+                    m_pComboObj.transform.GetComponent<MeshFilter>().sharedMesh.CombineMeshes(combine, true, true);
+                    m_pComboObj.transform.gameObject.active   = true;
 
                     m_pComboObj.gameObject.isStatic = true;
                     m_pComboObj.layer = LayerMask.NameToLayer("StaticGeometry");
