@@ -17,7 +17,7 @@ public class GameCenterButtonClick : MonoBehaviour
 
 	static void NoConnection ()
 	{
-		EtceteraAndroid.setAlertDialogTheme (5);
+		EtceteraAndroid.setAlertDialogTheme (EtceteraAndroid.AlertDialogTheme.DeviceDefaultLight);
 		EtceteraAndroid.showAlert ("NO INTERNET", "You need to be connected to the internet for this functionality.", "Okay");
 	}
 
@@ -27,7 +27,7 @@ public class GameCenterButtonClick : MonoBehaviour
 		// The handler is attached for each dialog shown and LogoutChoice detaches it on the first
 		// click, so exactly one subscription is live per open alert.
 		EtceteraAndroidManager.alertButtonClickedEvent += LogoutChoice;
-		EtceteraAndroid.setAlertDialogTheme (5);
+		EtceteraAndroid.setAlertDialogTheme (EtceteraAndroid.AlertDialogTheme.DeviceDefaultLight);
 		EtceteraAndroid.showAlert ("PLAY GAME SERVICES - Sign Out?", "Stay signed in for Achievement and Leaderboard features!", "Sign Out", "Stay Connected");
 	}
 
@@ -74,7 +74,7 @@ public class GameCenterButtonClick : MonoBehaviour
 
 	static void ConnectToPGSMessage ()
 	{
-		EtceteraAndroid.setAlertDialogTheme (5);
+		EtceteraAndroid.setAlertDialogTheme (EtceteraAndroid.AlertDialogTheme.DeviceDefaultLight);
 		EtceteraAndroid.showAlert ("PLAY GAME SERVICES", "You need to be signed into Play Game Services for this functionality.", "Okay");
 		Debug.LogWarning ("Google Play - user is not loggedIn.");
 	}
