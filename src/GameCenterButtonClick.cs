@@ -23,7 +23,6 @@ public class GameCenterButtonClick : MonoBehaviour
 
 	static void ShowWhenConnected ()
 	{
-		string lbId = GameCenterPrefabScript.TOTAL_SCORE_LEADERBOARD_ID;
 		// The handler is attached for each dialog shown and LogoutChoice detaches it on the first
 		// click, so exactly one subscription is live per open alert.
 		EtceteraAndroidManager.alertButtonClickedEvent += LogoutChoice;
@@ -57,8 +56,6 @@ public class GameCenterButtonClick : MonoBehaviour
 
 	static void ShowWhenConnectedLeaderboards ()
 	{
-		string leaderboardId = GameCenterPrefabScript.TOTAL_SCORE_LEADERBOARD_ID;
-		leaderboardId = GameCenterPrefabScript.TOTAL_SCORE_LEADERBOARD_ID_ANDROID;
 		PlayGameServices.showLeaderboards ();
 	}
 
