@@ -38,11 +38,6 @@ namespace Prime31
 			DeviceDefaultLight = 5
 		}
 
-		public static void setAlertDialogTheme(int theme)
-		{
-			Log("setAlertDialogTheme(" + theme + ")");
-		}
-
 		public static void setAlertDialogTheme(global::Prime31.AlertDialogTheme theme)
 		{
 			Log("setAlertDialogTheme(" + theme + ")");

@@ -312,7 +312,7 @@ namespace RALRENOR.App
 				if (Prime31.PlayGameServices.isSignedIn()) {
 					internet.ConnectBeforeDisplay ( NoInternetCallback, Callback_BuySelecteditemDialogPrompt );
 				} else {
-					Prime31.EtceteraAndroid.setAlertDialogTheme (5);
+					Prime31.EtceteraAndroid.setAlertDialogTheme (Prime31.EtceteraAndroid.AlertDialogTheme.DeviceDefaultLight);
 					Prime31.EtceteraAndroid.showAlert ("PLAY SERVICES", "You need to be signed into Google Play for this functionality.", "Okay");
 				}
 			}else{
