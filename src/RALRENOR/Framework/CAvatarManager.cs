@@ -15,7 +15,7 @@ namespace RALRENOR.Framework
 
         private void Awake()
         {
-            // Sized for seven avatar events; an event value of 7 or more would overflow the array.
+            // One slot per avatar event; a value of MAX_EVENTS or more would overflow the array.
             m_Handlers = new OnAvatarEvent[(int)AvatarEvent.MAX_EVENTS];
             Subscribe(AvatarEvent.INITIALIZING, HandlerDefault_Initalize);
 

@@ -95,7 +95,7 @@ namespace RALRENOR.Framework
         #region lifecycle
 		private void Awake()
 		{
-            // Sized for ten game events; the enum values must stay below 10.
+            // One slot per game event; the enum values must stay below MAX_EVENTS.
             m_Handlers = new OnGameEvent[(int)GameEvent.MAX_EVENTS];
 
 			// Keeps the parent object alive across scene loads; the manager must have a parent.
